@@ -1,0 +1,11 @@
+using UnityEngine;
+/// <summary>
+/// Refills the bee buffer to its base maximum.
+/// </summary>
+public class DiggerPoint : MonoBehaviour
+{
+    public void Get(Bee b)
+    {
+        b.buffer = b.Base.maxBufferAdd;
+    }
+}

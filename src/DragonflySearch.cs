@@ -1,0 +1,81 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Dragonfly counterpart of BomberSearch. It also copies the target into the flight script at
+/// FlightAltitude.
+/// </summary>
+public class DragonflySearch : MonoBehaviour
+{
+    public DragonflyAttack DragonflyAttack;
+    public BeeFlyDragonfly BeeFlyDragonfly;
+
+    public Transform TarPos;
+    private bool Leave;
+
+    private void Start() 
+    {
+        // A target assigned in the inspector is passed on before the first Update.
+        if(TarPos != null)
+            RefreshScriptsTarPos();
+    }
+
+    void Update()
+    {
+        if(TarPos == null && !Leave)
+        {
+            NewTarPos();
+            
+            if(DragonflyAttack.Regrouping == false)
+                RefreshScriptsTarPos();
+        }
+
+        if(Leave)
+        {
+            // During retreat, a regroup overwrites AttPos, so the hive is pushed again each frame
+            // until the regroup ends.
+            if(DragonflyAttack.Regrouping == true)
+                RefreshScriptsTarPos();
+
+            if(Vector3.Distance(transform.position, TarPos.position) < 50f)
+            {
+                Destroy(gameObject);        
+            }
+        }
+    }
+
+    public void RefreshScriptsTarPos()
+    {
+        BeeFlyDragonfly.TarPos = new Vector3(TarPos.position.x, BeeFlyDragonfly.FlightAltitude, TarPos.position.z);
+        DragonflyAttack.AttPos = TarPos;
+    }
+
+    public void NewTarPos()
+    {
+        if(Waves.Wav.AllBuild.Count != 0 && Leave == false)
+        {
+            // The upper bound excludes the last building, just as in BomberSearch.
+            TarPos = Waves.Wav.AllBuild[Random.Range(0, Waves.Wav.AllBuild.Count-1)].transform;
+        }
+        else
+        {
+            RetreatEnemy();
+        }
+    }
+
+    public void RetreatEnemy()
+    {
+        TarPos = Waves.Wav.EnemyHive;
+        Leave = true;
+
+        // Unlike BomberSearch, this does not call RefreshScriptsTarPos here. The Leave branch of
+        // Update applies the hive only while Regrouping is true.
+        StartCoroutine("DeleteMass");
+    }
+    IEnumerator DeleteMass()
+    {
+        yield return new WaitForSeconds(1f);
+        Waves.Wav.AllEnemy.Remove(GetComponent<HP>());
+    }
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Each jet side hunts the nearest jet of the other side, searching AllEnemy by HP type. EnemyJet
+/// looks for BeeJet and BeeJet looks for EnemyJet.
+/// </summary>
+public class JetSearch : MonoBehaviour
+{
+    public enum FriendType
+    {
+        EnemyJet,
+        BeeJet,
+    }
+
+    public FriendType type = FriendType.EnemyJet;
+
+    public JetAttack JetAttack;
+    public JetFly JetFly;
+    public Transform TarPos;
+    public void RefreshScriptsTarPos()
+    {
+        JetFly.TarPos = TarPos;
+        JetAttack.AttPos = TarPos;
+    }
+
+    void Update()
+    {
+        // When no opposing jet exists, TarPos stays null and the search repeats every frame.
+        if(TarPos == null)
+        {
+            NewTarPos();
+        }
+    }
+
+    public void NewTarPos()
+    {
+        if (type.ToString() == "EnemyJet")
+        {
+            HP GO = null;
+            if (Waves.Wav.AllEnemy.Count != 0)
+            {
+                float Distance = 0;
+                float NearbyDistance = 10000;
+
+                foreach (var i in Waves.Wav.AllEnemy)
+                {
+                    if(i.type.ToString() == "BeeJet")
+                    {
+                        Distance = Vector3.Distance(transform.position, i.transform.position);
+                        if (Distance <= NearbyDistance)
+                        {
+                            NearbyDistance = Distance;
+                            GO = i;
+                        }
+                    }
+                }
+                if(GO != null)
+                {
+                    TarPos = GO.transform;
+                    // Targets are passed on only when one is found, so JetFly and JetAttack keep
+                    // their old values otherwise.
+                    RefreshScriptsTarPos();
+                }
+            }
+        }
+
+        if (type.ToString() == "BeeJet")
+        {
+            HP GO = null;
+            if (Waves.Wav.AllEnemy.Count != 0)
+            {
+                float Distance = 0;
+                float NearbyDistance = 10000;
+
+                foreach (var i in Waves.Wav.AllEnemy)
+                {
+                    if(i.type.ToString() == "EnemyJet")
+                    {
+                        Distance = Vector3.Distance(transform.position, i.transform.position);
+                        if (Distance <= NearbyDistance)
+                        {
+                            NearbyDistance = Distance;
+                            GO = i;
+                        }
+                    }
+                }
+                if(GO != null)
+                {
+                    TarPos = GO.transform;
+                    RefreshScriptsTarPos();
+                }
+            }
+        }
+    }
+}

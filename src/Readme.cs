@@ -1,0 +1,23 @@
+/*
+ * Holds an icon, a title, a loadedLayout flag and an array of sections, each with heading, text,
+ * link text and URL.
+ */
+using System;
+using UnityEngine;
+
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [Serializable]
+    public class Section
+    {
+        public string heading;
+        public string text;
+        public string linkText;
+        public string url;
+    }
+}
