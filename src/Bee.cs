@@ -98,7 +98,7 @@ public class Bee : MonoBehaviour
 
         // Not else-if, so a role change made inside one handler can run a second handler in the
         // same step.
-        if (Base.Type == Main.BeeType.None)
+        if (Base.Type == Main.BeeType.Idle)
         {
             Idle();
         }

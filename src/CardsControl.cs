@@ -126,7 +126,7 @@ public class CardsControl : MonoBehaviour
         // ReqRes.
         foreach (Image i in ResIcon1)
         {
-            if (Card.ReqRes[ResIcon1.IndexOf(i)] == Main.StoreType.Pustoy) { i.color = MedColor; }
+            if (Card.ReqRes[ResIcon1.IndexOf(i)] == Main.StoreType.Med) { i.color = MedColor; }
             if (Card.ReqRes[ResIcon1.IndexOf(i)] == Main.StoreType.Vosk) { i.color = VoskColor; }
             if (Card.ReqRes[ResIcon1.IndexOf(i)] == Main.StoreType.Pilca) { i.color = PilcaColor; }
             if (Card.ReqRes[ResIcon1.IndexOf(i)] == Main.StoreType.Ambrosia) { i.color = AmbrosiaColor; }
@@ -135,7 +135,7 @@ public class CardsControl : MonoBehaviour
         }
         foreach (Image i in ResIcon2)
         {
-            if (Card.ReqRes[ResIcon2.IndexOf(i)] == Main.StoreType.Pustoy) { i.color = MedColor; }
+            if (Card.ReqRes[ResIcon2.IndexOf(i)] == Main.StoreType.Med) { i.color = MedColor; }
             if (Card.ReqRes[ResIcon2.IndexOf(i)] == Main.StoreType.Vosk) { i.color = VoskColor; }
             if (Card.ReqRes[ResIcon2.IndexOf(i)] == Main.StoreType.Pilca) { i.color = PilcaColor; }
             if (Card.ReqRes[ResIcon2.IndexOf(i)] == Main.StoreType.Ambrosia) { i.color = AmbrosiaColor; }

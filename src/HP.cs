@@ -525,7 +525,7 @@ public class HP : MonoBehaviour
                     Steamworks.SteamUserStats.SetAchievement("StealthbomberAchHeader");
                     Steamworks.SteamUserStats.StoreStats();
                 }
-                if (dragonflySearch.DragonflyAttack.type == DragonflyAttack.FriendType.DrRocket && SteamManager.Initialized)
+                if (dragonflySearch.DragonflyAttack.type == DragonflyAttack.FriendType.Rocket && SteamManager.Initialized)
                 {
                     Steamworks.SteamUserStats.RequestCurrentStats();
                     Steamworks.SteamUserStats.SetAchievement("RocketsAchHeader");

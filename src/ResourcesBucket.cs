@@ -9,7 +9,7 @@ using Steamworks;
 public class ResourcesBucket : MonoBehaviour
 {
     /// <summary>
-    /// Index order for both colour arrays; entry N must match StoreType ResN.
+    /// Index order for both colour arrays; entry N matches the Nth member of StoreType (Med … Ucrep).
     /// </summary>
     [Header("0 оранжевый, 1 коричневый, 2 зелёный, 3 жёлтый, 4 синий, 5 чёрный")]
     public Material[] ResColor;
@@ -82,7 +82,7 @@ public class ResourcesBucket : MonoBehaviour
     {
         switch (type)
         {
-            case Main.StoreType.Res0:
+            case Main.StoreType.Med:
 
                 if (ResPatricle != null)
                 {
@@ -105,7 +105,7 @@ public class ResourcesBucket : MonoBehaviour
                 
                 break;
 
-            case Main.StoreType.Res1:
+            case Main.StoreType.Vosk:
                 if (ResPatricle != null)
                 {
                     ResPatricle.startColor = ResColorHEX[1];
@@ -124,7 +124,7 @@ public class ResourcesBucket : MonoBehaviour
                 
                 break;
 
-            case Main.StoreType.Res2:
+            case Main.StoreType.Ambrosia:
                 if (ResPatricle != null)
                 {
                     ResPatricle.startColor = ResColorHEX[2];
@@ -144,7 +144,7 @@ public class ResourcesBucket : MonoBehaviour
                 
                 break;
 
-            case Main.StoreType.Res3:
+            case Main.StoreType.Pilca:
                 if (ResPatricle != null)
                 {
                     ResPatricle.startColor = ResColorHEX[3];
@@ -163,7 +163,7 @@ public class ResourcesBucket : MonoBehaviour
                 
                 break;
 
-            case Main.StoreType.Res4:
+            case Main.StoreType.Nectar:
                 if (ResPatricle != null)
                 {
                     ResPatricle.startColor = ResColorHEX[4];
@@ -182,7 +182,7 @@ public class ResourcesBucket : MonoBehaviour
                 
                 break;
 
-            case Main.StoreType.Res5:
+            case Main.StoreType.Ucrep:
                 if (ResPatricle != null)
                 {
                     ResPatricle.startColor = ResColorHEX[5];
@@ -219,7 +219,7 @@ public class ResourcesBucket : MonoBehaviour
     {
         switch (type)
         {
-            case Main.StoreType.Res0:
+            case Main.StoreType.Med:
                 // Picking a resource requires the bucket mesh to exist; Start only caches the
                 // renderer when ResBucketObj is set.
                 ResMeshRenderer.material = ResColor[0];
@@ -233,7 +233,7 @@ public class ResourcesBucket : MonoBehaviour
 
                 break;
 
-            case Main.StoreType.Res1:
+            case Main.StoreType.Vosk:
                 ResMeshRenderer.material = ResColor[1];
                 ResBucketObj.SetActive(true);
 
@@ -244,7 +244,7 @@ public class ResourcesBucket : MonoBehaviour
                 }
                 break;  
 
-            case Main.StoreType.Res2:
+            case Main.StoreType.Ambrosia:
                 ResMeshRenderer.material = ResColor[2];
                 ResBucketObj.SetActive(true);
 
@@ -256,7 +256,7 @@ public class ResourcesBucket : MonoBehaviour
 
                 break;
 
-            case Main.StoreType.Res3:
+            case Main.StoreType.Pilca:
                 ResMeshRenderer.material = ResColor[3];
                 ResBucketObj.SetActive(true);
 
@@ -267,7 +267,7 @@ public class ResourcesBucket : MonoBehaviour
                 }
                 break;
 
-            case Main.StoreType.Res4:
+            case Main.StoreType.Nectar:
                 ResMeshRenderer.material = ResColor[4];
                 ResBucketObj.SetActive(true);
 
@@ -278,7 +278,7 @@ public class ResourcesBucket : MonoBehaviour
                 }
                 break;
 
-            case Main.StoreType.Res5:
+            case Main.StoreType.Ucrep:
                 ResMeshRenderer.material = ResColor[5];
                 ResBucketObj.SetActive(true);
 

@@ -81,7 +81,7 @@ public class ToolTip : MonoBehaviour
         if (cost != null)
         {
             // CostImages needs at least cost.Count entries. cls indices 0 to 6 go to Pilca,
-            // Nectar, Vosk, Steel, Ambrosia, Ucrep and Egg; any other type keeps the icon's
+            // Nectar, Vosk, Med, Ambrosia, Ucrep and Egg; any other type keeps the icon's
             // previous colour.
             for (int i = 0; i < cost.Count; i++)
             {
@@ -98,7 +98,7 @@ public class ToolTip : MonoBehaviour
                 {
                     CostImages[i].color = cls[2];
                 }
-                if (cost[i].type == Main.StoreType.Steel)
+                if (cost[i].type == Main.StoreType.Med)
                 {
                     CostImages[i].color = cls[3];
                 }
