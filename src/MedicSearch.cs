@@ -102,7 +102,7 @@ public class MedicSearch : MonoBehaviour
                             DistanceTo1 = TempDistance;
                             NearBeeWarHeal = hp;
                         }
-                        PreTarPos = hp.transform;
+                        PreTarPos = NearBeeWarHeal.transform;
                     }
                 }
             }

@@ -61,6 +61,20 @@ public class OpenResearchButton : MonoBehaviour
                 i.SetActive(false);
             }
         }
+        if (OpenTheEndResearchButtons)
+        {
+            foreach (GameObject i in TheEndResearchButtons)
+            {
+                i.SetActive(true);
+            }
+        }
+        else
+        {
+            foreach (GameObject i in TheEndResearchButtons)
+            {
+                i.SetActive(false);
+            }
+        }
         if (OpenRetreatEnemyButton)
         {
             RetreatEnemyButton.SetActive(true);

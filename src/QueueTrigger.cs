@@ -20,18 +20,13 @@ public class QueueTrigger : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
             {
                 prodaction.AddInQueue(Name);
             }
-            else if (eventData.button == PointerEventData.InputButton.Right)
-            {
-                prodaction.RemoveFromQueue(Name);
-            }
         }
         else
         {
             SoundManager.SM.BuildBlock.Play();
             MainMenuController.Ins.BeeTB.MakeBolder();
         }
-        // A right click under the cap removes from the queue here as well as above, so it runs
-        // twice.
+        // A right click removes from the queue, under the cap or at it.
         if (eventData.button == PointerEventData.InputButton.Right)
         {
             prodaction.RemoveFromQueue(Name);

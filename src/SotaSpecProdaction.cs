@@ -116,8 +116,7 @@ public class SotaSpecProdaction : SotaSpecFactory
                 if (n == Base.Products[i].Name)
                 {
                     int num = -1;
-                    // Finds the last queued entry of this product, but List.Remove deletes the
-                    // first entry equal to it.
+                    // Finds the last queued entry of this product and removes that one.
                     for (int j = 0; j < Queue.Count; j++)
                     {
                         if (Queue[j] == i)
@@ -126,7 +125,7 @@ public class SotaSpecProdaction : SotaSpecFactory
                         }
                     }
                     if (num != -1)
-                        Queue.Remove(Queue[num]);
+                        Queue.RemoveAt(num);
                     break;
                 }
             }

@@ -93,10 +93,10 @@ public class Tutorial : MonoBehaviour
         TutorialTurret = PlayerPrefs.GetInt("TutorialTurret") != 0;
         if (TutorialTurret != true)
         {
-            TutorialLaboratory = true;
+            TutorialTurret = true;
             // Completion is saved at the second turret message, so the first one can show again
             // until this point is reached.
-            PlayerPrefs.SetInt("TutorialTurret", TutorialLaboratory ? 1 : 0);
+            PlayerPrefs.SetInt("TutorialTurret", TutorialTurret ? 1 : 0);
             Text.localisedString = "TutorialTurret2";
             ButtonText.localisedString = "Ok";
             Text.ReFresh();

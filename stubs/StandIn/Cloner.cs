@@ -45,6 +45,12 @@ namespace StandIn
             {
                 var v = f.GetValue(o);
                 var t = f.FieldType;
+                if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false) && Fields(t).Any(x => !x.FieldType.IsValueType))
+                {
+                    Apply(v, depth + 1);
+                    f.SetValue(o, v);
+                    continue;
+                }
                 if (v != null)
                 {
                     if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !(v is IList)) Apply(v, depth + 1);

@@ -49,8 +49,10 @@ namespace StandIn
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
-        static readonly HashSet<Component> awoken = new HashSet<Component>();
-        static readonly HashSet<Component> started = new HashSet<Component>();
+        static readonly HashSet<Behaviour> behaviourSet = new HashSet<Behaviour>(ReferenceEqualityComparer.Instance);
+        static void Track(Behaviour b) { if (behaviourSet.Add(b)) behaviours.Add(b); }
+        static readonly HashSet<Component> awoken = new HashSet<Component>(ReferenceEqualityComparer.Instance);
+        static readonly HashSet<Component> started = new HashSet<Component>(ReferenceEqualityComparer.Instance);
         static readonly List<(Object obj, double at)> pendingDestroy = new List<(Object, double)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour mb, string name, double at, float repeat)> invokes = new List<(MonoBehaviour, string, double, float)>();
@@ -89,7 +91,7 @@ namespace StandIn
         {
             if (awoken.Contains(c)) return;
             awoken.Add(c);
-            if (c is Behaviour b && !behaviours.Contains(b)) behaviours.Add(b);
+            if (c is Behaviour b) Track(b);
             if (c is MonoBehaviour) Messages.Call(c, "Awake");
         }
         static void Enable(Component c)
@@ -99,7 +101,7 @@ namespace StandIn
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is Behaviour b && Live(c)) behaviours.Add(b);
+            if (c is Behaviour b && Live(c)) Track(b);
             if (Live(c) && c.go.activeInHierarchy) { Awake(c); if (Live(c) && c.go.activeInHierarchy) Enable(c); }
         }
 
@@ -107,7 +109,7 @@ namespace StandIn
         public static void Activate(GameObject root)
         {
             var all = root.transform.SelfAndDescendants().Where(t => t.go.activeInHierarchy).SelectMany(t => t.go.components.ToList()).ToList();
-            foreach (var c in all) if (c is Behaviour b && !behaviours.Contains(b)) behaviours.Add(b);
+            foreach (var c in all) if (c is Behaviour b) Track(b);
             foreach (var c in all)
             {
                 if (!Live(c) || !c.go.activeInHierarchy || awoken.Contains(c)) continue;
@@ -204,9 +206,10 @@ namespace StandIn
         static void Forget(Component c)
         {
             c.destroyed = true;
-            if (c is Behaviour b) behaviours.Remove(b);
+            if (c is Behaviour b && behaviourSet.Remove(b)) behaviours.RemoveAll(x => ReferenceEquals(x, b));
             if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
             awoken.Remove(c); started.Remove(c);
+            if (c is Behaviour bh) { calls.Remove((bh, "Update")); calls.Remove((bh, "FixedUpdate")); calls.Remove((bh, "LateUpdate")); }
         }
 
         internal static void SendMessage(GameObject g, string method, object value)
@@ -222,13 +225,27 @@ namespace StandIn
 
         static void Dispatch(string name, object arg = null)
         {
+            // As in Unity, every script due a Start gets it before any script gets this frame's call.
+            foreach (var b in behaviours.ToList())
+                if (b is MonoBehaviour && Runs(b) && !started.Contains(b)) { started.Add(b); Messages.Call(b, "Start"); }
             foreach (var b in behaviours.ToList())
             {
                 if (!(b is MonoBehaviour) || !Runs(b)) continue;
                 if (!started.Contains(b)) { started.Add(b); Messages.Call(b, "Start"); if (!Runs(b)) continue; }
-                if (Messages.FindMethod(b.GetType(), name) != null) Messages.Call(b, name);
+                var key = (b, name);
+                if (!calls.TryGetValue(key, out var act))
+                {
+                    var m = Messages.FindMethod(b.GetType(), name);
+                    act = m == null || m.GetParameters().Length > 0 || m.ReturnType != typeof(void) ? null : (Action)Delegate.CreateDelegate(typeof(Action), b, m);
+                    if (act == null && m != null) act = () => Messages.Call(b, name);
+                    calls[key] = act;
+                }
+                if (act == null) continue;
+                try { act(); }
+                catch (Exception ex) { Debug.LogException(ex); }
             }
         }
+        static readonly Dictionary<(Behaviour, string), Action> calls = new Dictionary<(Behaviour, string), Action>();
 
         /// <summary>Runs one frame of dt real seconds.</summary>
         public static bool InFrame;
@@ -387,8 +404,8 @@ namespace StandIn
         /// <summary>Forgets everything, assets too (a fresh player, for tests).</summary>
         public static void Reset()
         {
-            foreach (var g in objects.ToList()) g.destroyed = true;
-            objects.Clear(); behaviours.Clear(); awoken.Clear(); started.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); scheduled.Clear(); Physics.Reset();
+            foreach (var g in objects.ToList()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
+            objects.Clear(); behaviours.Clear(); behaviourSet.Clear(); awoken.Clear(); started.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); scheduled.Clear(); calls.Clear(); Physics.Reset();
             ScaledTime = RealTime = fixedAccumulator = 0; QuitRequested = false; PendingScene = null;
             Time.timeScale = 1; Time.time = 0; Time.deltaTime = FrameTime; Time.frameCount = 0;
             Input.Reset();

@@ -84,7 +84,8 @@ namespace UnityEngine
             {
                 var oc = ray.origin - WorldCenter; float r = WorldRadius;
                 float b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r;
-                if (c > 0 && b > 0) return false;
+                if (c <= 0) return false; // as in Unity, a ray that starts inside a collider does not hit it
+                if (b > 0) return false;
                 float disc = b * b - c; if (disc < 0) return false;
                 float t = Math.Max(0, -b - Mathf.Sqrt(disc));
                 if (t > max) return false;
@@ -93,6 +94,7 @@ namespace UnityEngine
             }
             var rot = Quaternion.Inverse(transform.rotation); var h = WorldHalf;
             var o = rot * (ray.origin - WorldCenter); var d = rot * ray.direction;
+            if (Math.Abs(o.x) <= h.x && Math.Abs(o.y) <= h.y && Math.Abs(o.z) <= h.z) return false; // starts inside: no hit, as in Unity
             float tmin = 0, tmax = max; int axis = -1; float sign = 0;
             for (int i = 0; i < 3; i++)
             {
