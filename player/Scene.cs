@@ -59,6 +59,10 @@ public static partial class Scene
         BuildCanvas();
         BuildMain();
         // Later parts add their builders here (before the roots wake up).
+        BuildSettings();
+        BuildCamera();
+        BuildHiveScene();
+        BuildWar();
 
         // As at a scene load: every object wakes (Awake, OnEnable); Start comes with the first frame.
         foreach (var r in roots) r.SetActive(true);
@@ -277,6 +281,8 @@ public static partial class Scene
             BuildBeeAssets();
             BuildKingPrefab();
             BuildButtonPrefab();
+            BuildWarAssets();
+            BuildHiveBuildings(); // keep last: the buildings and the parts other files give them (Scene.Hive.cs)
         }
     }
 

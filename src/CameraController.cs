@@ -81,7 +81,7 @@ public class CameraController : MonoBehaviour {
 		
 		// Keyboard pan speed ramps from 0 to 1 while a move key is held, giving a soft start and
 		// stop.
-		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S)) MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue + MovevariableSpeed * Time.fixedDeltaTime);
+		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.DownArrow)) MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue + MovevariableSpeed * Time.fixedDeltaTime);
 		else MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue - MovevariableSpeedMinus * Time.fixedDeltaTime);
 		
 		if (Input.GetAxis("Vertical") != 0 || Input.GetAxis("Horizontal") != 0 ) {

@@ -339,6 +339,8 @@ public class MainMenuController : MonoBehaviour
             Clouds.SetActive(true);
             PlayerPrefs.SetInt("CloudIsOn", 1);
         }
+        togBottom.isOn = Bottom.activeSelf;
+        togCloud.isOn = Clouds.activeSelf;
 
         int languageNum = 0;
         // GetInt gives 0 when no key is set, so the first run uses language 0.

@@ -409,6 +409,7 @@ namespace StandIn
             ScaledTime = RealTime = fixedAccumulator = 0; QuitRequested = false; PendingScene = null;
             Time.timeScale = 1; Time.time = 0; Time.deltaTime = FrameTime; Time.frameCount = 0;
             Input.Reset();
+            Screen.Reset();
         }
     }
 }

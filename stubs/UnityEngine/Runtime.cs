@@ -154,6 +154,9 @@ namespace UnityEngine
         {
             scroll = pendingScroll; pendingScroll = 0;
             dx = (mousePosition.x - lastMouse.x) * 0.1f; dy = (mousePosition.y - lastMouse.y) * 0.1f;
+            // A locked cursor stays at the centre of the view (a move gives only Mouse X/Y); a confined one stays on the screen.
+            if (Cursor.lockState == CursorLockMode.Locked) mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            else if (Cursor.lockState == CursorLockMode.Confined) mousePosition = new Vector3(Mathf.Clamp(mousePosition.x, 0, Screen.width - 1), Mathf.Clamp(mousePosition.y, 0, Screen.height - 1), 0);
             lastMouse = mousePosition;
         }
         internal static void FrameEnd()
@@ -163,7 +166,7 @@ namespace UnityEngine
             releaseAfterFrame.Clear();
             scroll = 0; dx = dy = 0;
         }
-        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); releaseAfterFrame.Clear(); scroll = pendingScroll = 0; mousePosition = lastMouse = new Vector3(960, 540, 0); }
+        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); releaseAfterFrame.Clear(); scroll = pendingScroll = 0; mousePosition = lastMouse = new Vector3(960, 540, 0); Cursor.lockState = CursorLockMode.None; Cursor.visible = true; }
 
         public static bool GetKey(KeyCode k) => held.Contains(k) || down.Contains(k);
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
@@ -207,7 +210,8 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        /// <summary>In a window, the desktop's resolution (1920x1080); in full screen, the screen's.</summary>
+        public static Resolution currentResolution => fullScreen ? new Resolution { width = width, height = height, refreshRate = 60 } : new Resolution { width = 1920, height = 1080, refreshRate = 60 };
         public static Resolution[] resolutions { get; } =
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
@@ -220,6 +224,8 @@ namespace UnityEngine
             width = w; height = h; fullScreen = fullscreen;
             Debug.Log("Screen.SetResolution " + w + "x" + h + (fullscreen ? " fullscreen" : " windowed"));
         }
+        /// <summary>A fresh player starts full screen at 1920x1080.</summary>
+        internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
     }
 
     public static class QualitySettings

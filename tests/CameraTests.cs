@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J21: the camera rig (CameraController), the lists that keep the wheel, V twice and the spectator camera.</summary>
+public class CameraTests : Fresh
+{
+    readonly List<string> log = new List<string>();
+
+    public CameraTests() { Engine.OnLog += log.Add; }
+
+    static CameraController Cam => CameraController.Ins;
+    static float Zoom => Vector3.Distance(Cam.ZoomPoint.position, Cam.Point.position);
+
+    /// <summary>A started game with the menu closed (Play) and the rig at rest.</summary>
+    void Play()
+    {
+        Host.Start();
+        Host.Wait(0.5f);
+        Host.Execute("press ProdB");
+        Host.Wait(1);
+    }
+
+    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+    [Fact]
+    public void WheelOrbitKeysAndVTwiceMoveTheViewAndTheSpectatorFollowsAUnit()
+    {
+        Play();
+        var zoom = Zoom;
+        Host.Execute("scroll 0.2");
+        Assert.True(Zoom < zoom - 1);
+
+        // Over the build menu the wheel does not zoom.
+        Host.Execute("press ClosedMenuBatton1");
+        Host.Execute("hover GameMenu");
+        zoom = Zoom;
+        Host.Execute("scroll 0.2");
+        Assert.Equal(zoom, Zoom, 3);
+        Host.Execute("leave GameMenu");
+
+        Host.Execute("hold Mouse2");
+        Host.Wait(1);
+        Host.Execute("mouse 1060 540");
+        Host.Execute("release Mouse2");
+        Assert.InRange(Cam.Point.eulerAngles.y, 15, 25);
+
+        Host.Execute("hold E");
+        Host.Wait(0.5f);
+        Host.Execute("release E");
+        Host.Execute("hold D");
+        Host.Wait(0.5f);
+        Host.Execute("release D");
+        Assert.True(Cam.Point.position.y > 5 && Cam.Point.position.x > 2, Cam.Point.position.ToString());
+
+        // V twice within a second, each in a frame that takes time (an input command's frame takes none).
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.02f);
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.5f);
+        Assert.Equal(Vector3.zero, Cam.Point.position);
+        Assert.Equal(new Vector3(0, 10, -9), Cam.ZoomPoint.localPosition);
+
+        var bee = Main.Ins.Bees[0].transform;
+        Main.Ins.MakeSpectatorCam(bee);
+        bee.position += new Vector3(4, 0, 0);
+        Host.Wait(0.1f);
+        Assert.Equal(bee.position, Main.Ins.SpectatorCamera.transform.position);
+        Assert.Equal("SpectatorCam", Camera.main.name);
+        NoErrors();
+    }
+
+    [Fact]
+    public void APanThatWouldLeaveTheSquareIsDroppedWhole()
+    {
+        Play();
+        Cam.Point.position = new Vector3(149.5f, 0, 0);
+
+        Host.Execute("hold D");
+        Host.Wait(0.5f);
+        Host.Execute("release D");
+        Assert.Equal(149.5f, Cam.Point.position.x);
+
+        Host.Execute("mouse 1915 540");
+        Host.Wait(0.5f);
+        Assert.Equal(149.5f, Cam.Point.position.x);
+
+        Host.Execute("mouse 5 540");
+        Host.Wait(0.5f);
+        Assert.True(Cam.Point.position.x < 145);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheWheelStopsZoomingInBelowTheNearLimitAndOutBeyondTheFarLimit()
+    {
+        Play();
+        Cam.ZoomPoint.localPosition = new Vector3(0, 3, -2.7f);
+        var near = Zoom;
+        Assert.True(near < Cam.MaxMinZoom.x);
+        Host.Execute("scroll 0.1");
+        Assert.Equal(near, Zoom, 3);
+        Host.Execute("scroll -0.1");
+        Assert.True(Zoom > near);
+
+        Cam.ZoomPoint.localPosition = new Vector3(0, 30, -27);
+        var far = Zoom;
+        Assert.True(far > Cam.MaxMinZoom.y);
+        Host.Execute("scroll -0.1");
+        Assert.Equal(far, Zoom, 3);
+        Host.Execute("scroll 0.1");
+        Assert.True(Zoom < far);
+        NoErrors();
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using QuasaVan.GraphicSettingsMenu;
+using StandIn;
+using UnityEngine;
+using UnityEngine.Rendering.HighDefinition;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J3 save and load, J4 settings, J5 language, J6 access code, and the rules under them.</summary>
+public class SettingsTests : Fresh
+{
+    readonly List<string> log = new List<string>();
+
+    public SettingsTests() { Engine.OnLog += log.Add; }
+
+    void Begin()
+    {
+        Host.Start();
+        Host.Wait(0.5f);
+    }
+
+    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+    static float Mixer(string name) { SoundManager.SM.AudioMixer.GetFloat(name, out var v); return v; }
+
+    /// <summary>What a save keeps of the hive: every cell and building (kind, place, tag, hp, store),
+    /// every bee's kind and load, the queen, the counters and the cards.</summary>
+    static string Hive()
+    {
+        var sots = Main.Ins.Sots.Select(s => string.Format("{0} {1} {2} hp{3} {4}{5}", s.Base.name, s.transform.position, s.tag, s.hp ? s.hp.hp : 0,
+            s.Store ? s.Store.type + " " : "", s.Store ? s.Store.current : 0)).OrderBy(x => x);
+        var bees = Main.Ins.Bees.Select(b => b.Base.Name + " " + b.buffer + " " + b.ResType).OrderBy(x => x);
+        var cards = Main.Ins.Constractions.Select(c => c.name + (c.Opened ? " open " : " closed ") + c.MaxHPAdd);
+        return string.Join("\n", sots.Concat(bees).Concat(cards)) + "\nqueen " + Waves.Wav.Queen.hp + "/" + Waves.Wav.Queen.MaxHp +
+            "\nhornets " + GameStats.Ins.DestroyedHornets + "\n" + MainMenuController.Ins.SotaNumber.text + " " + MainMenuController.Ins.BeeNumber.text;
+    }
+
+    static float WaveTimer => Waves.Wav.Min * 60 + Waves.Wav.Sec;
+
+    [Fact]
+    public void LoadUndoesWhatTheRunChangedAfterTheSave()
+    {
+        Begin();
+        Host.Execute("press ProdB");
+        Host.Wait(1);
+        var carrier = Main.Ins.Bees[0];
+        carrier.buffer = 5;
+        carrier.ResType = Main.StoreType.Vosk;
+        Host.Execute("key F5");
+        var saved = Hive();
+        var savedTimer = WaveTimer;
+        Assert.True(File.Exists(Path.Combine(DataPath, "saves", "GameSave.save")));
+
+        // The run goes on: storages filled and a bee spawned (cheats), the queen hurt, a hornet counted.
+        Host.Execute("hold LeftShift");
+        Host.Execute("key F1");
+        Host.Execute("key F6");
+        Host.Execute("release LeftShift");
+        Waves.Wav.Queen.Damage(50);
+        GameStats.Ins.DestroyedHornets += 2;
+        Host.Wait(5);
+        Assert.NotEqual(saved, Hive());
+
+        Host.Execute("key Escape");
+        Host.Wait(1);
+        Host.Execute("press LoadA");
+        Host.Wait(1.5f);
+
+        Assert.Equal(saved, Hive());
+        Assert.InRange(WaveTimer, savedTimer - 2, savedTimer);
+        Assert.True(Time.timeScale > 0);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LoadRestoresEachKindOfBuilding()
+    {
+        Begin();
+        Host.Execute("press ProdB");
+        Host.Wait(1);
+        var kinds = Main.Ins.Sots.Select(s => s.Base.name).Distinct().ToList();
+        Assert.Contains("Sota", kinds);
+        Assert.Contains("EggStorage", kinds);
+        Assert.Contains("VoskStorage", kinds);
+        foreach (var s in Main.Ins.Sots) s.hp.hp -= 7;
+        Host.Execute("key F5");
+        var saved = Hive();
+
+        foreach (var s in Main.Ins.Storages) s.current = 0;
+        foreach (var s in Main.Ins.Sots) s.hp.hp = 1;
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+
+        Assert.Equal(saved, Hive());
+        Assert.Equal(2, Main.Ins.Sots.Count(s => s.Base.name == "EggStorage" && s.CompareTag("Finish")));
+        NoErrors();
+    }
+
+    [Fact]
+    public void LoadingWithoutASaveDoesNothing()
+    {
+        Begin();
+        Host.Execute("press ProdB");
+        Host.Wait(0.5f);
+        var cells = Main.Ins.Sots.ToList();
+        log.Clear();
+
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+
+        Assert.DoesNotContain(log, l => l.StartsWith("Load:"));
+        Assert.Equal(cells, Main.Ins.Sots);
+        Assert.True(cells.All(c => c));
+        Host.Execute("key Escape");
+        Host.Wait(1);
+        Assert.Contains("LoadB (not interactable)", Host.Screen());
+        Assert.Null(Host.FindUI("LoadA"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void EndPanelsMainMenuButtonReloadsTheStartSave()
+    {
+        Begin();
+        var start = Hive();
+        Host.Execute("press ProdB");
+        Host.Wait(1);
+        Host.Execute("key F5");
+        foreach (var s in Main.Ins.Storages) s.current = 0;
+        Main.Ins.DemoEnds();
+        Host.Wait(1);
+        log.Clear();
+
+        Host.Execute("press ToMainMenuFromEnd");
+        Host.Wait(1);
+        Assert.Contains(log, l => l.StartsWith("Load:") && l.EndsWith("StartSave.save"));
+        Assert.True(File.Exists(Path.Combine(DataPath, "saves", "GameSave.save")));
+        Assert.True(MainMenuController.Ins.StartImage.activeSelf);
+
+        Host.Execute("press ProdB");
+        Host.Wait(1);
+        Assert.Equal(start, Hive());
+        NoErrors();
+    }
+
+    [Fact]
+    public void SettingsTakeEffectAndComeBackAfterARestart()
+    {
+        Begin();
+        var sun = Host.FindUI("Sun").GetComponent<Light>();
+        Host.Execute("press SettingsButton");
+        Host.Execute("set SliderMaster 5");
+        Host.Execute("set SliderMusicVol -10");
+        Host.Execute("set SliderEffectsVol -20");
+        Host.Execute("set SliderWeapontVol 3");
+        Host.Execute("set SliderEmbientVol -2");
+        Assert.Equal(new[] { 5f, -10f, -80f, 3f, -2f }, new[] { "MasterVolume", "MusicVolume", "EffectsVolume", "WeaponVolume", "EmbientVolume" }.Select(Mixer));
+        Host.Execute("set slider3 2");
+        Assert.Equal(2, Time.timeScale);
+        Host.Execute("set MousePanning off");
+        Host.Execute("set togCloud off");
+        Host.Execute("set togBottom off");
+        Assert.False(CameraController.Ins.MousePanning);
+        Assert.Empty(Host.Objects("Clouds"));
+        Assert.Empty(Host.Objects("Bottom"));
+        Host.Execute("set resolutionDropdown 1");
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        Host.Execute("set ShadowQualityOption/Dropdown Off");
+        Assert.Equal(LightShadows.None, sun.shadows);
+        Host.Execute("set ShadowQualityOption/Dropdown Low");
+        Assert.Equal(LightShadows.Hard, sun.shadows);
+        Assert.Equal(512, sun.GetComponent<HDAdditionalLightData>().shadowResolution);
+        Host.Execute("set TutorialOption/Dropdown Off");
+        Assert.All(new[] { "TutorialStart", "TutorialKindergarden", "TutorialLaboratory", "TutorialTurret" }, k => Assert.Equal(1, PlayerPrefs.GetInt(k)));
+        Host.Execute("press BackButton");
+        NoErrors();
+
+        Begin();
+        var screen = Host.Screen();
+        Assert.Contains("SliderMaster: 5\n", screen);
+        Assert.Contains("SliderMusicVol: -10\n", screen);
+        Assert.Contains("SliderEffectsVol: -20\n", screen);
+        Assert.Contains("MousePanning: off", screen);
+        Assert.Contains("togCloud: off", screen);
+        Assert.Contains("togBottom: off", screen);
+        Assert.False(CameraController.Ins.MousePanning);
+        Assert.Empty(Host.Objects("Clouds"));
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        Assert.Contains("resolutionDropdown: 1 1600 x 900", screen);
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialStart"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void LoadPrefsMutesAChannelAt19DecibelsDownOrBelow()
+    {
+        PlayerPrefs.SetFloat("MusicVolume", -19);
+        PlayerPrefs.SetFloat("EffectsVolume", -18.5f);
+        PlayerPrefs.SetFloat("EmbientVolume", -20);
+        PlayerPrefs.SetFloat("WeaponVolume", 0);
+        PlayerPrefs.SetFloat("MasterVolume", 10);
+        Begin();
+
+        Assert.Equal(new[] { -80f, -18.5f, -80f, 0f, 10f }, new[] { "MusicVolume", "EffectsVolume", "EmbientVolume", "WeaponVolume", "MasterVolume" }.Select(Mixer));
+        NoErrors();
+    }
+
+    [Fact]
+    public void LanguageChangesEveryShownTextAndComesBackAfterARestart()
+    {
+        Begin();
+        Host.Execute("press SettingsButton");
+        var texts = UnityEngine.Object.FindObjectsOfType<TextLocaliser>().Where(t => t.GetComponent<TMPro.TMP_Text>()).ToList();
+        var before = texts.Select(t => t.GetComponent<TMPro.TMP_Text>().text).ToList();
+        Assert.Contains("New game", before);
+
+        Host.Execute("press LanguageButton");
+        Assert.Equal(Localisation.Language.ru, Localisation.language);
+        var after = texts.Select(t => t.GetComponent<TMPro.TMP_Text>().text).ToList();
+        Assert.All(before.Zip(after), p => Assert.NotEqual(p.First, p.Second));
+        Assert.Contains("Новая игра", after);
+        Assert.Equal("Flag ru", Host.FindUI("LanguageFlag").GetComponent<Image>().sprite.name);
+        for (int i = 1; i < 24; i++) Host.Execute("press LanguageButton");
+        Assert.Equal(Localisation.Language.en, Localisation.language);
+
+        Host.Execute("set LanguageDropdown 简体中文");
+        Assert.Equal(Localisation.Language.zhcn, Localisation.language);
+        Assert.Equal(8, PlayerPrefs.GetInt("Language"));
+        Assert.NotNull(Host.FindUI("TranslationPanel"));
+        Host.Execute("press SubmitForm");
+        Assert.Contains("Application.OpenURL: " + Localisation.GetLocalisedValue("formlink"), log);
+        Assert.Null(Host.FindUI("TranslationPanel"));
+        Host.Execute("set LanguageDropdown Русский");
+        Assert.Null(Host.FindUI("TranslationPanel"));
+        NoErrors();
+
+        Begin();
+        Assert.Equal(Localisation.Language.ru, Localisation.language);
+        Assert.Contains("NewGameButton/Text: Новая игра", Host.Screen());
+        NoErrors();
+    }
+
+    [Fact]
+    public void AWrongAccessCodeLeavesThePanel()
+    {
+        Begin();
+        Host.Execute("set EnterGame/Panel/InputField 000000");
+        Host.Execute("key Return");
+        Host.Execute("press EnterButton");
+        Host.Wait(0.1f);
+
+        Assert.Contains("EnterGame/Panel/InputField: 000000", Host.Screen());
+        Assert.NotNull(Host.FindUI("EnterGame/Panel"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void CsvLoaderReadsTheFirstColumnWhoseHeaderHoldsTheCodeAndMarksShortRows()
+    {
+        var loader = new CSVLoader();
+        typeof(CSVLoader).GetField("csvFile", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(loader, new TextAsset("LangName;ru;en;zhtw;zhcn\nOk;Ок;OK;好;好的\nShort;Кратко\nOk;Ок2;OK2;;"));
+
+        var en = loader.GetDictionatyValues("en");
+        Assert.Equal("OK", en["Ok"]);
+        Assert.Equal("NotFound", en["Short"]);
+        Assert.Equal("Кратко", loader.GetDictionatyValues("ru")["Short"]);
+        Assert.Equal("好", loader.GetDictionatyValues("zh")["Ok"]);
+    }
+
+    [Fact]
+    public void AnUnknownSubOptionValueFallsBackToTheFallbackOption()
+    {
+        Begin();
+        var option = Host.FindUI("ShadowQualityOption").GetComponent<ShadowQualityOption>();
+        Assert.Equal("High", option.currentSubOption.name);
+
+        option.SetCurrentsuboptionByValue(7);
+        option.Apply();
+
+        Assert.Equal("Medium", option.currentSubOption.name);
+        Assert.Equal(2, option.currentSubOptionIndex);
+        Assert.Contains(log, l => l.StartsWith("Warning: Suboption with value : 7 ,not found"));
+        Assert.Equal(1024, Host.FindUI("Sun").GetComponent<HDAdditionalLightData>().shadowResolution);
+        NoErrors();
+    }
+}
