@@ -51,11 +51,11 @@ public static class Host
         for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Frame();
     }
 
-    /// <summary>An input frame: Update sees the input, and no time passes.</summary>
+    /// <summary>An input frame: one frame (0.02 s) in which the game sees the input.</summary>
     static void InputFrame(Action beforeUpdate = null)
     {
         beforeUpdate?.Invoke();
-        Engine.Frame(0);
+        Engine.Frame();
     }
 
     public static string Execute(string line)
@@ -97,7 +97,7 @@ public static class Host
                         var go = FindUI(arg.Substring(0, i));
                         if (go == null) return "no active element " + arg.Substring(0, i) + "\n";
                         var err = Set(go, arg.Substring(i + 1));
-                        Engine.Frame(0);
+                        Engine.Frame();
                         return err;
                     }
                 case "screen": return Screen();
@@ -161,10 +161,17 @@ public static class Host
             foreach (var h in Handlers<IPointerExitHandler>(t.gameObject).ToList()) h.OnPointerExit(d);
     }
 
+    /// <summary>The button goes down over go: pointer down (up and click follow with ReleaseOn).</summary>
     static void ClickOn(GameObject go, PointerEventData.InputButton b)
     {
         var d = Data(b, go);
         ExecuteUp<IPointerDownHandler>(go, h => h.OnPointerDown(d));
+    }
+    /// <summary>The button comes up a frame after it went down: then the EventSystem sends up and click.</summary>
+    static void ReleaseOn(GameObject go, PointerEventData.InputButton b)
+    {
+        if (!go) return;
+        var d = Data(b, go);
         ExecuteUp<IPointerUpHandler>(go, h => h.OnPointerUp(d));
         ExecuteUp<IPointerClickHandler>(go, h => h.OnPointerClick(d));
     }
@@ -201,26 +208,32 @@ public static class Host
 
     static void Click(PointerEventData.InputButton b)
     {
+        GameObject go = null;
         InputFrame(() =>
         {
             Input.Tap(KeyCode.Mouse0 + (int)b);
-            if (EventSystem.hovered) { ClickOn(EventSystem.hovered, b); return; }
-            UpdateHover();
-            var go = Under();
+            if (EventSystem.hovered) go = EventSystem.hovered;
+            else { UpdateHover(); go = Under(); }
             if (go) ClickOn(go, b);
         });
+        InputFrame(() => ReleaseOn(go, b));
     }
 
-    /// <summary>Clicks a UI element: the pointer is over it for that frame, and the mouse button goes down and up.</summary>
+    /// <summary>Clicks a UI element: the pointer is over it while the mouse button goes down, and up a frame later.</summary>
     public static void Press(GameObject go, PointerEventData.InputButton b = PointerEventData.InputButton.Left)
     {
+        GameObject was = null;
         InputFrame(() =>
         {
-            var was = EventSystem.hovered;
+            was = EventSystem.hovered;
             Hover(go);
             EventSystem.current?.SetSelectedGameObject(go);
             Input.Tap(KeyCode.Mouse0 + (int)b);
             ClickOn(go, b);
+        });
+        InputFrame(() =>
+        {
+            ReleaseOn(go, b);
             if (go) Leave(go);
             if (was && was != go) Hover(was);
         });

@@ -12,10 +12,10 @@ public static partial class Scene
         gameMenu.GameMenu.AddComponent<HoverScrollDisable>();
         canvas.Find("ResearchesMenu").gameObject.AddComponent<HoverScrollDisable>();
 
-        // Main.MakeSpectatorCam has no caller in the scripts: a HUD button hands the view to the
-        // spectator camera, which then follows the queen's seat.
         // The spectator camera sits 3 up and 5 behind what it follows: tilt it to look at it.
         spectatorCamera.transform.Find("SpectatorCam").localRotation = Quaternion.Euler(31, 0, 0);
+        // Main.MakeSpectatorCam has no caller in the scripts: a HUD button hands the view to the
+        // spectator camera, which then follows the queen's seat.
         var spectate = Btn("SpectatorCamButton", hud);
         spectate.onClick.AddPersistentListener(main, "MakeSpectatorCam", main.KingPos);
     }

@@ -13,9 +13,10 @@
 //          Products, OpenedFromStart, Single, ShootingDistanceMax...).
 //        - SiteParts["Bunker"] = (site, c) => { ... };        the same for the construction site.
 //        - Kinds["Radar"] = typeof(SotaSpec);                  another SotaSpec class for the final's root.
-//        - BuildTabs["DefenceTab"].Add("NewTurret") after MakeBuilding(...) for a building of your own.
-//   2. Each action runs right after the plain prefab is made, in the order the table below lists
-//      the buildings. The final prefab's root is the SotaSpec (Base, HP, collider, pre-wired
+//        - MakeBuilding(...) for a building of your own; it joins the BuildTabs list you name.
+//   2. Each action runs right after its plain prefab is made, building by building in the order of
+//      the tables below, the final before the site: costs set in a FinalParts action shape the
+//      site's input stores. The final prefab's root is the SotaSpec (Base, HP, collider, pre-wired
 //      Master = itself); extra cells of its footprint are child Sotas named "Part". A storage part
 //      that should feed the building needs get = true and belongs in the root's StorageIn.
 using System;
@@ -110,15 +111,18 @@ public static partial class Scene
         Mesh(selectionBoundPrefab, "SelectionBound");
 
         // The cells: placed on slots (Main.Spawn), filled with wax by builders, then made final.
+        GiveParts(sotaConst);
         SitePrefab(sotaConst, OneCell);
         var lvl3 = Construction("SotaLVL3", 150, 10, 10, Cost((Ucrep, 10)));
         CellPrefab(lvl3);
+        GiveParts(lvl3);
         SitePrefab(lvl3, OneCell);
 
         foreach (var n in new[] { "VoskStorage", "MedStorage", "PilcaStorage", "EggStorage" })
         {
             var c = constractions[n];
             GhostPrefab(c, OneCell);
+            GiveParts(c);
             SitePrefab(c, OneCell);
             BuildTabs["StorageTab"].Add(n);
         }
@@ -126,8 +130,9 @@ public static partial class Scene
         {
             var c = Construction(s.name, s.hp, 15, s.capacity, Cost(s.cost));
             c.OpenedFromStart = c.Opened = s.opened;
-            StoragePrefab(c, s.type);
             GhostPrefab(c, OneCell);
+            StoragePrefab(c, s.type);
+            GiveParts(c);
             SitePrefab(c, OneCell);
             BuildTabs["StorageTab"].Add(s.name);
         }
@@ -151,8 +156,8 @@ public static partial class Scene
         c.Single = single;
         c.TimeProd = c.TimeProdAdd = 10;
         GhostPrefab(c, cells);
-        SitePrefab(c, cells);
         FinalPrefab(c, kind, cells);
+        SitePrefab(c, cells);
         BuildTabs[tab].Add(name);
         return c;
     }
@@ -169,7 +174,7 @@ public static partial class Scene
         check.Points = new List<Transform>();
         foreach (var (q, r) in cells)
         {
-            var p = Child("Point", g.transform, Hex(q, r));
+            var p = Child("CheckPoint", g.transform, Hex(q, r));
             p.AddComponent<MeshFilter>();
             p.AddComponent<MeshRenderer>().sharedMaterial = checkMat;
             check.Points.Add(p.transform);
@@ -250,9 +255,15 @@ public static partial class Scene
         // warning light.
         if (spec is SotaSpecProdaction prod) prod.PointToSpawn = Child("PointToSpawn", g.transform, new Vector3(0, 4, 0)).transform;
         if (spec is LabProdaction lab) lab.WarningVFX = Child("WarningVFX", g.transform, false);
-        if (FinalParts.TryGetValue(c.name, out var parts)) parts(g, c);
         c.FinalPref = g;
+        GiveParts(c);
         return g;
+    }
+
+    /// <summary>The parts another file registered for this construction's final prefab.</summary>
+    static void GiveParts(Constraction c)
+    {
+        if (FinalParts.TryGetValue(c.name, out var parts)) parts(c.FinalPref, c);
     }
 
     // =============================================================================================

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using QuasaVan.GraphicSettingsMenu;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.UI;
 
@@ -15,11 +14,6 @@ public static partial class Scene
 {
     static void BuildSettings()
     {
-        // MainMenuController.Start writes the raw slider values to its own mixer; the game's sound
-        // (SoundManager.AudioMixer) gets them through LoadPrefs and the sliders' handlers, with the
-        // -19 dB mute.
-        menu.mixer = new AudioMixer { name = "MainMenuMixer" };
-
         BuildResolution();
         BuildGraphicOptions();
         LocaliseMenus();

@@ -208,7 +208,8 @@ public static partial class Scene
     }
 
     /// <summary>A dragonfly (rockets, toxic clouds or Motel's bombs): twelve launch slots under its
-    /// body facing backwards (a rocket is aimed along -forward), the cloud outlet below it.</summary>
+    /// body (a rocket's slot faces backwards, as its shot is aimed along -forward; a bomb falls
+    /// down and forwards from its slot), the cloud outlet below it.</summary>
     static GameObject DragonflyPrefab(string name, HP.FriendType type, DragonflyAttack.FriendType mode, float hp, int ammo, float cooldownShot)
     {
         var g = new GameObject(name);
@@ -225,8 +226,11 @@ public static partial class Scene
         for (int i = 0; i < 12; i++)
         {
             var slot = Child("RocketsPull", g.transform, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, -1.2f, -0.9f + 0.15f * i));
-            slot.transform.localRotation = Quaternion.Euler(0, 180, 0);
-            if (mode == DragonflyAttack.FriendType.Rocket) Mesh(slot, "Rocket");
+            if (mode == DragonflyAttack.FriendType.Rocket)
+            {
+                slot.transform.localRotation = Quaternion.Euler(0, 180, 0);
+                Mesh(slot, "Rocket");
+            }
             attack.RocketsPull.Add(slot.transform);
         }
         attack.LaunchRockets = ammo;

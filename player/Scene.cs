@@ -63,6 +63,7 @@ public static partial class Scene
         BuildCamera();
         BuildHiveScene();
         BuildWar();
+        BuildHudScene();
 
         // As at a scene load: every object wakes (Awake, OnEnable); Start comes with the first frame.
         foreach (var r in roots) r.SetActive(true);
@@ -907,7 +908,9 @@ public static partial class Scene
     {
         var gm = Panel("GameMenu", canvas);
         gameMenu.GameMenu = gm.gameObject;
-        tabGroup = gm.gameObject.AddComponent<TabGroup>();
+        // On the canvas, not on GameMenu: GameMenuController.Start hides GameMenu, and a TabGroup there
+        // would get its Start (MakeFirst) only when a selection first opens the menu, wiping its panel.
+        tabGroup = canvas.gameObject.AddComponent<TabGroup>();
         tabGroup.SelectedColor = new Color(1f, 0.8f, 0.3f);
         tabGroup.NormalColor = Color.white;
         tabGroup.HoverColor = new Color(1f, 0.93f, 0.7f);
@@ -1170,7 +1173,9 @@ public static partial class Scene
         menu.Vjih = Sound("Vjih", t);
         menu.ClickC = BlankClip("Click", 0.1f);
         menu.HoverC = BlankClip("Hover", 0.1f);
-        menu.mixer = mixer;
+        // Start writes the raw slider values to its own mixer; the game's sound mixer (SoundManager)
+        // gets them through LoadPrefs and the sliders' handlers, with the -19 dB mute.
+        menu.mixer = new AudioMixer { name = "MainMenuMixer" };
         menu.Mainm = mainm.gameObject;
         menu.Settings = settings;
         menu.Regimes = regimes;

@@ -42,7 +42,7 @@ BeeFlyBomber.TarPos=Reg.transform.position;
 AttPos=Reg.transform;
 Regrouping=null;
 Waves.Wav.AllEnemy.Remove(GetComponent<HP>());
-foreach(HP hp in Waves.Wav.AllBee)
+foreach(HP hp in Waves.Wav.AllWarBee)
 {if(hp.GetComponent<DefenderSearch>().TarPos==GetComponent<HP>())
 {hp.GetComponent<DefenderSearch>().TarPos=null;}
 }}

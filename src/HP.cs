@@ -412,9 +412,11 @@ public class HP : MonoBehaviour
         {
             Instantiate(CloudsFight, transform.position, Quaternion.identity);
         }
-        // The Dead flag makes death handling run once even when later hits push hp lower.
+        // The Dead flag makes death handling run once even when later hits push hp lower, also
+        // the hit that Main.DestroySot deals while this death is being handled.
         if (hp <= 0 && !Dead)
         {            
+            Dead = true;
             if (type.ToString() == "Build")
             {
                 Waves.Wav.AllBuild.Remove(this);

@@ -599,6 +599,7 @@ public class Main : MonoBehaviour
             if ((BuildPlace.Store != null && BuildPlace.Store.type != StoreType.Egg) || BuildPlace.Store == null) //Проверка на яичко
             {
                 DestroySot(BuildPlace,false,true);
+                MiddleCheck(BuildPlace.Neibs);
                 SoundManager.SM.BuildDestorySound.Play();
             }
 

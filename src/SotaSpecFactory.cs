@@ -85,9 +85,9 @@ public class SotaSpecFactory : SotaSpec
             if (StorageIn.Count > 0)
                 foreach (Res r in Cost)
                 {
-                    // Count starts at 1, not 0, so a cost of 5 is met by 4 stored units. With no
-                    // input storages, no stays true and the cycle starts for free.
-                    float Count = 1f;
+                    // A cost of 5 needs 5 stored units. With no input storages, no stays true and
+                    // the cycle starts for free.
+                    float Count = 0f;
                     foreach (SotaStorage SI in StorageIn)
                         if (SI.type == r.type) Count += SI.current;
                     if (Count < r.count) no = false;

@@ -35,7 +35,8 @@ public class SettingsTests : Fresh
             s.Store ? s.Store.type + " " : "", s.Store ? s.Store.current : 0)).OrderBy(x => x);
         var bees = Main.Ins.Bees.Select(b => b.Base.Name + " " + b.buffer + " " + b.ResType).OrderBy(x => x);
         var cards = Main.Ins.Constractions.Select(c => c.name + (c.Opened ? " open " : " closed ") + c.MaxHPAdd);
-        return string.Join("\n", sots.Concat(bees).Concat(cards)) + "\nqueen " + Waves.Wav.Queen.hp + "/" + Waves.Wav.Queen.MaxHp +
+        var enemies = Waves.Wav.AllEnemy.Select(e => e.type.ToString()).OrderBy(x => x);
+        return string.Join("\n", sots.Concat(bees).Concat(cards).Concat(enemies)) + "\nqueen " + Waves.Wav.Queen.hp + "/" + Waves.Wav.Queen.MaxHp +
             "\nhornets " + GameStats.Ins.DestroyedHornets + "\n" + MainMenuController.Ins.SotaNumber.text + " " + MainMenuController.Ins.BeeNumber.text;
     }
 
@@ -46,6 +47,7 @@ public class SettingsTests : Fresh
     {
         Begin();
         Host.Execute("press ProdB");
+        Host.Execute("press ButtonSkip");
         Host.Wait(1);
         var carrier = Main.Ins.Bees[0];
         carrier.buffer = 5;
@@ -53,6 +55,7 @@ public class SettingsTests : Fresh
         Host.Execute("key F5");
         var saved = Hive();
         var savedTimer = WaveTimer;
+        Assert.Contains("Hornet", saved);
         Assert.True(File.Exists(Path.Combine(DataPath, "saves", "GameSave.save")));
 
         // The run goes on: storages filled and a bee spawned (cheats), the queen hurt, a hornet counted.
@@ -68,7 +71,7 @@ public class SettingsTests : Fresh
         Host.Execute("key Escape");
         Host.Wait(1);
         Host.Execute("press LoadA");
-        Host.Wait(1.5f);
+        Host.Wait(1);
 
         Assert.Equal(saved, Hive());
         Assert.InRange(WaveTimer, savedTimer - 2, savedTimer);
@@ -76,26 +79,55 @@ public class SettingsTests : Fresh
         NoErrors();
     }
 
+    /// <summary>A building's own state as the save keeps it: paused, its input and output storages,
+    /// its construction, production queue, factory and laboratory flags.</summary>
+    static string Spec(Sota s)
+    {
+        if (!(s is SotaSpec m) || s.Master != m) return "";
+        var r = " stop" + m.Stop + " in[" + string.Join(",", m.StorageIn.Select(x => x.type + ":" + x.current + (x.filled ? "f" : ""))) + "]";
+        if (m.StorageOut) r += " out" + m.StorageOut.type + ":" + m.StorageOut.current;
+        if (m.Building) r += " site" + m.Building.buildingObject.BuildTimer + (m.Building.buildingObject.filled ? "f" : "");
+        if (m is SotaSpecFactory f) r += " factory" + f.working + f.waiting;
+        if (m.Prodaction) r += " queue" + string.Join(",", m.Prodaction.Queue) + " prep" + m.Prodaction.PrepObject;
+        if (m.labProdaction) r += " lab" + m.labProdaction.ResTaskanie + m.labProdaction.WaitForResearch;
+        return r;
+    }
+
     [Fact]
     public void LoadRestoresEachKindOfBuilding()
     {
         Begin();
         Host.Execute("press ProdB");
-        Host.Wait(1);
-        var kinds = Main.Ins.Sots.Select(s => s.Base.name).Distinct().ToList();
-        Assert.Contains("Sota", kinds);
-        Assert.Contains("EggStorage", kinds);
-        Assert.Contains("VoskStorage", kinds);
-        foreach (var s in Main.Ins.Sots) s.hp.hp -= 7;
+        // Beside the starting hive's cells and storages: every other kind as a final building on open
+        // water, placed as the load places it, and a construction site of the wax factory.
+        var kinds = Main.Ins.Constractions.Where(c => c.FinalPref && !Main.Ins.Sots.Any(s => s.Base == c)).ToList();
+        for (int i = 0; i < kinds.Count; i++)
+            UnityEngine.Object.Instantiate(kinds[i].FinalPref, new Vector3(40 + 10 * (i % 6), 0, 40 + 10 * (i / 6)), Quaternion.identity, Main.Ins.BuildingFolder.transform);
+        var wax = Main.Ins.Constractions.Find(c => c.name == "WaxFactory");
+        if (wax) UnityEngine.Object.Instantiate(wax.BuildPref, new Vector3(-40, 0, -40), Quaternion.identity, Main.Ins.BuildingFolder.transform);
+        Host.Wait(0.5f);
+        var placed = Main.Ins.Sots.Select(s => s.Base.name).Distinct().ToList();
+        Assert.Subset(placed.ToHashSet(), new HashSet<string> { "Sota", "EggStorage", "VoskStorage", "MedStorage", "PilcaStorage" });
+        foreach (var s in Main.Ins.Sots)
+        {
+            s.hp.hp -= 7;
+            if (s is SotaSpec m && m.Master == m)
+            {
+                m.Stop = true;
+                foreach (var x in m.StorageIn) x.current = 3;
+                if (m.Building) m.Building.buildingObject.BuildTimer = 4;
+                if (m.Prodaction && m.Base.Products.Count > 0) m.Prodaction.Queue = new List<int> { 0, 0 };
+            }
+        }
         Host.Execute("key F5");
-        var saved = Hive();
+        var saved = Hive() + string.Concat(Main.Ins.Sots.Select(Spec).OrderBy(x => x));
 
         foreach (var s in Main.Ins.Storages) s.current = 0;
         foreach (var s in Main.Ins.Sots) s.hp.hp = 1;
         Host.Execute("key F9");
         Host.Wait(0.2f);
 
-        Assert.Equal(saved, Hive());
+        Assert.Equal(saved, Hive() + string.Concat(Main.Ins.Sots.Select(Spec).OrderBy(x => x)));
         Assert.Equal(2, Main.Ins.Sots.Count(s => s.Base.name == "EggStorage" && s.CompareTag("Finish")));
         NoErrors();
     }
@@ -180,6 +212,7 @@ public class SettingsTests : Fresh
         NoErrors();
 
         Begin();
+        Host.Execute("press SettingsButton");
         var screen = Host.Screen();
         Assert.Contains("SliderMaster: 5\n", screen);
         Assert.Contains("SliderMusicVol: -10\n", screen);

@@ -225,6 +225,8 @@ namespace UnityEngine
                 Engine.Schedule(ev.delay, updateMode == AnimatorUpdateMode.UnscaledTime, this, () =>
                 {
                     if (!ev.target) return;
+                    // A clip's curve on an object's active state (m_IsActive): SetActive with "true"/"false".
+                    if (ev.target is GameObject a && ev.method == "SetActive") { a.SetActive(ev.argument == "true"); return; }
                     var recv = ev.target is GameObject g ? g.components.OfType<MonoBehaviour>().FirstOrDefault(m => Messages.FindMethod(m.GetType(), ev.method) != null) : (object)ev.target;
                     if (recv != null) Messages.Call(recv, ev.method, ev.argument);
                 });
