@@ -92,7 +92,9 @@ public static class Host
                 case "leave": { var go = FindUI(arg); if (go == null) return "no active element " + arg + "\n"; InputFrame(() => Leave(go)); return ""; }
                 case "set":
                     {
-                        var i = arg.LastIndexOf(' ');
+                        // The path is the shortest prefix that names an active element; the rest is the value.
+                        int i = arg.IndexOf(' ');
+                        while (i > 0 && FindUI(arg.Substring(0, i)) == null) i = arg.IndexOf(' ', i + 1);
                         if (i < 0) return "usage: set PATH VALUE\n";
                         var go = FindUI(arg.Substring(0, i));
                         if (go == null) return "no active element " + arg.Substring(0, i) + "\n";

@@ -2,13 +2,11 @@
 // two rocket dragonflies, the cloud dragonfly, Motel and the bomber) with their projectiles and
 // effects, the war and medic bees and the allied hornets (Be data and prefabs), the healthbar on
 // units, the sea the shots fall into, the abilities' timers and the end panel's refresh. The
-// turrets' parts are given to the hive part's building prefabs through its registry (see
-// BuildTurretParts). Values are plain working ones; art and sound are blank placeholders.
+// turrets (and the radar) get their parts through the hive part's registry (WarParts, below).
+// Values are plain working ones; art and sound are blank placeholders.
 using System.Collections.Generic;
 using System.Linq;
-using StandIn;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static partial class Scene
 {
@@ -142,7 +140,7 @@ public static partial class Scene
 
         var swings = Child("Swings", g.transform);
         swings.AddComponent<Animator>();
-        var wings = Child("Wings", swings.transform);
+        var wings = Child("TransparentKrilo", swings.transform);
         var wingRenderer = Mesh(wings, "TransparentWings");
         var flap = swings.AddComponent<Swings>();
         flap.SpeedSwings = 0.5f;
@@ -541,7 +539,7 @@ public static partial class Scene
                 var slot = Child("ArrowPull", turret, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, i < 2 ? 0.2f : -0.2f, 0.8f));
                 Mesh(slot, "C1Rocket");
                 s.ArrowPull.Add(slot.transform);
-                s.SmokePull.Add(Particles("Smoke", slot.transform));
+                s.SmokePull.Add(Particles("SmokePull", slot.transform));
             }
             s.AudioShot = Sound("AudioShot", g.transform);
             g.GetComponent<HP>().C1SearchShot = s;
@@ -552,7 +550,6 @@ public static partial class Scene
             r.Constractions = new[] { "Machine gun", "Minigun", "Sting", "Howitzer", "Khvacha", "Werfer", "S1" }.Select(n => constractions[n]).ToArray();
             // A multiplier: 1.5 widens each tower's range by half its base range.
             r.ShootingDistanceMaxAdd = 1.5f;
-            Mesh(Child("Dish", g.transform, new Vector3(0, 1.5f, 0)), "RadarDish");
             g.GetComponent<HP>().Radar = r;
         };
     }

@@ -64,6 +64,9 @@ public static partial class Scene
         BuildHiveScene();
         BuildWar();
         BuildHudScene();
+        BuildResearch();
+        BuildTurretScene();
+        PiecesOnScene(); // last: the scene pieces on the built objects (Scene.Pieces.cs)
 
         // As at a scene load: every object wakes (Awake, OnEnable); Start comes with the first frame.
         foreach (var r in roots) r.SetActive(true);
@@ -284,6 +287,8 @@ public static partial class Scene
             BuildButtonPrefab();
             BuildWarAssets();
             BuildHiveBuildings(); // keep last: the buildings and the parts other files give them (Scene.Hive.cs)
+            BuildTurretControls(); // after the buildings: each turret's TurretFPSControl (Scene.Turret.cs)
+            PiecesOnAssets(); // last: the scene pieces on the finished prefabs (Scene.Pieces.cs)
         }
     }
 
@@ -343,7 +348,7 @@ public static partial class Scene
     /// <summary>A construction's data with its *Add values equal to the base ones (as MakeCards sets them).</summary>
     static Constraction Construction(string name, float maxHp, float timeBuild, float maxBuffer, List<Res> build)
     {
-        var c = ScriptableObject.CreateInstance<Constraction>();
+        var c = NewConstraction(name);
         c.name = name;
         ((Object)c).name = name;
         c.Icon = BlankSprite(name);
@@ -969,7 +974,6 @@ public static partial class Scene
         r.ConstractionEndOpen = con.gameObject;
         r.ButtonTriggerConstraction = con.GetComponent<ButtonTrigger>();
         r.CountResearchConstractionText = Label("CountResearchConstractionText", end, "0/10");
-        r.MaxCountResearchMilitary = r.MaxCountResearchBee = r.MaxCountResearchConstraction = 10;
         var video = UI<RawImage>("VideoPlayer", canvas, false).gameObject.AddComponent<VideoPlayer>();
         video.playOnAwake = false;
         r.videoPlayer = video;

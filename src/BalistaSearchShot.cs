@@ -300,7 +300,7 @@ public class BalistaSearchShot : MonoBehaviour
         if (Timer <= 0)
         {
             GameObject thisBullet = Instantiate(bullet, StartBullet.position, StartBullet.rotation, Main.Ins.ShotFolder.transform);
-            thisBullet.GetComponent<Bolt>().Target = TarPos.transform;
+            if (TarPos) thisBullet.GetComponent<Bolt>().Target = TarPos.transform;
 
             if (TFC)
             {

@@ -410,7 +410,7 @@ public class CardsControl : MonoBehaviour
             // Because of operator precedence this computes 1 - Remaining*Speed/Time*Speed, not 1 -
             // Remaining/Time. The two agree only when ReserchSpeed is 1.
             PanelTimer.fillAmount = 1 - Card.RemainingTime * ReserchSpeed / Card.TimeResearch * ReserchSpeed;
-            TimerResearch = Card.RemainingTime * ReserchSpeed;
+            TimerResearch = Card.RemainingTime;
             NotReady.SetActive(false);
             ReadyRes.SetActive(false);
             Research.SetActive(true);

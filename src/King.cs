@@ -18,11 +18,7 @@ public class King : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
 
     private void Awake()
     {
-        // The first instance stays as ins; later ones still run their own updates.
-        if (ins != null)
-        {
-            return;
-        }
+        // The last instance becomes ins: a load puts a new queen in place of the old one.
         ins = this;
     }
     void Update()

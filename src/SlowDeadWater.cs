@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Once HP is below zero and the flyer touches layer 7 or 3, it swaps its wing materials to opaque,
+/// Once HP is at or below zero and the flyer touches layer 7 or 3, it swaps its wing materials to opaque,
 /// stops the crash particles, spawns a splash and raises drag so it sinks slowly.
 /// </summary>
 public class SlowDeadWater : MonoBehaviour
@@ -28,9 +28,7 @@ public class SlowDeadWater : MonoBehaviour
         {
             if ((Attack.gameObject.layer == 7 || Attack.gameObject.layer == 3))
             {
-                // The check is strictly less than zero, so a flyer at exactly 0 HP does not
-                // trigger this.
-                if (hp && hp.hp < 0f)
+                if (hp && hp.hp <= 0f)
                 {    
                     if(TransparentKrilo != null)
                     {
@@ -77,7 +75,7 @@ public class SlowDeadWater : MonoBehaviour
         {
             if((Attack.gameObject.layer == 7 || Attack.gameObject.layer == 3))
             {
-                if (hp && hp.hp < 0f)
+                if (hp && hp.hp <= 0f)
                 {    
                     if(TransparentKrilo != null)
                     {

@@ -113,4 +113,103 @@ public class CameraTests : Fresh
         Assert.True(Zoom < far);
         NoErrors();
     }
+
+    // ---- J19: turret control ----
+
+    /// <summary>A ballista placed from the build menu on a free cell (instant building), then
+    /// selected by a click: the player holds it.</summary>
+    TurretFPSControl TakeBallista()
+    {
+        Play();
+        Host.Execute("hold LeftShift");
+        Host.Execute("key F3");
+        Host.Execute("release LeftShift");
+        Host.Execute("click right");
+        Host.Execute("press DefenceTab");
+        Host.Execute("press CustomPan/BuildButton(Clone)");
+        var p = Camera.main.WorldToScreenPoint(new Vector3(3.46f, 0, -2));
+        Host.Execute(System.FormattableString.Invariant($"mouse {p.x:0} {p.y:0}"));
+        Host.Wait(0.1f);
+        Host.Execute("click");
+        Host.Wait(0.5f);
+        Host.Execute("click");
+        Host.Wait(0.1f);
+        return Main.Ins.CurrentTurret;
+    }
+
+    static GameObject Hood(TurretFPSControl t) => t.HideObjects[0];
+
+    [Fact]
+    public void J19_ASelectedTurretTakesTheViewAimsFiresZoomsAndVTwiceGivesItBack()
+    {
+        var t = TakeBallista();
+        Assert.NotNull(t);
+        Assert.Same(t.TurretCameraPosition, Camera.main.transform.parent.parent);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.False(GameMenuController.Ins.GameMenu.activeSelf);
+        Assert.False(Hood(t).activeSelf);
+        Assert.True(Main.Ins.Pricel.activeSelf);
+
+        var yaw = t.HorizotalHinge.eulerAngles.y;
+        Host.Execute("mouse 1060 540");
+        Assert.InRange(Mathf.DeltaAngle(yaw, t.HorizotalHinge.eulerAngles.y), 15, 25);
+
+        // A shot: a bolt leaves and the view shakes; fire again while it reloads: the icon shows.
+        var perlin = Main.Ins.TurretCameraCineMachine.GetCinemachineComponent<Cinemachine.CinemachineBasicMultiChannelPerlin>();
+        Host.Execute("key Space");
+        Assert.Single(Main.Ins.ShotFolder.GetComponentsInChildren<Bolt>());
+        Assert.Equal(2, perlin.m_AmplitudeGain);
+        Host.Wait(0.1f);
+        Host.Execute("click");
+        Assert.True(ReloadIcon.Ins.Ammo.activeSelf);
+        Assert.Single(Main.Ins.ShotFolder.GetComponentsInChildren<Bolt>());
+        Host.Wait(0.5f);
+        Assert.Equal(0, perlin.m_AmplitudeGain);
+
+        var lens = Main.Ins.TurretCameraCineMachine;
+        Host.Execute("hold Mouse1");
+        Host.Wait(0.5f);
+        Assert.True(lens.m_Lens.FieldOfView < 45, lens.m_Lens.FieldOfView.ToString());
+        Host.Execute("release Mouse1");
+        Host.Wait(0.5f);
+        Assert.True(lens.m_Lens.FieldOfView > 55, lens.m_Lens.FieldOfView.ToString());
+
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.02f);
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.1f);
+        Assert.Null(Main.Ins.CurrentTurret);
+        Assert.Same(Cam.Point, Camera.main.transform.parent.parent);
+        Assert.Equal(new Vector3(0, 10, -9), Camera.main.transform.parent.localPosition);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(Hood(t).activeSelf);
+        NoErrors();
+    }
+
+    /// <summary>The turret's death calls LoseControl; a load calls LoseControlWithoutSound (called
+    /// here alone: the load then puts the view where the save says).</summary>
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void LosingTheTurretPutsTheViewAndItsHiddenPartsBack(bool death)
+    {
+        var t = TakeBallista();
+        var before = Main.Ins.PreviousCamPos;
+        Assert.Equal(new Vector3(0, 10, -9), before);
+        if (death) t.GetComponent<HP>().Damage(10000);
+        else t.LoseControlWithoutSound();
+        Host.Wait(0.1f);
+
+        Assert.Null(Main.Ins.CurrentTurret);
+        Assert.False(t.Working);
+        var rig = Camera.main.transform.parent;
+        Assert.Same(Cam.Point, rig.parent);
+        Assert.Equal(before, rig.localPosition);
+        Assert.Equal(45, rig.localEulerAngles.x, 3);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.False(Main.Ins.Pricel.activeSelf);
+        if (t) Assert.True(Hood(t).activeSelf);
+        Assert.Equal(death, SoundManager.SM.WeaponUnEquip.isPlaying);
+        NoErrors();
+    }
 }

@@ -191,9 +191,11 @@ public class SettingsTests : Fresh
         Host.Execute("set SliderWeapontVol 3");
         Host.Execute("set SliderEmbientVol -2");
         Assert.Equal(new[] { 5f, -10f, -80f, 3f, -2f }, new[] { "MasterVolume", "MusicVolume", "EffectsVolume", "WeaponVolume", "EmbientVolume" }.Select(Mixer));
+        Host.Execute("press GameTab");
         Host.Execute("set slider3 2");
         Assert.Equal(2, Time.timeScale);
         Host.Execute("set MousePanning off");
+        Host.Execute("press GraphicsTab");
         Host.Execute("set togCloud off");
         Host.Execute("set togBottom off");
         Assert.False(CameraController.Ins.MousePanning);
@@ -206,6 +208,7 @@ public class SettingsTests : Fresh
         Host.Execute("set ShadowQualityOption/Dropdown Low");
         Assert.Equal(LightShadows.Hard, sun.shadows);
         Assert.Equal(512, sun.GetComponent<HDAdditionalLightData>().shadowResolution);
+        Host.Execute("press GameTab");
         Host.Execute("set TutorialOption/Dropdown Off");
         Assert.All(new[] { "TutorialStart", "TutorialKindergarden", "TutorialLaboratory", "TutorialTurret" }, k => Assert.Equal(1, PlayerPrefs.GetInt(k)));
         Host.Execute("press BackButton");
@@ -214,6 +217,10 @@ public class SettingsTests : Fresh
         Begin();
         Host.Execute("press SettingsButton");
         var screen = Host.Screen();
+        Host.Execute("press GraphicsTab");
+        screen += Host.Screen();
+        Host.Execute("press GameTab");
+        screen += Host.Screen();
         Assert.Contains("SliderMaster: 5\n", screen);
         Assert.Contains("SliderMusicVol: -10\n", screen);
         Assert.Contains("SliderEffectsVol: -20\n", screen);
@@ -251,12 +258,16 @@ public class SettingsTests : Fresh
         var before = texts.Select(t => t.GetComponent<TMPro.TMP_Text>().text).ToList();
         Assert.Contains("New game", before);
 
+        Host.Execute("press GameTab");
         Host.Execute("press LanguageButton");
         Assert.Equal(Localisation.Language.ru, Localisation.language);
+        Assert.Equal("Flag ru", Host.FindUI("LanguageFlag").GetComponent<Image>().sprite.name);
+        // The sound page's labels take the language when the page shows again.
+        Host.Execute("press SoundTab");
         var after = texts.Select(t => t.GetComponent<TMPro.TMP_Text>().text).ToList();
         Assert.All(before.Zip(after), p => Assert.NotEqual(p.First, p.Second));
         Assert.Contains("Новая игра", after);
-        Assert.Equal("Flag ru", Host.FindUI("LanguageFlag").GetComponent<Image>().sprite.name);
+        Host.Execute("press GameTab");
         for (int i = 1; i < 24; i++) Host.Execute("press LanguageButton");
         Assert.Equal(Localisation.Language.en, Localisation.language);
 
@@ -309,6 +320,8 @@ public class SettingsTests : Fresh
     public void AnUnknownSubOptionValueFallsBackToTheFallbackOption()
     {
         Begin();
+        Host.Execute("press SettingsButton");
+        Host.Execute("press GraphicsTab");
         var option = Host.FindUI("ShadowQualityOption").GetComponent<ShadowQualityOption>();
         Assert.Equal("High", option.currentSubOption.name);
 
