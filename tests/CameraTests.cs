@@ -6,23 +6,9 @@ using Xunit;
 /// <summary>J21: the camera rig (CameraController), the lists that keep the wheel, V twice and the spectator camera.</summary>
 public class CameraTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public CameraTests() { Engine.OnLog += log.Add; }
 
     static CameraController Cam => CameraController.Ins;
     static float Zoom => Vector3.Distance(Cam.ZoomPoint.position, Cam.Point.position);
-
-    /// <summary>A started game with the menu closed (Play) and the rig at rest.</summary>
-    void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     [Fact]
     public void WheelOrbitKeysAndVTwiceMoveTheViewAndTheSpectatorFollowsAUnit()

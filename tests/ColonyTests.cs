@@ -13,20 +13,6 @@ using Object = UnityEngine.Object;
 /// and the bee factory's queue.</summary>
 public class ColonyTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public ColonyTests() { Engine.OnLog += log.Add; }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
-
-    /// <summary>A started game with the menu closed (Play).</summary>
-    static void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
 
     static SotaStorage Storage(string name) => Main.Ins.Storages.First(s => s.Base.name == name && s.Master == null);
 

@@ -10,19 +10,6 @@ using Xunit;
 /// BuildingCheckScr.Check).</summary>
 public class HiveTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public HiveTests() { Engine.OnLog += log.Add; }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
-
-    static void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
 
     /// <summary>A hive cell's place: the scene's grid, neighbours 2 apart at 60 degree steps.</summary>
     static Vector3 Hex(int q, int r) => new Vector3(2 * 0.8660254f * q, 0, 2 * (r + q * 0.5f));

@@ -11,25 +11,11 @@ using Object = UnityEngine.Object;
 /// <summary>J22 speed and modes, J23 tutorials, J24 tooltips and HUD, through the start's commands.</summary>
 public class HudTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public HudTests() { Engine.OnLog += log.Add; }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     static string L(string key) => Localisation.GetLocalisedValue(key);
     static bool Shows(string text) => Host.Screen().Contains(text);
     static bool Says(string key) => Shows("TutorialPanel/TutorialText: " + L(key));
     static GameMenuController Menu => GameMenuController.Ins;
-
-    /// <summary>A started game with the menu closed (Play).</summary>
-    static void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
 
     /// <summary>A new game up to the start tutorial's first step.</summary>
     static void NewGame()

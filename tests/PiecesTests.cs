@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>J26: the pieces only a scene places run on the objects that carry them.</summary>
 public class PiecesTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public PiecesTests() { Engine.OnLog += log.Add; }
 
     [Fact]
     public void SettingsPagesSwitchTheSeaFollowsTheCameraAndADeadHornetSinksWithASplashThatExpires()

@@ -14,20 +14,6 @@ using Stage = ResearchesCards.CardStage;
 /// from their flag.</summary>
 public class ResearchTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public ResearchTests() { Engine.OnLog += log.Add; }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
-
-    /// <summary>A started game with the menu closed (Play).</summary>
-    static void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
 
     static void Cheat(string key)
     {

@@ -13,17 +13,12 @@ using Xunit;
 /// <summary>J3 save and load, J4 settings, J5 language, J6 access code, and the rules under them.</summary>
 public class SettingsTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public SettingsTests() { Engine.OnLog += log.Add; }
 
     void Begin()
     {
         Host.Start();
         Host.Wait(0.5f);
     }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     static float Mixer(string name) { SoundManager.SM.AudioMixer.GetFloat(name, out var v); return v; }
 

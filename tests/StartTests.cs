@@ -7,9 +7,6 @@ using Xunit;
 /// <summary>J1 and J2: the start, the main menu and a new game, through the start's commands.</summary>
 public class StartTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public StartTests() { Engine.OnLog += log.Add; }
 
     [Fact]
     public void FirstRunSavesAndLoadsTheStartingHiveThenPauses()

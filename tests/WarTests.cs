@@ -10,20 +10,8 @@ using Xunit;
 /// rules underneath (targeting, death bookkeeping, the wave timer and night, cooldowns).</summary>
 public class WarTests : Fresh
 {
-    readonly List<string> log = new List<string>();
-
-    public WarTests() { Engine.OnLog += log.Add; }
 
     // ---- driving the game ----
-
-    /// <summary>A fresh start, closed with Play: the break timer runs and no tutorial holds it.</summary>
-    static void Play()
-    {
-        Host.Start();
-        Host.Wait(0.5f);
-        Host.Execute("press ProdB");
-        Host.Wait(1);
-    }
 
     static void Cheat(string key)
     {
@@ -79,8 +67,6 @@ public class WarTests : Fresh
     {
         foreach (var e in Waves.Wav.AllEnemy.ToList()) e.Damage(10000);
     }
-
-    void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     static string Text(string path) => Host.FindUI(path).GetComponent<TMP_Text>().text;
 
