@@ -61,16 +61,7 @@ public static partial class Scene
             s.get = true;
             s.NoAddReal = true;
             s.RealMax = capacity;
-            s.Store = s;
-            s.one = 0.01f;
-            s.MinusOne = 0;
-            s.Speed = 0.3f;
-            s.Floor = Child("Floor", s.transform, new Vector3(0, -0.2f, 0)).transform;
-            s.Filled = Child("Filled", s.transform).transform;
-            s.FilledGoing = Child("FilledGoing", s.transform).transform;
-            s.GoingPlace = Child("GoingPlace", s.FilledGoing).transform;
-            // Bees end their flights no lower than 4 and unload within 2 units.
-            s.DropPlace = Child("DropPlace", s.transform, new Vector3(0, 3f, 0));
+            StoreMarkers(s);
             lab.StorageIn.Add(s);
         }
         Particles("Particles", lab.WarningVFX.transform, true);

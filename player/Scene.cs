@@ -411,22 +411,28 @@ public static partial class Scene
         var s = g.AddComponent<SotaStorage>();
         s.Base = c;
         s.type = type;
-        s.Store = s;
-        s.one = 0.01f;
-        s.MinusOne = 0;
-        s.Speed = 0.3f;
-        s.Floor = Child("Floor", g.transform, new Vector3(0, -0.2f, 0)).transform;
-        s.Filled = Child("Filled", g.transform).transform;
-        s.FilledGoing = Child("FilledGoing", g.transform).transform;
-        s.GoingPlace = Child("GoingPlace", s.FilledGoing).transform;
-        // Bees end their flights no lower than 4 (BeeFly) and unload within 2 units, so the drop
-        // place stands above the storage.
-        s.DropPlace = Child("DropPlace", g.transform, new Vector3(0, 3f, 0));
+        StoreMarkers(s);
         BuildingHP(g, c);
         g.AddComponent<SotaTrigger>();
         c.FinalPref = g;
         cellPrefabs[c.name] = g;
         return g;
+    }
+
+    /// <summary>A storage is its own Store, with the fill markers it moves and the place bees drop at.</summary>
+    static void StoreMarkers(SotaStorage s)
+    {
+        s.Store = s;
+        s.one = 0.01f;
+        s.MinusOne = 0;
+        s.Speed = 0.3f;
+        s.Floor = Child("Floor", s.transform, new Vector3(0, -0.2f, 0)).transform;
+        s.Filled = Child("Filled", s.transform).transform;
+        s.FilledGoing = Child("FilledGoing", s.transform).transform;
+        s.GoingPlace = Child("GoingPlace", s.FilledGoing).transform;
+        // Bees end their flights no lower than 4 (BeeFly) and unload within 2 units, so the drop
+        // place stands above the storage.
+        s.DropPlace = Child("DropPlace", s.transform, new Vector3(0, 3f, 0));
     }
 
     static Be BeeCard(string name, Main.BeeType type)
