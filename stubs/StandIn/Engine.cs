@@ -410,6 +410,7 @@ namespace StandIn
             Time.timeScale = 1; Time.time = 0; Time.deltaTime = FrameTime; Time.frameCount = 0;
             Input.Reset();
             Screen.Reset();
+            UnityEngine.Random.InitState(12345);
         }
     }
 }
