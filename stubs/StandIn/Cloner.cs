@@ -136,7 +136,6 @@ namespace StandIn
         {
             foreach (var f in SerializerDefaults.Fields(src.GetType()))
                 f.SetValue(dst, CopyValue(f.GetValue(src), map));
-            if (src is ICloneHook h) h.AfterClone((Component)dst, map);
         }
 
         public static object CopyValue(object v, Dictionary<object, object> map)
@@ -173,7 +172,4 @@ namespace StandIn
             return copy;
         }
     }
-
-    /// <summary>A stand-in component whose non-field state must follow it into a clone.</summary>
-    public interface ICloneHook { void AfterClone(Component copy, Dictionary<object, object> map); }
 }

@@ -68,7 +68,7 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public int renderQueue = 2000;
-        [SerializeField] Dictionary<string, object> props = new Dictionary<string, object>();
+        Dictionary<string, object> props = new Dictionary<string, object>();
         readonly HashSet<string> keywords = new HashSet<string>();
         public Material() { }
         public Material(Shader s) { shader = s; name = s?.name ?? ""; }
@@ -92,7 +92,7 @@ namespace UnityEngine
 
     namespace Rendering { public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly } }
 
-    public class Renderer : Component, ICloneHook
+    public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
@@ -114,7 +114,6 @@ namespace UnityEngine
             sharedMaterials = sharedMaterials.Select(m => m == null ? null : m.Copy()).ToArray();
         }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        void ICloneHook.AfterClone(Component copy, Dictionary<object, object> map) { }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
