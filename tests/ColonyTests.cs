@@ -16,19 +16,8 @@ public class ColonyTests : Fresh
 
     static SotaStorage Storage(string name) => Main.Ins.Storages.First(s => s.Base.name == name && s.Master == null);
 
-    /// <summary>Puts the pointer on a 3D object, waiting a little for a passing bee to clear the
-    /// view; false when something else stays under it.</summary>
-    static bool PointAt(GameObject g)
-    {
-        for (int i = 0; i < 20; i++, Host.Wait(0.1f))
-        {
-            var s = Camera.main.WorldToScreenPoint(g.transform.position);
-            if (s.z <= 0 || s.x < 0 || s.y < 0 || s.x > 1920 || s.y > 1080) return false;
-            Host.Execute(FormattableString.Invariant($"mouse {s.x:0} {s.y:0}"));
-            if (Host.Under() == g) return true;
-        }
-        return false;
-    }
+    /// <summary>Puts the pointer on a 3D object, waiting a little for a passing bee to clear the view.</summary>
+    static bool PointAt(GameObject g) => PointAt(g, 20);
 
     /// <summary>Builds a construction at once (Shift+F3 once per game) from its tab, on the first
     /// cells where its ghost is green, and returns the final building.</summary>
@@ -41,18 +30,9 @@ public class ColonyTests : Fresh
             Host.Execute("release LeftShift");
             Host.Execute("click right");
         }
-        Host.Execute("press " + tab);
-        Host.Press(TabGroup.Ins.CustomPan.GetComponentsInChildren<ToolTipTrigger>().First(t => t.Header.key == name + "Header").gameObject);
-        foreach (var cell in Main.Ins.Sots.Where(s => s && s.Base.name == "Sota").ToList())
-        {
-            if (!PointAt(cell.gameObject)) continue;
-            Host.Wait(0.04f);
-            if (!Main.Ins.BuildingAllow) continue;
-            Host.Execute("click");
-            Host.Wait(0.1f);
-            return Object.FindObjectsOfType<T>().First(s => s.Base.name == name);
-        }
-        throw new Exception("no free place for " + name);
+        PlaceFromMenu(tab, name, 20);
+        Host.Wait(0.08f);
+        return Object.FindObjectsOfType<T>().First(s => s.Base.name == name);
     }
 
     /// <summary>Selects a building as the player does: pointer on it, left click.</summary>

@@ -29,15 +29,6 @@ public class HudTests : Fresh
         Host.Wait(1);
     }
 
-    /// <summary>Puts the pointer on a 3D object that nothing hides; false when it is hidden.</summary>
-    static bool PointAt(GameObject g)
-    {
-        var s = Camera.main.WorldToScreenPoint(g.transform.position);
-        if (s.z <= 0 || s.x < 0 || s.y < 0 || s.x > 1920 || s.y > 1080) return false;
-        Host.Execute(FormattableString.Invariant($"mouse {s.x:0} {s.y:0}"));
-        return Host.Under() == g;
-    }
-
     /// <summary>Clicks n free slots (slot mode must be on).</summary>
     static void ClickSlots(int n)
     {
@@ -51,34 +42,12 @@ public class HudTests : Fresh
         Assert.Equal(0, n);
     }
 
-    /// <summary>The build menu's button of a construction (open tab first).</summary>
-    static GameObject BuildButton(string name) =>
-        TabGroup.Ins.CustomPan.GetComponentsInChildren<ToolTipTrigger>().First(t => t.Header.key == name + "Header").gameObject;
-
     /// <summary>The command path of a menu button: its panel and its place among the same names.</summary>
     static string PathTo(GameObject go)
     {
         var p = go.transform.parent;
         int k = p.Cast<Transform>().Where(t => t.name == go.name && t.gameObject.activeInHierarchy).ToList().IndexOf(go.transform) + 1;
         return p.name + "/" + go.name + "#" + k;
-    }
-
-    /// <summary>Chooses a construction in its tab and clicks the first cell where its ghost is green.</summary>
-    static void PlaceFromMenu(string tab, string name)
-    {
-        Host.Execute("press " + tab);
-        Host.Press(BuildButton(name));
-        foreach (var cell in Main.Ins.Sots.Where(s => s && s.Base.name == "Sota").ToList())
-        {
-            if (!PointAt(cell.gameObject)) continue;
-            Host.Wait(0.04f);
-            if (!Main.Ins.BuildingAllow) continue;
-            Host.Execute("click");
-            // The button's release places it, in the next frame.
-            Host.Wait(0.02f);
-            return;
-        }
-        Assert.Fail("no free place for " + name);
     }
 
     /// <summary>A placed construction site finishes, as BuildingObject ends it (Main.Build(..., 3)).</summary>
