@@ -91,6 +91,8 @@ public class ButtonsCheck : MonoBehaviour
                 if (Input.GetKeyDown(KeyCode.V))
                 {
                     ViewRestoreTimer = 0;
+                    Main.Ins.SpectatorCamera.gameObject.SetActive(false);
+                    Main.Ins.PointCamera.SetActive(true);
                     CameraController.Ins.Point.position = Vector3.zero;
                     CameraController.Ins.Point.localRotation = Quaternion.Euler(0,0,0);
                     CameraController.Ins.ZoomPoint.localPosition = new Vector3(0, 10, -9);
@@ -111,6 +113,7 @@ public class ButtonsCheck : MonoBehaviour
                             item.SetActive(true);
                         }
                         Main.Ins.CurrentTurret = null;
+                        Main.Ins.Pricel.SetActive(false);
                     }
                 }
             }

@@ -58,6 +58,21 @@ public class CameraTests : Fresh
     }
 
     [Fact]
+    public void VTwiceEndsTheSpectatorViewAndGivesBackTheMainCamera()
+    {
+        Play();
+        Host.Execute("press SpectatorCamButton");
+        Host.Wait(1);
+        Assert.Equal("SpectatorCam", Camera.main.name);
+        Host.Execute("key V");
+        Host.Execute("key V");
+        Host.Wait(2);
+        Assert.Equal("Main Camera", Camera.main.name);
+        Assert.Equal(new Vector3(0, 10, -9), Camera.main.transform.position);
+        NoErrors();
+    }
+
+    [Fact]
     public void APanThatWouldLeaveTheSquareIsDroppedWhole()
     {
         Play();
@@ -169,6 +184,7 @@ public class CameraTests : Fresh
         Assert.Equal(new Vector3(0, 10, -9), Camera.main.transform.parent.localPosition);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.True(Hood(t).activeSelf);
+        Assert.False(Main.Ins.Pricel.activeSelf);
         NoErrors();
     }
 
