@@ -21,6 +21,16 @@ public class HiveTests : Fresh
 
     static bool SlotAt(Vector3 p) => Main.Ins.Slots.Any(s => s && Near(s.transform.position, p));
 
+    /// <summary>The eraser (Alt held) clicked on the cell at p.</summary>
+    static void Erase(Vector3 p)
+    {
+        Host.Execute("hold LeftAlt");
+        Point(p);
+        Host.Execute("click");
+        Host.Wait(0.1f);
+        Host.Execute("release LeftAlt");
+    }
+
     /// <summary>Puts the pointer on the world point p, and checks what the pointer's ray meets there.</summary>
     static GameObject Point(Vector3 p)
     {
@@ -202,11 +212,7 @@ public class HiveTests : Fresh
         var linkHp = link.GetComponent<HP>();
         Assert.Contains("SotaNumber: 19/400", Host.Screen());
 
-        Host.Execute("hold LeftAlt");
-        Point(Hex(2, 0));
-        Host.Execute("click");
-        Host.Wait(0.1f);
-        Host.Execute("release LeftAlt");
+        Erase(Hex(2, 0));
         Assert.Contains("SotaNumber: 17/400", Host.Screen());
         Assert.True(linkHp.Dead && outerHp.Dead);
         Host.Wait(1);
@@ -267,11 +273,7 @@ public class HiveTests : Fresh
         Assert.Contains("SotaNumber: 20/400", Host.Screen());
 
         // (3,0) hangs on (2,0) and on (3,-1), which hangs on the pollen storage.
-        Host.Execute("hold LeftAlt");
-        Point(Hex(2, 0));
-        Host.Execute("click");
-        Host.Wait(0.1f);
-        Host.Execute("release LeftAlt");
+        Erase(Hex(2, 0));
         Assert.Contains("SotaNumber: 19/400", Host.Screen());
         Assert.False(At(Hex(3, 0)).hp.Dead);
         Assert.False(At(Hex(3, -1)).hp.Dead);
