@@ -267,9 +267,8 @@ public class Main : MonoBehaviour
             rt += 1;
 
             // The neighbour rebuild runs once every 6 frames while iteration is set. MakeIter sets
-            // rt to 6, so the next increment gives 7; the counter has already passed 6 and the
-            // rebuild will not fire.
-            if (rt == 6)
+            // rt to 6, so the rebuild fires on the next frame.
+            if (rt >= 6)
             {
                 iteration = false;
                 rt = 0;

@@ -253,6 +253,11 @@ public class HiveTests : Fresh
         Assert.Equal(3, Main.Ins.Slots.Count);
         Main.Ins.Check(cell, false, true);
         Assert.Equal(3, Main.Ins.Slots.Count);
+        // A rebuild asked for by MakeIter rechecks every cell in the next frame.
+        Main.Ins.MakeIter();
+        Host.Wait(0.04f);
+        Assert.False(Main.Ins.iteration);
+        Assert.True(Main.Ins.Slots.Count > 3);
         NoErrors();
     }
 
