@@ -691,7 +691,7 @@ public class Main : MonoBehaviour
 
                 DestroySot(script, true,false);
                 
-                if (C.name == "BeeFactory" && Tutorial.ins.TutorialKindergarden == false)
+                if (C.name == "BeeFactory" && Tutorial.ins != null && Tutorial.ins.TutorialKindergarden == false)
                 {
                     
                     Tutorial.ins.StartTutorialKindergarten();
@@ -702,7 +702,7 @@ public class Main : MonoBehaviour
                     C.name == "Sting" || C.name == "Werfer" || C.name == "S1")
                 {
                     
-                    if (Tutorial.ins.TutorialTurret == false) {
+                    if (Tutorial.ins != null && Tutorial.ins.TutorialTurret == false) {
 
                         Tutorial.ins.StartTutorialTurret();
                     }

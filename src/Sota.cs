@@ -63,7 +63,7 @@ public class Sota : MonoBehaviour
             RangeTrans = r.transform;
             RangeTrans.position = this.gameObject.transform.position;
         }
-            if(Base.name == "BeeFactory")
+            if(Base.name == "BeeFactory" && Tutorial.ins != null)
         {
             Tutorial.ins.StartTutorialKindergartenTwo();
         }

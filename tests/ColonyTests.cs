@@ -302,6 +302,25 @@ public class ColonyTests : Fresh
         NoErrors();
     }
 
+    /// <summary>In a game without the tutorial object, a bee factory is finished and selected as in
+    /// any other.</summary>
+    [Fact]
+    public void ABeeFactoryIsFinishedAndSelectedInAGameWithoutTheTutorial()
+    {
+        Play();
+        Object.Destroy(Tutorial.ins.gameObject);
+        Tutorial.ins = null;
+        Host.Execute("click right");
+        PlaceFromMenu("ColonyTab", "BeeFactory", 20);
+        Host.Execute("hold LeftShift");
+        Host.Execute("key F1"); // fills the site's stores: the builders raise it
+        Host.Execute("release LeftShift");
+        Wait(() => Object.FindObjectsOfType<SotaSpecProdaction>().Any(), 90);
+        Select(Object.FindObjectsOfType<SotaSpecProdaction>().Single());
+        Assert.Equal("Kindergarten", TabGroup.Ins.BuildName.text);
+        NoErrors();
+    }
+
     /// <summary>Left clicks queue bee types in order; a right click takes off the last queued one of
     /// its type and the labels count what is left.</summary>
     [Fact]
