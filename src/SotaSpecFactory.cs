@@ -222,6 +222,8 @@ public class SotaSpecFactory : SotaSpec
                         J.SpeedPerSecOn = (J.Speed / (J.TimeWhenSpeedUp - (TimeProd * J.whenOn)));
                         J.StartSpeed = Mathf.MoveTowards(J.StartSpeed, J.Speed, J.SpeedPerSecOn * Time.fixedDeltaTime);
                     }
+                    else
+                        J.StartSpeed = J.Speed;
                 }
                 if (J.whenOff <= ClampTimer && J.WhenSpeedDown >= ClampTimer)
                 {
@@ -238,9 +240,8 @@ public class SotaSpecFactory : SotaSpec
                     if (J.JumpUp == true)
                     {
                         // Turns back early when the run to JumpPointTwo would overrun the
-                        // remaining time; the return skips the rest of this step for all later
-                        // effects.
-                        if ((Vector3.Distance(J.Jumping.position, J.JumpPointTwo.position)*2.5f / J.StartSpeed) > tim) { J.JumpUp = false; return; }
+                        // remaining time; only this jumper skips the rest of its step.
+                        if ((Vector3.Distance(J.Jumping.position, J.JumpPointTwo.position)*2.5f / J.StartSpeed) > tim) { J.JumpUp = false; continue; }
                         J.Jumping.position = Vector3.MoveTowards(J.Jumping.position, J.JumpPointTwo.position, J.StartSpeed * Time.fixedDeltaTime);
                         if (Vector3.Distance(J.Jumping.position, J.JumpPointTwo.position) < 0.03f)
                         {
@@ -252,9 +253,9 @@ public class SotaSpecFactory : SotaSpec
                         J.Jumping.position = Vector3.MoveTowards(J.Jumping.position, J.JumpPointOne.position, J.StartSpeed * Time.fixedDeltaTime);
                         if (Vector3.Distance(J.Jumping.position, J.JumpPointOne.position) < 0.03f)
                         {
-                            // Waits at JumpPointOne when a new jump would not finish in time; this
-                            // return also ends the whole step.
-                            if ((Vector3.Distance(J.Jumping.position, J.JumpPointTwo.position) * 2.5f / J.StartSpeed) > tim) return;
+                            // Waits at JumpPointOne when a new jump would not finish in time; the
+                            // other effects still run this step.
+                            if ((Vector3.Distance(J.Jumping.position, J.JumpPointTwo.position) * 2.5f / J.StartSpeed) > tim) continue;
                             J.JumpUp = true;
                         }
                     }

@@ -302,6 +302,35 @@ public class ColonyTests : Fresh
         NoErrors();
     }
 
+    /// <summary>A jumper without smooth start jumps at its full speed, and one whose jump never fits
+    /// its window waits without holding up the factory's other parts.</summary>
+    [Fact]
+    public void AFactorysJumpersMoveWithoutSmoothStartAndOneThatWaitsStopsNoOtherPart()
+    {
+        Play();
+        var factory = Build<SotaSpecFactory>("ProductionTab", "WaxFactory");
+        var output = factory.StorageOut;
+        output.Stop = true; // the bees leave the wax where it is made
+        Jumper Jump(float height)
+        {
+            var j = new Jumper { Jumping = new GameObject("Jumping").transform, JumpPointOne = new GameObject("One").transform,
+                JumpPointTwo = new GameObject("Two").transform, Speed = 1, whenOn = 0, WhenSpeedUp = 0.1f, whenOff = 0.9f, WhenSpeedDown = 1 };
+            j.JumpPointTwo.position = Vector3.up * height;
+            factory.Jumpers.Add(j);
+            return j;
+        }
+        var waits = Jump(100);
+        var jumps = Jump(0.5f);
+        factory.StorageIn.Single().current = factory.StorageIn.Single().RealMax;
+
+        bool moved = false;
+        Wait(() => (moved |= jumps.Jumping.position.y > 0.1f) && output.current >= factory.Base.CountProdAdd, 30);
+        Assert.True(moved);
+        Assert.Equal(Vector3.zero, waits.Jumping.position);
+        Assert.True(output.current >= factory.Base.CountProdAdd, output.current.ToString());
+        NoErrors();
+    }
+
     /// <summary>In a game without the tutorial object, a bee factory is finished and selected as in
     /// any other.</summary>
     [Fact]
