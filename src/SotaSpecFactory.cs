@@ -375,7 +375,7 @@ public class SotaSpecFactory : SotaSpec
             {
                 if (A.whenOn <= ClampTimer && A.whenOff >= ClampTimer)
                 {
-                    if (!A.source.isPlaying)
+                    if (!A.source.isPlaying && A.Did == false)
                     {
                         if (A.Once == true)
                             A.Did = true;
