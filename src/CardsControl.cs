@@ -407,9 +407,9 @@ public class CardsControl : MonoBehaviour
         }
         if (Card.Stage == ResearchesCards.CardStage.Research)
         {
-            // Because of operator precedence this computes 1 - Remaining*Speed/Time*Speed, not 1 -
-            // Remaining/Time. The two agree only when ReserchSpeed is 1.
-            PanelTimer.fillAmount = 1 - Card.RemainingTime * ReserchSpeed / Card.TimeResearch * ReserchSpeed;
+            // RemainingTime already counts the sped-up time, so it is set against the whole sped-up
+            // time, as Researches does.
+            PanelTimer.fillAmount = 1 - Card.RemainingTime / (Card.TimeResearch * ReserchSpeed);
             TimerResearch = Card.RemainingTime;
             NotReady.SetActive(false);
             ReadyRes.SetActive(false);
