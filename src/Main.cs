@@ -255,9 +255,8 @@ public class Main : MonoBehaviour
             Invoke("SetStartPuase", 0.2f);
         }
         
-        // Adds the fixed step each frame, not the real frame time, so timeinGame counts frames
-        // times fixedDeltaTime.
-        timeinGame += Time.fixedDeltaTime;
+        // Adds the frame's time, so timeinGame counts game time at any frame rate.
+        timeinGame += Time.deltaTime;
 
         BuildPlaceChoose();
 

@@ -153,7 +153,7 @@ public class SotaStorage : Sota
     private void Update()
     {
         Check();
-        timerFresh += Time.fixedDeltaTime;
+        timerFresh += Time.deltaTime;
         if (timerFresh >= 0.3f)
         {
             timerFresh = 0;
@@ -176,7 +176,7 @@ public class SotaStorage : Sota
         current = Mathf.Clamp(current, 0, Arr);
 
         if (!Momentum)
-            FilledGoing.position = Vector3.MoveTowards(FilledGoing.position, Filled.position, Speed * Time.fixedDeltaTime);
+            FilledGoing.position = Vector3.MoveTowards(FilledGoing.position, Filled.position, Speed * Time.deltaTime);
         else
         {
             FilledGoing.position = Filled.position;
