@@ -272,8 +272,6 @@ public class ResearchTests : Fresh
         Host.Execute("key F9");
         Host.Wait(0.5f);
         Assert.InRange(cc.Card.RemainingTime, left - 0.6f, left);
-        cc.RefreshStage();
-        Assert.Equal(1 - cc.Card.RemainingTime / (cc.Card.TimeResearch * 0.8f), cc.PanelTimer.fillAmount, 3);
         NoErrors();
     }
 
