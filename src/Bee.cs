@@ -404,14 +404,17 @@ public class Bee : MonoBehaviour
                                         }
                                         else
                                         {
-                                            // Once delivered the bucket is emptied and the task
-                                            // cleared; return skips the rest of the step.
+                                            // task.Get may release this bee and clear its task,
+                                            // so it is checked again before use. Once delivered
+                                            // the task is cleared; return skips the rest of the
+                                            // step.
                                             task.Get(this);
                                             if (task != null && bucket != null)
                                             {
                                                 bucket.DropRes(task.type);
                                             }
-                                            task.WorkersGet.Remove(this);
+                                            if (task != null)
+                                                task.WorkersGet.Remove(this);
 
                                             SetTask(null);
                                             Target = null;

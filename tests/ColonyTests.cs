@@ -246,6 +246,33 @@ public class ColonyTests : Fresh
         NoErrors();
     }
 
+    /// <summary>A bee that reaches a factory's input just after the factory's output filled hands
+    /// in its load, and the store's Get releases it from the task; the bee then goes on.</summary>
+    [Fact]
+    public void ABeeThatTheStoreReleasesAsItDeliversGoesOn()
+    {
+        Play();
+        var factory = Build<SotaSpecFactory>("ProductionTab", "WaxFactory");
+        var input = factory.StorageIn.Single();
+        factory.StorageOut.current = factory.StorageOut.RealMax;
+        Host.Wait(1);
+        Assert.True(input.ba);
+        var bee = Main.Ins.Bees.First(b => b.Base.Type == Main.BeeType.Idle);
+        bee.Diggering = false;
+        bee.buffer = 10;
+        bee.ResType = Main.StoreType.Pilca;
+        bee.SetTask(input);
+        bee.Target = input;
+        input.WorkersGet.Add(bee);
+        bee.transform.position = input.DropPlace.transform.position;
+        float before = input.current;
+        Host.Wait(0.02f);
+        Assert.Equal(before + 10, input.current);
+        Assert.Null(bee.GetTask());
+        Assert.DoesNotContain(bee, input.WorkersGet);
+        NoErrors();
+    }
+
     /// <summary>FindGet sends a load to a building's input before a plain store, even a nearer one;
     /// FindGive takes from a building's output before a plain store; each falls back to the plain
     /// store when the building's storage does not allow it.</summary>
