@@ -213,7 +213,8 @@ public class ChillFly : MonoBehaviour
     }
     /// <summary>
     /// Picks the nearest building of the preferred kind, falling back to a second kind and then the
-    /// queen. A destroyed position (hp &lt;= 0) is cleared first.
+    /// queen. A destroyed position (hp &lt;= 0) is cleared first, and a removed one (compares equal to
+    /// null) clears the name, so the search runs again.
     /// </summary>
     public void SearchChillZone()
     {
@@ -229,6 +230,10 @@ public class ChillFly : MonoBehaviour
                     Name = null;
                     ChillPosition = null;
                 }
+            }
+            else
+            {
+                Name = null;
             }
             // Once attached to a camp the search stops, even if a nearer camp is later built.
             if (Name != "Camp")
@@ -297,6 +302,10 @@ public class ChillFly : MonoBehaviour
                     Name = null;
                     ChillPosition = null;
                 }
+            }
+            else
+            {
+                Name = null;
             }
             if (Name != "Bunker")
             {

@@ -406,6 +406,31 @@ public class WarTests : Fresh
         NoErrors();
     }
 
+    /// <summary>A war bee rests at a camp's (or bunker's) construction site; when the site is
+    /// replaced by the finished building, the bee takes that as its rest place.</summary>
+    [Fact]
+    public void WarBeesRestingAtASiteMoveToTheBuildingThatReplacesIt()
+    {
+        Play();
+        Cheat("F2");
+        Host.Execute("click right");
+        PlaceFromMenu("ColonyTab", "Camp", 20);
+        PlaceFromMenu("ColonyTab", "Bunker", 20);
+        var bunkerBee = Main.Ins.Bes.First(b => b.Name == "WarBee3").Prefab;
+        Object.Instantiate(bunkerBee, new Vector3(0, 8, 10), Quaternion.identity, Main.Ins.BeeFolder.transform);
+        Cheat("F7");
+        Host.Wait(0.1f);
+        var chills = Waves.Wav.AllWarBee.Select(h => h.GetComponent<ChillFly>()).ToList();
+        var sites = Object.FindObjectsOfType<BuildingScr>().ToList();
+        Assert.Equal(2, sites.Count);
+        WaitUntil(() => chills.All(c => sites.Any(s => c.ChillPosition == s.GetComponent<HP>())), 5, "the war bees rest at the sites");
+
+        foreach (var s in sites) Main.Ins.Build(s.Base, s.transform, 3);
+        bool AtBuilding(ChillFly c) => c.ChillPosition && !c.ChillPosition.GetComponent<BuildingScr>() && c.ChillPosition.BuildCard.name == (c.WarBee2 ? "Camp" : "Bunker");
+        WaitUntil(() => chills.All(AtBuilding), 5, () => "the war bees rest at the finished buildings: " + string.Join(",", chills.Select(c => c.Name)));
+        NoErrors();
+    }
+
     [Fact]
     public void MedicsHealTheHurtQueenThenHurtBeesAndRestAtTheHospital()
     {
