@@ -182,9 +182,9 @@ public class ChillFly : MonoBehaviour
                         FlyStep = 0;
                     }
                 }
-                // eulerAngles.x lies in 0..360, so it can never be both above 359 and below 1;
-                // this condition is always false.
-                megadist = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 && transform.eulerAngles.x < 1);
+                // eulerAngles.x lies in 0..360, so a pitch within 1 degree of level is above 359 or
+                // below 1; near the waypoint it is then levelled.
+                megadist = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 || transform.eulerAngles.x < 1);
                 // Force and rotation target are sampled every 0.5 s and reused on each physics
                 // step in between.
                 forceVector = (TarPos - transform.position).normalized * RealSpeed * Time.fixedDeltaTime;
