@@ -80,9 +80,9 @@ public class BeeFlyOld : MonoBehaviour
             Times2 = 0;
         }
 
-        // Speed / Speed is 1, so the random speed does not affect this drift; it is only used for
-        // Father's climb and cruise.
-        transform.position = Vector3.Slerp(transform.position, new Vector3(pointsT[randomT].position.x, pointsT[randomT].position.y, pointsT[randomT].position.z), Speed / Speed * Time.deltaTime);
+        // The drift eases at a fixed rate; the random speed is only used for Father's climb and
+        // cruise.
+        transform.position = Vector3.Slerp(transform.position, new Vector3(pointsT[randomT].position.x, pointsT[randomT].position.y, pointsT[randomT].position.z), Time.deltaTime);
 
         Quaternion newRotation = Quaternion.LookRotation(pointsR[randomlook].position - transform.position);
         transform.rotation = Quaternion.Slerp(transform.rotation, newRotation, Time.deltaTime);
@@ -110,9 +110,9 @@ public class BeeFlyOld : MonoBehaviour
         // A zero vector marks that StartWork has not set the points yet.
         if (PosTransUp != Vector3.zero)
         {
-            // The climb ends at a fixed height of 6 rather than at PosTransUp, so with PosUP below
-            // 6, MoveTowards stops at PosUP and the climb never ends.
-            if (Father.position.y < 6)
+            // The climb ends at PosTransUp's height, PosUP: MoveTowards moves in a straight line
+            // and lands on PosTransUp exactly, so the height is reached on arrival.
+            if (Father.position.y < PosUP)
             {
                 Quaternion newRotation = Quaternion.LookRotation(PosEndUp - Father.position);
                 Father.rotation = Quaternion.Slerp(Father.rotation, newRotation, Time.deltaTime);
