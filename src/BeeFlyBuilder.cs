@@ -67,8 +67,8 @@ public class BeeFlyBuilder : MonoBehaviour
         RB = GetComponent<Rigidbody>();
         StartWork(go);
         
-        // StartWork here does not rebuild P, so these adds are the only place it gets filled; they
-        // copy the points at this moment, and later StartWork calls leave P unchanged.
+        // StartWork already filled P, so these four adds make it eight entries; only indices 0 to
+        // 3 are ever read.
         P.Add(P0);
         P.Add(P1);
         P.Add(P2);
@@ -112,6 +112,12 @@ public class BeeFlyBuilder : MonoBehaviour
         P1 = new Vector3(P1.x, RangeY, P1.z);
         P2 = P3 + Vector3.up * RangeY + ((P0 - P3).normalized * RangeXZ);
         P2 = new Vector3(P2.x, RangeY, P2.z);
+
+        P.Clear();
+        P.Add(P0);
+        P.Add(P1);
+        P.Add(P2);
+        P.Add(P3);
         
         FlyStage = 1;
     }
