@@ -97,6 +97,7 @@ public class BeeFly : MonoBehaviour
                         if (FlyStage == 4)
                         {
                             FlyStage = 0;
+                            return;
                         }
                     }
                 }

@@ -55,8 +55,8 @@ public class BeeFlyMelee : BeeFly
             }
         }
             
-        // While idle, nothing below runs, so TarPos can be null only when Chill is set.
-        if (Chill && Chill.Chill) return;
+        // While idle, or without a target (a bee with no Chill), nothing below runs.
+        if (Chill && Chill.Chill || TarPos == null) return;
         updateTimer += Time.fixedDeltaTime;
         // Water and height checks run every 0.5 s, and updatedTimer is true only on that tick.
         if (updateTimer >= 0.5)
