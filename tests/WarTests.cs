@@ -449,6 +449,24 @@ public class WarTests : Fresh
         NoErrors();
     }
 
+    /// <summary>With the queen whole, a medic takes the nearest hurt war bee, though a farther one
+    /// comes later in the list.</summary>
+    [Fact]
+    public void AMedicTakesTheNearestHurtWarBee()
+    {
+        Play();
+        var warBee = Main.Ins.Bes.First(b => b.Name == "WarBee2").Prefab;
+        foreach (var z in new[] { 30, -30 }) Object.Instantiate(warBee, new Vector3(0, 8, z), Quaternion.identity, Main.Ins.BeeFolder.transform);
+        Host.Wait(0.02f);
+        var near = Waves.Wav.AllWarBee[0];
+        foreach (var h in Waves.Wav.AllWarBee) h.Damage(5);
+        var medic = Main.Ins.Bes.First(b => b.Name == "Medicbee").Prefab;
+        var m = Object.Instantiate(medic, near.transform.position + Vector3.up, Quaternion.identity, Main.Ins.BeeFolder.transform).GetComponent<MedicSearch>();
+        WaitUntil(() => m.TarPos != null, 3, "the medic takes a hurt war bee");
+        Assert.Same(near.transform, m.TarPos);
+        NoErrors();
+    }
+
     [Fact]
     public void ARadarWidensTheTurretsRangeWhileItStands()
     {
