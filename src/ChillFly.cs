@@ -182,9 +182,9 @@ public class ChillFly : MonoBehaviour
                         FlyStep = 0;
                     }
                 }
-                // eulerAngles.x lies in 0..360, so it can never be both above 359 and below 1;
-                // this condition is always false.
-                megadist = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 && transform.eulerAngles.x < 1);
+                // eulerAngles.x lies in 0..360, so a pitch within 1 degree of level is above 359 or
+                // below 1; near the waypoint it is then levelled.
+                megadist = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 || transform.eulerAngles.x < 1);
                 // Force and rotation target are sampled every 0.5 s and reused on each physics
                 // step in between.
                 forceVector = (TarPos - transform.position).normalized * RealSpeed * Time.fixedDeltaTime;
@@ -213,7 +213,8 @@ public class ChillFly : MonoBehaviour
     }
     /// <summary>
     /// Picks the nearest building of the preferred kind, falling back to a second kind and then the
-    /// queen. A destroyed position (hp &lt;= 0) is cleared first.
+    /// queen. A destroyed position (hp &lt;= 0) is cleared first, and a removed one (compares equal to
+    /// null) clears the name, so the search runs again.
     /// </summary>
     public void SearchChillZone()
     {
@@ -229,6 +230,10 @@ public class ChillFly : MonoBehaviour
                     Name = null;
                     ChillPosition = null;
                 }
+            }
+            else
+            {
+                Name = null;
             }
             // Once attached to a camp the search stops, even if a nearer camp is later built.
             if (Name != "Camp")
@@ -297,6 +302,10 @@ public class ChillFly : MonoBehaviour
                     Name = null;
                     ChillPosition = null;
                 }
+            }
+            else
+            {
+                Name = null;
             }
             if (Name != "Bunker")
             {
