@@ -259,6 +259,10 @@ public class SerializationManager : MonoBehaviour
     }
     public void onLoad(string path, bool preapare)
     {
+        // Read before anything is torn down: a missing or unreadable file leaves the game as it is.
+        SaveData.Ins = Load(Application.persistentDataPath + "/saves/" + path) as SaveData;
+        if (SaveData.Ins == null)
+            return;
         if (path == "StartSave.save")
         {
             Invoke("Dar", 0.2f);
@@ -350,8 +354,6 @@ public class SerializationManager : MonoBehaviour
         Waves.Wav.AllEnemy = new List<HP>();
         Waves.Wav.StopSpawn();
 
-
-        SaveData.Ins = (SaveData)Load(Application.persistentDataPath + "/saves/" + path);
 
         Waves.Wav.Min = SaveData.Ins.MinToWave;
         Waves.Wav.Sec = SaveData.Ins.SecToWave;
@@ -638,12 +640,44 @@ public class SerializationManager : MonoBehaviour
         selector.AddSurrogate(typeof(Quaternion), new StreamingContext(StreamingContextStates.All), qsSurrogate);
 
         formatter.SurrogateSelector = selector;
+        formatter.Binder = new SaveDataBinder();
 
         return formatter;
     }
    
 }
 
+
+/// <summary>
+/// Lets a save name only its own types: SaveData, the records and enums it holds, their lists and
+/// the vectors the surrogates read. Any other type throws, so such a file fails to load like a
+/// broken one. Names are compared without their assembly parts, and nothing else is looked up.
+/// </summary>
+public class SaveDataBinder : SerializationBinder
+{
+    static readonly System.Type[] Allowed =
+    {
+        typeof(SaveData), typeof(SotaStruct), typeof(BeeStruct), typeof(EnemyStruct), typeof(ConstructionCard), typeof(BeeCard), typeof(ResCard), typeof(Res),
+        typeof(Vector3), typeof(Quaternion), typeof(Main.StoreType), typeof(HP.FriendType),
+        typeof(List<SotaStruct>), typeof(List<BeeStruct>), typeof(List<EnemyStruct>), typeof(List<ConstructionCard>), typeof(List<BeeCard>), typeof(List<ResCard>), typeof(List<Res>),
+        typeof(List<int>), typeof(List<float>), typeof(List<bool>), typeof(List<Main.StoreType>)
+    };
+
+    public override System.Type BindToType(string assemblyName, string typeName)
+    {
+        foreach (System.Type type in Allowed)
+        {
+            if (WithoutAssemblies(type.FullName) == WithoutAssemblies(typeName))
+                return type;
+        }
+        throw new SerializationException("A save may not hold " + typeName);
+    }
+
+    static string WithoutAssemblies(string typeName)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(typeName, @",[^\[\]]*", "");
+    }
+}
 
 public class Vector3SerializationSurrogate : ISerializationSurrogate
 {

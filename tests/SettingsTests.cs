@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using QuasaVan.GraphicSettingsMenu;
 using StandIn;
 using UnityEngine;
@@ -147,6 +148,30 @@ public class SettingsTests : Fresh
         Assert.Contains("LoadB (not interactable)", Host.Screen());
         Assert.Null(Host.FindUI("LoadA"));
         NoErrors();
+    }
+
+    [Fact]
+    public void AFileThatHoldsNoSaveIsNotReadAndLoadingItLeavesTheGameAsItIs()
+    {
+        Begin();
+        Host.Execute("press ProdB");
+        Host.Wait(0.5f);
+        Host.Execute("key F5");
+        var file = Path.Combine(DataPath, "saves", "GameSave.save");
+        var cut = File.ReadAllBytes(file).Take(100).ToArray();
+        var hive = Hive();
+        using (var stream = File.Create(file))
+            new BinaryFormatter().Serialize(stream, new Version(1, 2));
+
+        Assert.Null(SerializationManager.Load(file));
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+        Assert.Equal(hive, Hive());
+        File.WriteAllBytes(file, cut);
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+        Assert.Equal(hive, Hive());
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
