@@ -435,7 +435,7 @@ public class SerializationManager : MonoBehaviour
 
                         if (Master.Factory != null)
                         {
-                            Master.Factory.timer = 0;
+                            Master.Factory.timer = item.timer;
                             Master.Factory.working = item.working;
                             Master.Factory.waiting = item.waiting ;
                             Master.Factory.TimeProd = item.timeProd;
@@ -515,11 +515,13 @@ public class SerializationManager : MonoBehaviour
         {
             if (item.type == HP.FriendType.Hornet)
             {
-                Bee A = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<Bee>();
+                HP A = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                A.hp = item.hp;
             }
             if (item.type == HP.FriendType.DragonFlyRocket)
             {
-                Bee A = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<Bee>();
+                HP A = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                A.hp = item.hp;
             }
         }
         foreach (var item in SaveData.Ins.ConstructionCards)

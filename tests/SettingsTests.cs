@@ -48,8 +48,10 @@ public class SettingsTests : Fresh
         var carrier = Main.Ins.Bees[0];
         carrier.buffer = 5;
         carrier.ResType = Main.StoreType.Vosk;
+        foreach (var e in Waves.Wav.AllEnemy) e.hp -= 7;
         Host.Execute("key F5");
         var saved = Hive();
+        var enemyHp = string.Join(" ", Waves.Wav.AllEnemy.Select(e => e.hp).OrderBy(x => x));
         var savedTimer = WaveTimer;
         Assert.Contains("Hornet", saved);
         Assert.True(File.Exists(Path.Combine(DataPath, "saves", "GameSave.save")));
@@ -70,6 +72,7 @@ public class SettingsTests : Fresh
         Host.Wait(1);
 
         Assert.Equal(saved, Hive());
+        Assert.Equal(enemyHp, string.Join(" ", Waves.Wav.AllEnemy.Select(e => e.hp).OrderBy(x => x)));
         Assert.InRange(WaveTimer, savedTimer - 2, savedTimer);
         Assert.True(Time.timeScale > 0);
         NoErrors();
