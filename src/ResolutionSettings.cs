@@ -20,18 +20,22 @@ public class ResolutionSettings : MonoBehaviour
         resolutions = Screen.resolutions;
         resolutionDropdown.ClearOptions();
         List<string> options = new List<string>();
+        List<Resolution> sizes = new List<Resolution>();
 
         foreach (Resolution resolution in resolutions)
         {
             string newT = resolution.width.ToString() + " x " + resolution.height.ToString();
             // Screen.resolutions can list one size several times at different refresh rates, so a
-            // size such as 1920 x 1080 becomes a single option however often it appears.
+            // size such as 1920 x 1080 becomes a single option however often it appears, and
+            // resolutions keeps its first entry at the option's index.
             if (!options.Contains(newT))
             {
                 options.Add(newT);
+                sizes.Add(resolution);
             }
            
         }
+        resolutions = sizes.ToArray();
 
         resolutionDropdown.AddOptions(options);
 
@@ -53,9 +57,9 @@ public class ResolutionSettings : MonoBehaviour
             int savedIndex = PlayerPrefs.GetInt("ResolutionIndex");
           
             // The dropdown value is clamped to the option range, so a saved 12 with 8 options
-            // shows option 7.
+            // shows and applies option 7.
             resolutionDropdown.value = Mathf.Clamp(savedIndex, 0, options.Count - 1);
-            SetResolution(savedIndex);
+            SetResolution(resolutionDropdown.value);
         }
         else
         {
@@ -66,7 +70,6 @@ public class ResolutionSettings : MonoBehaviour
 
     public void SetResolution(int resolutionIndex)
     {
-        resolutions = Screen.resolutions;
         Resolution resolution = resolutions[resolutionIndex];
         Debug.Log(resolution.width);
         Screen.SetResolution(resolution.width, resolution.height, false);

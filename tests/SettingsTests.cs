@@ -259,6 +259,38 @@ public class SettingsTests : Fresh
     }
 
     [Fact]
+    public void TheResolutionDropdownAppliesTheSizeItShowsWhenTheDisplayListsASizeTwice()
+    {
+        var modes = Screen.resolutions;
+        var given = (Resolution[])modes.Clone();
+        // A display that lists 1280 x 720 at two refresh rates and goes up to 2560 x 1440.
+        modes[1] = new Resolution { width = 1280, height = 720, refreshRate = 144 };
+        modes[2] = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        modes[3] = new Resolution { width = 2560, height = 1440, refreshRate = 60 };
+        try
+        {
+            Begin();
+            Host.Execute("press SettingsButton");
+            Host.Execute("press GraphicsTab");
+            Assert.Contains("resolutionDropdown: 1 1920 x 1080", Host.Screen());
+            Assert.Equal((1920, 1080), (Screen.width, Screen.height));
+            Host.Execute("set resolutionDropdown 2");
+            Assert.Equal((2560, 1440), (Screen.width, Screen.height));
+
+            // An index saved on a display with more sizes shows and applies the last size.
+            PlayerPrefs.SetInt("ResolutionIndex", 5);
+            PlayerPrefs.Save();
+            Begin();
+            Assert.Equal((2560, 1440), (Screen.width, Screen.height));
+            NoErrors();
+        }
+        finally
+        {
+            given.CopyTo(modes, 0);
+        }
+    }
+
+    [Fact]
     public void LoadPrefsMutesAChannelAt19DecibelsDownOrBelow()
     {
         PlayerPrefs.SetFloat("MusicVolume", -19);
