@@ -67,9 +67,8 @@ public class CSVLoader
             {
             }
 
-            // If no header matched, attributeIndex stays -1, and since every field count is above
-            // -1 the key is read with index -1 and throws.
-            if (fields.Length > attributeIndex)
+            // If no header matched, attributeIndex stays -1 and every row maps to "NotFound" below.
+            if (attributeIndex > -1 && fields.Length > attributeIndex)
             {
                 var key = fields[0];
                 // When keys repeat, the first row wins.
@@ -104,7 +103,8 @@ public class CSVLoader
 
     public void Remove(string key)
     {
-        string[] lines = csvFile.text.Split(lineSeperator);
+        // Read from the file itself, so rows appended since the last load are kept.
+        string[] lines = File.ReadAllText("Assets/Resources/Local.csv").Split(lineSeperator);
         string[] keys = new string[lines.Length];
         for (int i = 0; i < lines.Length; i++)
         {
@@ -115,9 +115,8 @@ public class CSVLoader
         int targetIndex = -1;
         for (int i = 0; i < keys.Length; i++)
         {
-            // The first key that contains the given key is removed, so a short key can remove a
-            // longer key's row.
-            if (keys[i].Contains(key))
+            // The first row whose key is the given key is removed.
+            if (keys[i] == key)
             {
                 targetIndex = i;
                 break;

@@ -372,6 +372,30 @@ public class SettingsTests : Fresh
     }
 
     [Fact]
+    public void CsvLoaderRemovesOnlyTheRowOfItsKeyAndKeepsTheRowsAddedSinceTheLoad()
+    {
+        var cwd = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(Path.Combine(DataPath, "Assets", "Resources"));
+        Directory.SetCurrentDirectory(DataPath);
+        try
+        {
+            var text = "LangName;ru;en\nNextLevel;Дальше;Next level\nNext;Далее;Next";
+            File.WriteAllText("Assets/Resources/Local.csv", text);
+            var loader = new CSVLoader();
+            typeof(CSVLoader).GetField("csvFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, new TextAsset(text));
+
+            loader.Add("Ok", "Ок", "OK");
+            loader.Remove("Next");
+
+            Assert.Equal("LangName;ru;en\nNextLevel;Дальше;Next level\nOk;Ок;OK", File.ReadAllText("Assets/Resources/Local.csv"));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
+    }
+
+    [Fact]
     public void AnUnknownSubOptionValueFallsBackToTheFallbackOption()
     {
         Begin();
