@@ -40,7 +40,7 @@ public class GameStats : MonoBehaviour {
 	/// </summary>
 	private void Update() {
 		if(gameStats.activeSelf){
-			timer += Time.fixedDeltaTime;
+			timer += Time.deltaTime;
 			if (timer >= 1) {
 				timer = 0;
 				SwitchGameStats();
@@ -54,7 +54,8 @@ public class GameStats : MonoBehaviour {
 	/// exact asset name.
 	/// </summary>
 	public void SwitchGameStats() {
-		Tutorial.ins.QueenStatsMenu.Stop();
+		if (Tutorial.ins != null)
+			Tutorial.ins.QueenStatsMenu.Stop();
 		int  idle            = 0;
 		int  builders        = 0;
 		int  military        = 0;

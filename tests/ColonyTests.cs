@@ -173,6 +173,18 @@ public class ColonyTests : Fresh
         NoErrors();
     }
 
+    [Fact]
+    public void TheQueenOpensTheStatsAlsoInASceneWithoutATutorial()
+    {
+        Play();
+        Tutorial.ins = null;
+        Assert.True(PointAt(Waves.Wav.Queen.gameObject));
+        Host.Execute("click");
+        Assert.True(GameStats.Ins.gameStats.activeSelf);
+        Assert.Contains("gameStats/IdleText: " + Main.Ins.Bees.Count(b => b.Base.Name == "IdleBee"), Host.Screen());
+        NoErrors();
+    }
+
     // =============================================================================================
     // The rules
     // =============================================================================================
