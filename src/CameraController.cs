@@ -45,13 +45,13 @@ public class CameraController : MonoBehaviour {
 			ZoomPoint.transform.position = Vector3.MoveTowards(ZoomPoint.transform.position, ZoomPoint.transform.position + Orientir.transform.forward * sc * ZoomSpeed * Time.fixedDeltaTime,ZoomSpeed);
 		}
 
-		// Uses the fixed step inside Update, so the easing rate is per frame, not per second.
-		transform.position = Vector3.Lerp(transform.position, ZoomPoint.position, Time.fixedDeltaTime * MovingZoomSpeed);
+		// Uses the frame's unscaled time, so the easing rate is per second at any frame rate.
+		transform.position = Vector3.Lerp(transform.position, ZoomPoint.position, Time.unscaledDeltaTime * MovingZoomSpeed);
 
 		// Rotation ramps up while the middle button is held and drops five times faster on
 		// release, always within 0..1.
-		if (Input.GetMouseButton(2)) currentVariableValue = Mathf.Clamp01(currentVariableValue + variableSpeed  * Time.fixedDeltaTime);
-		else currentVariableValue = Mathf.Clamp01(currentVariableValue - variableSpeed * Time.fixedDeltaTime * 5);
+		if (Input.GetMouseButton(2)) currentVariableValue = Mathf.Clamp01(currentVariableValue + variableSpeed  * Time.unscaledDeltaTime);
+		else currentVariableValue = Mathf.Clamp01(currentVariableValue - variableSpeed * Time.unscaledDeltaTime * 5);
 		
 		if (Input.GetMouseButton(2)) {
 			Vector3 MouseAxis = new Vector3(-Input.GetAxis("Mouse Y"), Input.GetAxis("Mouse X"), 0);
@@ -66,7 +66,7 @@ public class CameraController : MonoBehaviour {
 
 		if (Input.GetKey(KeyCode.Q)) {
 			Vector3 pos = Point.position;
-			pos     -= Vector3.up * Time.fixedDeltaTime * 15;
+			pos     -= Vector3.up * Time.unscaledDeltaTime * 15;
 			// Camera pivot height is kept between 1 and 15.
 			pos.y   =  Mathf.Clamp(pos.y, 1, 15);
 			Point.position = pos;
@@ -74,15 +74,15 @@ public class CameraController : MonoBehaviour {
 
 		if (Input.GetKey(KeyCode.E)) {
 			Vector3 pos = Point.position;
-			pos     += Vector3.up * Time.fixedDeltaTime * 15;
+			pos     += Vector3.up * Time.unscaledDeltaTime * 15;
 			pos.y   =  Mathf.Clamp(pos.y, 1, 15);
 			Point.position = pos;
 		}
 		
 		// Keyboard pan speed ramps from 0 to 1 while a move key is held, giving a soft start and
 		// stop.
-		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.DownArrow)) MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue + MovevariableSpeed * Time.fixedDeltaTime);
-		else MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue - MovevariableSpeedMinus * Time.fixedDeltaTime);
+		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.DownArrow)) MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue + MovevariableSpeed * Time.unscaledDeltaTime);
+		else MovecurrentVariableValue = Mathf.Clamp01(MovecurrentVariableValue - MovevariableSpeedMinus * Time.unscaledDeltaTime);
 		
 		if (Input.GetAxis("Vertical") != 0 || Input.GetAxis("Horizontal") != 0 ) {
 			// Flattened onto the ground plane so forward movement never changes height.
@@ -96,7 +96,7 @@ public class CameraController : MonoBehaviour {
 			// The pivot stays inside a 300 by 300 square centred on the origin; a move that would
 			// leave it is dropped whole.
 			if (Mathf.Abs(newPos.x) < 150 && Mathf.Abs(newPos.z) < 150) {
-				Point.position = Vector3.MoveTowards(Point.position, newPos, (Input.GetKey(KeyCode.LeftShift) ? MoveSpeed * 2 * MovecurrentVariableValue : MoveSpeed * MovecurrentVariableValue) * Time.fixedDeltaTime);
+				Point.position = Vector3.MoveTowards(Point.position, newPos, (Input.GetKey(KeyCode.LeftShift) ? MoveSpeed * 2 * MovecurrentVariableValue : MoveSpeed * MovecurrentVariableValue) * Time.unscaledDeltaTime);
 			}
 		}
 		else if(!Input.GetMouseButton(2) && MousePanning){
@@ -118,7 +118,7 @@ public class CameraController : MonoBehaviour {
 			Vector3 newPos = Point.position + Fw * AsixX + Rg * AsixY;
 
 			if (Mathf.Abs(newPos.x) < 150 && Mathf.Abs(newPos.z) < 150) {
-				Point.position = Vector3.MoveTowards(Point.position, newPos, MoveSpeed * Time.fixedDeltaTime);
+				Point.position = Vector3.MoveTowards(Point.position, newPos, MoveSpeed * Time.unscaledDeltaTime);
 			}
 		}
 		

@@ -49,8 +49,8 @@ public class Localisation : MonoBehaviour
     public static CSVLoader csvLoader;
     private void Awake()
     {
-        // A later instance returns early but Start still runs on it, so it also fills the dropdown
-        // and becomes persistent.
+        // A later instance returns early but Start still runs on it, so it also fills its scene's
+        // dropdown; only the first one is kept across scene loads.
         if (Ins != null)
         {
             return;
@@ -69,7 +69,8 @@ public class Localisation : MonoBehaviour
             DropDown.options.Add(op);
         }
         DropDown.RefreshShownValue();
-        DontDestroyOnLoad(gameObject);
+        if (Ins == this)
+            DontDestroyOnLoad(gameObject);
     }
 
     /// <summary>

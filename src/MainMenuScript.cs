@@ -19,9 +19,9 @@ public class MainMenuScript : MonoBehaviour
     float davs;
     private void Update()
     {
-        // Uses fixedDeltaTime, not deltaTime, so the 0.1 s poll keeps running while the menu sets
-        // Time.timeScale to 0.
-        davs += Time.fixedDeltaTime;
+        // Uses unscaledDeltaTime, not deltaTime, so the 0.1 s poll keeps running while the menu
+        // sets Time.timeScale to 0.
+        davs += Time.unscaledDeltaTime;
         // Buttons are refreshed about ten times a second rather than every frame, which limits the
         // file-existence check on disk.
         if (davs >= 0.1f)

@@ -62,6 +62,7 @@ public class ToolTip : MonoBehaviour
         if (string.IsNullOrEmpty(header))
         {
             this.header.gameObject.SetActive(false);
+            this.header.text = "";
         }
         else
         {
