@@ -667,9 +667,10 @@ public class SaveDataBinder : SerializationBinder
 
     public override System.Type BindToType(string assemblyName, string typeName)
     {
+        string name = WithoutAssemblies(typeName);
         foreach (System.Type type in Allowed)
         {
-            if (WithoutAssemblies(type.FullName) == WithoutAssemblies(typeName))
+            if (WithoutAssemblies(type.FullName) == name)
                 return type;
         }
         throw new SerializationException("A save may not hold " + typeName);
