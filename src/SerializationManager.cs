@@ -259,6 +259,10 @@ public class SerializationManager : MonoBehaviour
     }
     public void onLoad(string path, bool preapare)
     {
+        // Read before anything is torn down: a missing or unreadable file leaves the game as it is.
+        SaveData.Ins = Load(Application.persistentDataPath + "/saves/" + path) as SaveData;
+        if (SaveData.Ins == null)
+            return;
         if (path == "StartSave.save")
         {
             Invoke("Dar", 0.2f);
@@ -351,8 +355,6 @@ public class SerializationManager : MonoBehaviour
         Waves.Wav.StopSpawn();
 
 
-        SaveData.Ins = (SaveData)Load(Application.persistentDataPath + "/saves/" + path);
-
         Waves.Wav.Min = SaveData.Ins.MinToWave;
         Waves.Wav.Sec = SaveData.Ins.SecToWave;
         Waves.Wav.WavesNumber = SaveData.Ins.Waves;
@@ -433,7 +435,7 @@ public class SerializationManager : MonoBehaviour
 
                         if (Master.Factory != null)
                         {
-                            Master.Factory.timer = 0;
+                            Master.Factory.timer = item.timer;
                             Master.Factory.working = item.working;
                             Master.Factory.waiting = item.waiting ;
                             Master.Factory.TimeProd = item.timeProd;
@@ -513,11 +515,13 @@ public class SerializationManager : MonoBehaviour
         {
             if (item.type == HP.FriendType.Hornet)
             {
-                Bee A = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<Bee>();
+                HP A = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                A.hp = item.hp;
             }
             if (item.type == HP.FriendType.DragonFlyRocket)
             {
-                Bee A = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<Bee>();
+                HP A = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                A.hp = item.hp;
             }
         }
         foreach (var item in SaveData.Ins.ConstructionCards)
@@ -638,12 +642,45 @@ public class SerializationManager : MonoBehaviour
         selector.AddSurrogate(typeof(Quaternion), new StreamingContext(StreamingContextStates.All), qsSurrogate);
 
         formatter.SurrogateSelector = selector;
+        formatter.Binder = new SaveDataBinder();
 
         return formatter;
     }
    
 }
 
+
+/// <summary>
+/// Lets a save name only its own types: SaveData, the records and enums it holds, their lists and
+/// the vectors the surrogates read. Any other type throws, so such a file fails to load like a
+/// broken one. Names are compared without their assembly parts, and nothing else is looked up.
+/// </summary>
+public class SaveDataBinder : SerializationBinder
+{
+    static readonly System.Type[] Allowed =
+    {
+        typeof(SaveData), typeof(SotaStruct), typeof(BeeStruct), typeof(EnemyStruct), typeof(ConstructionCard), typeof(BeeCard), typeof(ResCard), typeof(Res),
+        typeof(Vector3), typeof(Quaternion), typeof(Main.StoreType), typeof(HP.FriendType),
+        typeof(List<SotaStruct>), typeof(List<BeeStruct>), typeof(List<EnemyStruct>), typeof(List<ConstructionCard>), typeof(List<BeeCard>), typeof(List<ResCard>), typeof(List<Res>),
+        typeof(List<int>), typeof(List<float>), typeof(List<bool>), typeof(List<Main.StoreType>)
+    };
+
+    public override System.Type BindToType(string assemblyName, string typeName)
+    {
+        string name = WithoutAssemblies(typeName);
+        foreach (System.Type type in Allowed)
+        {
+            if (WithoutAssemblies(type.FullName) == name)
+                return type;
+        }
+        throw new SerializationException("A save may not hold " + typeName);
+    }
+
+    static string WithoutAssemblies(string typeName)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(typeName, @",[^\[\]]*", "");
+    }
+}
 
 public class Vector3SerializationSurrogate : ISerializationSurrogate
 {

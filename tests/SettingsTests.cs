@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using QuasaVan.GraphicSettingsMenu;
 using StandIn;
 using UnityEngine;
@@ -47,8 +48,10 @@ public class SettingsTests : Fresh
         var carrier = Main.Ins.Bees[0];
         carrier.buffer = 5;
         carrier.ResType = Main.StoreType.Vosk;
+        foreach (var e in Waves.Wav.AllEnemy) e.hp -= 7;
         Host.Execute("key F5");
         var saved = Hive();
+        var enemyHp = string.Join(" ", Waves.Wav.AllEnemy.Select(e => e.hp).OrderBy(x => x));
         var savedTimer = WaveTimer;
         Assert.Contains("Hornet", saved);
         Assert.True(File.Exists(Path.Combine(DataPath, "saves", "GameSave.save")));
@@ -69,6 +72,7 @@ public class SettingsTests : Fresh
         Host.Wait(1);
 
         Assert.Equal(saved, Hive());
+        Assert.Equal(enemyHp, string.Join(" ", Waves.Wav.AllEnemy.Select(e => e.hp).OrderBy(x => x)));
         Assert.InRange(WaveTimer, savedTimer - 2, savedTimer);
         Assert.True(Time.timeScale > 0);
         NoErrors();
@@ -147,6 +151,30 @@ public class SettingsTests : Fresh
         Assert.Contains("LoadB (not interactable)", Host.Screen());
         Assert.Null(Host.FindUI("LoadA"));
         NoErrors();
+    }
+
+    [Fact]
+    public void AFileThatHoldsNoSaveIsNotReadAndLoadingItLeavesTheGameAsItIs()
+    {
+        Begin();
+        Host.Execute("press ProdB");
+        Host.Wait(0.5f);
+        Host.Execute("key F5");
+        var file = Path.Combine(DataPath, "saves", "GameSave.save");
+        var cut = File.ReadAllBytes(file).Take(100).ToArray();
+        var hive = Hive();
+        using (var stream = File.Create(file))
+            new BinaryFormatter().Serialize(stream, new Version(1, 2));
+
+        Assert.Null(SerializationManager.Load(file));
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+        Assert.Equal(hive, Hive());
+        File.WriteAllBytes(file, cut);
+        Host.Execute("key F9");
+        Host.Wait(0.2f);
+        Assert.Equal(hive, Hive());
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -231,6 +259,38 @@ public class SettingsTests : Fresh
     }
 
     [Fact]
+    public void TheResolutionDropdownAppliesTheSizeItShowsWhenTheDisplayListsASizeTwice()
+    {
+        var modes = Screen.resolutions;
+        var given = (Resolution[])modes.Clone();
+        // A display that lists 1280 x 720 at two refresh rates and goes up to 2560 x 1440.
+        modes[1] = new Resolution { width = 1280, height = 720, refreshRate = 144 };
+        modes[2] = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        modes[3] = new Resolution { width = 2560, height = 1440, refreshRate = 60 };
+        try
+        {
+            Begin();
+            Host.Execute("press SettingsButton");
+            Host.Execute("press GraphicsTab");
+            Assert.Contains("resolutionDropdown: 1 1920 x 1080", Host.Screen());
+            Assert.Equal((1920, 1080), (Screen.width, Screen.height));
+            Host.Execute("set resolutionDropdown 2");
+            Assert.Equal((2560, 1440), (Screen.width, Screen.height));
+
+            // An index saved on a display with more sizes shows and applies the last size.
+            PlayerPrefs.SetInt("ResolutionIndex", 5);
+            PlayerPrefs.Save();
+            Begin();
+            Assert.Equal((2560, 1440), (Screen.width, Screen.height));
+            NoErrors();
+        }
+        finally
+        {
+            given.CopyTo(modes, 0);
+        }
+    }
+
+    [Fact]
     public void LoadPrefsMutesAChannelAt19DecibelsDownOrBelow()
     {
         PlayerPrefs.SetFloat("MusicVolume", -19);
@@ -309,6 +369,30 @@ public class SettingsTests : Fresh
         Assert.Equal("NotFound", en["Short"]);
         Assert.Equal("Кратко", loader.GetDictionatyValues("ru")["Short"]);
         Assert.Equal("好", loader.GetDictionatyValues("zh")["Ok"]);
+    }
+
+    [Fact]
+    public void CsvLoaderRemovesOnlyTheRowOfItsKeyAndKeepsTheRowsAddedSinceTheLoad()
+    {
+        var cwd = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(Path.Combine(DataPath, "Assets", "Resources"));
+        Directory.SetCurrentDirectory(DataPath);
+        try
+        {
+            var text = "LangName;ru;en\nNextLevel;Дальше;Next level\nNext;Далее;Next";
+            File.WriteAllText("Assets/Resources/Local.csv", text);
+            var loader = new CSVLoader();
+            typeof(CSVLoader).GetField("csvFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, new TextAsset(text));
+
+            loader.Add("Ok", "Ок", "OK");
+            loader.Remove("Next");
+
+            Assert.Equal("LangName;ru;en\nNextLevel;Дальше;Next level\nOk;Ок;OK", File.ReadAllText("Assets/Resources/Local.csv"));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
     }
 
     [Fact]
