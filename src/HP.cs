@@ -558,7 +558,7 @@ public class HP : MonoBehaviour
                 if (Audios != null) foreach (AudioSource As in Audios) { Destroy(As); }
                 // Releases this hornet's claim on its target's capture count before its attack
                 // component is destroyed.
-                if (GetComponent<EnemyAttack>().AttPos.GetComponent<HP>() != null)
+                if (GetComponent<EnemyAttack>().AttPos != null && GetComponent<EnemyAttack>().AttPos.GetComponent<HP>() != null)
                 {
                     GetComponent<EnemyAttack>().AttPos.GetComponent<HP>().EnemyCapturedCount--;
                 }

@@ -344,6 +344,19 @@ public class WarTests : Fresh
     }
 
     [Fact]
+    public void AHornetKilledBeforeItTakesATargetDiesOnceAndIsRemoved()
+    {
+        Play();
+        var hornet = Spawn(Waves.Wav.Hornet, Waves.Wav.SpawnLocation[0].position);
+        hornet.Damage(1000);
+        hornet.Damage(1000);
+        Assert.True(hornet.Dead);
+        Assert.Equal(1, GameStats.Ins.DestroyedHornets);
+        WaitUntil(() => !hornet, 10, "the body is removed");
+        NoErrors();
+    }
+
+    [Fact]
     public void TheBreakTimerRollsOverNightFallsBeforeEveryFifthWaveAndTheDemoEndsAtWaveSeven()
     {
         Play();
