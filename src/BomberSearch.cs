@@ -41,9 +41,9 @@ public class BomberSearch : MonoBehaviour
     {
         if(Waves.Wav.AllBuild.Count != 0 && Leave == false)
         {
-            // The int overload of Random.Range excludes its upper bound, so with Count-1 the last
-            // building in AllBuild is never chosen, and a single building yields index 0.
-            TarPos = Waves.Wav.AllBuild[Random.Range(0, Waves.Wav.AllBuild.Count-1)].transform;
+            // The int overload of Random.Range excludes its upper bound, so Count covers every
+            // building in AllBuild, and a single building yields index 0.
+            TarPos = Waves.Wav.AllBuild[Random.Range(0, Waves.Wav.AllBuild.Count)].transform;
         }
         else
         {

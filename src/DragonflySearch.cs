@@ -55,8 +55,9 @@ public class DragonflySearch : MonoBehaviour
     {
         if(Waves.Wav.AllBuild.Count != 0 && Leave == false)
         {
-            // The upper bound excludes the last building, just as in BomberSearch.
-            TarPos = Waves.Wav.AllBuild[Random.Range(0, Waves.Wav.AllBuild.Count-1)].transform;
+            // The int overload of Random.Range excludes its upper bound, so Count covers every
+            // building, just as in BomberSearch.
+            TarPos = Waves.Wav.AllBuild[Random.Range(0, Waves.Wav.AllBuild.Count)].transform;
         }
         else
         {
@@ -69,8 +70,9 @@ public class DragonflySearch : MonoBehaviour
         TarPos = Waves.Wav.EnemyHive;
         Leave = true;
 
-        // Unlike BomberSearch, this does not call RefreshScriptsTarPos here. The Leave branch of
-        // Update applies the hive only while Regrouping is true.
+        // As in BomberSearch, the hive goes to the flight and attack scripts at once; the Leave
+        // branch of Update applies it again while a regroup overwrites it.
+        RefreshScriptsTarPos();
         StartCoroutine("DeleteMass");
     }
     IEnumerator DeleteMass()

@@ -357,6 +357,42 @@ public class WarTests : Fresh
     }
 
     [Fact]
+    public void DragonfliesAndBombersMayPickTheLastBuilding()
+    {
+        Play();
+        var at = Waves.Wav.SpawnLocation[0].position;
+        var dragonfly = Spawn(Waves.Wav.DragonFlyRocket, at).GetComponent<DragonflySearch>();
+        var bomber = Spawn(Waves.Wav.Bomber, at + new Vector3(0, 10, 0)).GetComponent<BomberSearch>();
+        var last = Waves.Wav.AllBuild.Last().transform;
+        bool byDragonfly = false, byBomber = false;
+        for (int i = 0; i < 200; i++)
+        {
+            dragonfly.NewTarPos();
+            bomber.NewTarPos();
+            byDragonfly |= dragonfly.TarPos == last;
+            byBomber |= bomber.TarPos == last;
+        }
+        Assert.True(byDragonfly && byBomber);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ARetreatTurnsADragonflyHomeAtOnceAndItIsGoneThere()
+    {
+        Play();
+        var dragonfly = Spawn(Waves.Wav.DragonFlyRocket, Waves.Wav.SpawnLocation[0].position);
+        var fly = dragonfly.GetComponent<BeeFlyDragonfly>();
+        Host.Wait(1);
+        Assert.False(dragonfly.GetComponent<DragonflyAttack>().Regrouping);
+        dragonfly.RetreatEnemy();
+        Host.Wait(0.02f);
+        var hive = Waves.Wav.EnemyHive.position;
+        Assert.Equal(new Vector3(hive.x, fly.FlightAltitude, hive.z), fly.TarPos);
+        WaitUntil(() => !dragonfly, 30, "it flies home and is gone");
+        NoErrors();
+    }
+
+    [Fact]
     public void TheBreakTimerRollsOverNightFallsBeforeEveryFifthWaveAndTheDemoEndsAtWaveSeven()
     {
         Play();
