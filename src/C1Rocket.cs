@@ -39,6 +39,8 @@ Instantiate(ExplFX,transform.position,transform.rotation,Main.Ins.ShotFolder.tra
 StartCoroutine("DestroyTimer");
 }void DestroyGO()
 {if(myTarget && myTarget.C1Rockets.Contains(gameObject)){myTarget.C1Rockets.Remove(gameObject);}
+Destroy(Collider);
+MeshRocket.enabled=false;Destroy(FireStep2);SmokeStep2.Stop();
 Instantiate(ExplFX,transform.position,transform.rotation,Main.Ins.ShotFolder.transform);
 StartCoroutine("DestroyTimer");
 }void OnTriggerEnter(Collider Col)
@@ -57,7 +59,8 @@ if(hp.type.ToString()=="Hornet" || hp.type.ToString()=="Bomber" || hp.type.ToStr
 {TargetDamage(hp);
 destroy=true;}
 }
-}else{DestroyGO();}
+}else{DestroyGO();
+destroy=true;}
 }
 }IEnumerator DestroyTimer()
 {

@@ -27,7 +27,9 @@ public class K52bullet : MonoBehaviour
     {
         if (noTarget)
         {
-            transform.Translate(Vector3.forward * velocity * Time.fixedDeltaTime);
+            // A burst shell stays where it burst until its damage lands.
+            if (!destroy)
+                transform.Translate(Vector3.forward * velocity * Time.fixedDeltaTime);
             lifetimer += Time.fixedDeltaTime;
             if(lifetimer >= 4)
             {

@@ -168,8 +168,8 @@ public class PVOSearchShot : MonoBehaviour
 
     /// <summary>
     /// Picks the nearest enemy within ShootingDistanceMin..Max. Preference order is a free
-    /// non-Hornet, then any free enemy, then a locked non-Hornet, then anything. TurretLock spreads
-    /// turrets across targets.
+    /// non-Hornet, then any free enemy, then a locked non-Hornet, then anything; this turret's own
+    /// target counts as free. TurretLock spreads turrets across targets.
     /// </summary>
     public void NewTarPos()
     {
@@ -189,14 +189,14 @@ public class PVOSearchShot : MonoBehaviour
             {
                 MinDist = Dist;
                 NewTarPHornet = EnemyHP;
-                if (EnemyHP.TurretLock == false)
+                if (EnemyHP.TurretLock == false || EnemyHP == TarPos)
                 {
                     NewTarP = EnemyHP;
                 }
                 if (EnemyHP.type != HP.FriendType.Hornet)
                 {
                     NewTarPGroundHornet = EnemyHP;
-                    if (EnemyHP.TurretLock == false)
+                    if (EnemyHP.TurretLock == false || EnemyHP == TarPos)
                     {
                         NewTarPGround = EnemyHP;
                     }
@@ -215,13 +215,15 @@ public class PVOSearchShot : MonoBehaviour
         }
         else
         {
+            if (TarPos != null)
+                TarPos.TurretLock = false;
             TarPos = null;
         }
     }
 
     public void Shoot()
     {
-        if (ArrowCount >= 0)
+        if (ArrowCount >= 0 && ReloadProcess == false)
         {
             if (Timer < 0)
             {

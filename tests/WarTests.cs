@@ -299,6 +299,56 @@ public class WarTests : Fresh
     }
 
     [Fact]
+    public void ALauncherKeepsItsOwnTargetThoughAFartherEnemyIsFree()
+    {
+        Play();
+        var sting = Build("Sting").GetComponent<PVOSearchShot>();
+        var p = sting.HingeTurret.position;
+        var far = Spawn(Waves.Wav.Hornet, p + new Vector3(0, 10, 40));
+        var near = Spawn(Waves.Wav.Hornet, p + new Vector3(0, 10, 20));
+        Host.Wait(0.02f);
+        for (int i = 0; i < 3; i++)
+        {
+            sting.NewTarPos();
+            Assert.True(near.TurretLock);
+            Assert.False(far.TurretLock);
+        }
+        NoErrors();
+    }
+
+    static GameObject FinalPref(string name) => Main.Ins.Constractions.First(c => c.name == name).FinalPref;
+
+    [Fact]
+    public void AStraightShellBurstsWhereItHitsAndAC1RocketInTheSeaBurstsOnce()
+    {
+        Play();
+        // A 52K shell fired by hand flies straight into a hornet: its blast hurts the one beside it.
+        var at = new Vector3(60, 10, 60);
+        var hit = Spawn(Waves.Wav.Hornet, at);
+        var beside = Spawn(Waves.Wav.Hornet, at + new Vector3(5, 0, 0));
+        hit.GetComponent<Rigidbody>().isKinematic = beside.GetComponent<Rigidbody>().isKinematic = true;
+        Host.Wait(0.02f);
+        var shell = Object.Instantiate(FinalPref("Howitzer").GetComponent<K52SearchShot>().bullet, at - new Vector3(0, 0, 20), Quaternion.identity, Main.Ins.ShotFolder.transform);
+        shell.GetComponent<K52bullet>().noTarget = true;
+        Host.Wait(1);
+        Assert.True(beside.hp < beside.MaxHp);
+
+        // A C1 rocket that dives into the sea bursts there once and is hidden.
+        var before = Main.Ins.ShotFolder.transform.Cast<Transform>().ToList();
+        var rocket = Object.Instantiate(FinalPref("S1").GetComponent<C1SearchShot>().bullet, new Vector3(-40, 3, -40), Quaternion.LookRotation(Vector3.down), Main.Ins.ShotFolder.transform).GetComponent<C1Rocket>();
+        rocket.TargetTransform = beside.transform;
+        var bursts = new HashSet<GameObject>();
+        for (int i = 0; i < 50; i++)
+        {
+            Host.Wait(0.02f);
+            foreach (Transform s in Main.Ins.ShotFolder.transform) if (s.name == "ExplFX(Clone)" && !before.Contains(s)) bursts.Add(s.gameObject);
+        }
+        Assert.Single(bursts);
+        Assert.False(rocket.MeshRocket.enabled);
+        NoErrors();
+    }
+
+    [Fact]
     public void DeathLeavesItsWaveListOnceCountsItAndLowHornetsDrown()
     {
         Play();
