@@ -32,12 +32,12 @@ public class Bolt : MonoBehaviour
     float lifetimer;
     void Update()
     {
-        lifetimer += Time.fixedDeltaTime;
+        lifetimer += Time.deltaTime;
         if (!GoTarget)
         {
             if (noTarget == true)
             {
-                transform.Translate(Vector3.forward * velocity * Time.fixedDeltaTime);
+                transform.Translate(Vector3.forward * velocity * Time.deltaTime);
 
                 if(lifetimer >= 6)
                 {
@@ -52,7 +52,7 @@ public class Bolt : MonoBehaviour
                 {
                     transform.position = Vector3.MoveTowards(transform.position, Target.position, 50 * Time.deltaTime);
                     Quaternion LookRotation = Quaternion.LookRotation(Target.position - transform.position);
-                    transform.rotation = Quaternion.Lerp(transform.rotation, LookRotation, Time.fixedDeltaTime);
+                    transform.rotation = Quaternion.Lerp(transform.rotation, LookRotation, Time.deltaTime);
                 }
                 else
                 {

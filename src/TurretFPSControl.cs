@@ -64,7 +64,7 @@ if(blocked){return;}
 // Starting the totals from the hinges' current angles keeps the turret from snapping when control
 // begins.
 yRotation=HorizotalHinge.eulerAngles.y;
-xRotation=VetricalHinge.eulerAngles.x;
+xRotation=VetricalHinge.eulerAngles.x>180?VetricalHinge.eulerAngles.x-360:VetricalHinge.eulerAngles.x;
 Main.Ins.CurrentTurret=this;
 Working=true;
 // The camera's local position is saved so that LoseControl can put it back.

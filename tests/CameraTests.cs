@@ -188,6 +188,56 @@ public class CameraTests : Fresh
         NoErrors();
     }
 
+    [Fact]
+    public void AtTripleSpeedAFreeBoltFliesAndExpiresInGameTime()
+    {
+        TakeBallista();
+        Host.Execute("press GameSpeed");
+        Host.Execute("press GameSpeed");
+        Assert.Equal(3, Time.timeScale);
+        Host.Execute("key Space");
+        var bolt = Main.Ins.ShotFolder.GetComponentInChildren<Bolt>();
+        var start = bolt.transform.position;
+        // One second at speed 3 is three seconds of game time: 150 units at 50 a second; its six
+        // seconds of flight end after two.
+        Host.Wait(1);
+        Assert.InRange(Vector3.Distance(start, bolt.transform.position), 140, 160);
+        Host.Wait(1.1f);
+        Assert.False(bolt);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ATurretTakenWhileItAimsUpwardKeepsItsPitch()
+    {
+        Play();
+        Host.Execute("hold LeftShift");
+        Host.Execute("key F2");
+        Host.Execute("key F3");
+        Host.Execute("release LeftShift");
+        Host.Execute("press ClosedMenuBatton1");
+        PlaceFromMenu("DefenceTab", "Machinegun");
+        var gun = Main.Ins.BuildingFolder.GetComponentInChildren<TurretFPSControl>();
+        Assert.True(PointAt(gun.gameObject, 5));
+        Host.Execute("click");
+        Host.Wait(0.1f);
+        Assert.Same(gun, Main.Ins.CurrentTurret);
+        // The mouse raises the barrel; V twice gives the gun back and a click takes it again.
+        Host.Execute(System.FormattableString.Invariant($"mouse {Input.mousePosition.x:0} {Input.mousePosition.y + 100:0}"));
+        var pitch = Mathf.DeltaAngle(0, gun.VetricalHinge.eulerAngles.x);
+        Assert.True(pitch < -10, pitch.ToString());
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.02f);
+        Input.Tap(KeyCode.V);
+        Host.Wait(0.02f);
+        Assert.True(PointAt(gun.gameObject, 5));
+        Host.Execute("click");
+        Host.Wait(0.1f);
+        Assert.Same(gun, Main.Ins.CurrentTurret);
+        Assert.InRange(Mathf.DeltaAngle(0, gun.VetricalHinge.eulerAngles.x), pitch - 3, pitch + 3);
+        NoErrors();
+    }
+
     /// <summary>The turret's death calls LoseControl; a load calls LoseControlWithoutSound (called
     /// here alone: the load then puts the view where the save says).</summary>
     [Theory]
