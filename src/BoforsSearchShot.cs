@@ -282,16 +282,16 @@ public class BoforsSearchShot : MonoBehaviour
             // Spread is wider beyond 20 units, up to 3 degrees instead of 1.
             if (Vector3.Distance(BulletCopy.transform.position, TarPos.transform.position) > 20)
             {
-                BulletCopy.transform.Rotate(new Vector3(Random.Range(-3, 3), Random.Range(-2, 2), Random.Range(-3, 3)));
+                BulletCopy.transform.Rotate(new Vector3(Random.Range(-3f, 3f), Random.Range(-2f, 2f), Random.Range(-3f, 3f)));
             }
             else
             {
-                BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1, 1), Random.Range(-1f, 1f)));
+                BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)));
             }
         }
         else
         {
-            BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1, 1), Random.Range(-1f, 1f)));
+            BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)));
         }
            
      
@@ -384,7 +384,7 @@ public class BoforsSearchShot : MonoBehaviour
         }
         else
         {
-            BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1, 1), Random.Range(-1f, 1f)));
+            BulletCopy.transform.Rotate(new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)));
         }
             
            

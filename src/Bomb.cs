@@ -34,7 +34,7 @@ if(hp!=null)
 				{hp.Damage(Damage);destroy=true;}
 			  }
   
-}Detonation();}}IEnumerator ScaleCor(){
+}Detonation();destroy=true;}}IEnumerator ScaleCor(){
 Scale=3f;yield return new WaitForSeconds(0.5f);
 Scale=3.6f;yield return new WaitForSeconds(0.5f);
 Scale=3f;yield return new WaitForSeconds(0.5f);

@@ -53,6 +53,7 @@ if(Regrouping==true)
 Regrouping=false;}
 }
 if(Vector3.Distance(transform.position,AttPos.position)<25 && Regrouping==null)
-{Destroy(gameObject);}
+{Destroy(Reg);
+Destroy(gameObject);}
 }
 }

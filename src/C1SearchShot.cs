@@ -161,7 +161,7 @@ TarPos=BomberTarget;
 {
 // A target that is already covered by rockets in flight, or already dead, is dropped without
 // firing, and the next retarget picks another.
-if(TarPos.C1Rockets.Count*RocketDamage>TarPos.hp)
+if(TarPos.C1Rockets.Count*RocketDamage>=TarPos.hp)
 {TarPos=null;
 return;}
 if(TarPos!=null)
@@ -182,6 +182,8 @@ ArrowCount=ArrowCount-1;
 if(ArrowCount<ArrowCountConst)
 {
 Reload=true;
+// A reload under way would count the slot just fired as full; the next idle spell restarts it.
+StopCoroutine("ReloadArrow");
 }
 // Recording the rocket here is what NewTarPos and other turrets read. C1Rocket removes the entry
 // when it hits or explodes.

@@ -41,7 +41,7 @@ public class Rocket : MonoBehaviour
     {
         // The mesh is hidden so the rocket cannot be seen even if it lingers.
         MeshRendererGO.enabled = false;
-        Destroy(gameObject);
+        destroy = true;
         StartCoroutine("DestroyTimer");
     }
 
