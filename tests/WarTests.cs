@@ -253,7 +253,7 @@ public class WarTests : Fresh
         warBee.Damage(1000);
         foreach (var b in Waves.Wav.AllBee.ToList()) b.Damage(1000);
         Host.Wait(0.1f);
-        Assert.All(hornets, h => Assert.Equal(Waves.Wav.Queen.transform, h.enemySearch.TarPos));
+        Assert.All(hornets, h => Assert.Same(Waves.Wav.Queen.transform, h.enemySearch.TarPos));
         NoErrors();
     }
 
@@ -495,7 +495,7 @@ public class WarTests : Fresh
         var dragonfly = Spawn(Waves.Wav.DragonFlyRocket, p + new Vector3(10, 0, 0));
         var hornet = Spawn(Waves.Wav.Hornet, p + new Vector3(0, 0, 40));
         WaitUntil(() => search.TarPos != null, 2, "the war bee finds a target");
-        Assert.Equal(hornet.transform, search.TarPos);
+        Assert.Same(hornet.transform, search.TarPos);
         WaitUntil(() => hornet.Dead, 30, "the war bee kills the hornet");
         Assert.True(warBee.hp > 0);
         WaitUntil(() => search.TarPos == dragonfly.transform, 3, "then it takes the dragonfly");
