@@ -26,15 +26,15 @@ public class BuildingCheckScr : MonoBehaviour
 
         // The preview reuses building prefabs, so their Sota and HP components are stripped to
         // keep the ghost out of game logic.
-        var Fuck1 = GetComponentsInChildren<Sota>();
-        foreach (var Fuck2 in Fuck1)
+        var Cells = GetComponentsInChildren<Sota>();
+        foreach (var Cell in Cells)
         {
-            Destroy(Fuck2);
+            Destroy(Cell);
         }
-        var Fuck11 = GetComponentsInChildren<HP>();
-        foreach (var Fuck22 in Fuck11)
+        var HPs = GetComponentsInChildren<HP>();
+        foreach (var Hp in HPs)
         {
-            Destroy(Fuck22);
+            Destroy(Hp);
         }
     }
     private void Update()
@@ -61,7 +61,7 @@ public class BuildingCheckScr : MonoBehaviour
     /// </summary>
     public void Check(Sota S)
     {
-        bool Bool = true;
+        bool Fits = true;
         Sots = new List<Sota>();
 //        Check
         foreach (var point in Points)
@@ -71,37 +71,37 @@ public class BuildingCheckScr : MonoBehaviour
             Collider[] Colliders = Physics.OverlapSphere(point.position - Vector3.up * 0.3f, 0.2f);
             if (Colliders.Length != 0)
             {
-                bool Material = false;
+                bool FreeCell = false;
                 foreach (var collider in Colliders)
                 {
                     if (collider.GetComponent<Sota>() != null)
                     {
-                        var Fuck = collider.GetComponent<Sota>();
+                        var Cell = collider.GetComponent<Sota>();
                         // A cell is free only when it belongs to no building and is not itself a
                         // storage.
-                        if (Fuck.Master == null && Fuck.Store == null)
+                        if (Cell.Master == null && Cell.Store == null)
                         {
-                            Material = true;
-                            Sots.Add(Fuck);
+                            FreeCell = true;
+                            Sots.Add(Cell);
                             break;
                         }
                     }
                 }
-                if (Material)
+                if (FreeCell)
                 {
                     continue;
                 }
 
-                Bool = false;
+                Fits = false;
                 break;
             }
             else
             {
-                Bool = false;
+                Fits = false;
                 break;
             }
         }
-        if (Bool && S != null)
+        if (Fits && S != null)
         {
             Main.Ins.BuildingAllow = true;
             Main.Ins.mat.color = new Color32(0, 255, 0, 255);
