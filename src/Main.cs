@@ -93,7 +93,7 @@ public class Main : MonoBehaviour
     public Transform KingPos;
 
     public Transform Rota;
-    int rt;
+    int iterFrames;
 
     public Material mat;
     public Material RemoveMat;
@@ -263,14 +263,14 @@ public class Main : MonoBehaviour
         if (iteration == true)
         {
 
-            rt += 1;
+            iterFrames += 1;
 
             // The neighbour rebuild runs once every 6 frames while iteration is set. MakeIter sets
-            // rt to 6, so the rebuild fires on the next frame.
-            if (rt >= 6)
+            // iterFrames to 6, so the rebuild fires on the next frame.
+            if (iterFrames >= 6)
             {
                 iteration = false;
-                rt = 0;
+                iterFrames = 0;
 
                 // Slaves are rechecked before their master so their links are redirected to the
                 // master.
@@ -330,7 +330,7 @@ public class Main : MonoBehaviour
     public void MakeIter() {
 
         iteration = true;
-        rt = 6;
+        iterFrames = 6;
     }
 
     bool IsMouseOverUI()
@@ -477,7 +477,7 @@ public class Main : MonoBehaviour
                 Sota p = hit.transform.GetComponent<Sota>();
 
                 // A cell touching a "Finish" object is retagged "Throne". This makes it a root for
-                // the search in R.
+                // the search in ReachesThrone.
                 if (hit.transform.gameObject.tag == "Finish" && sota.tag != "Finish") {
 
                     sota.tag = "Throne";
@@ -513,7 +513,7 @@ public class Main : MonoBehaviour
                     }
                     else
                     {
-                        SotaSpec script = sota.Master.GetComponent<SotaSpec>();
+                        SotaSpec masterSpec = sota.Master.GetComponent<SotaSpec>();
 
                         if (sota.Master == sota)
                         {
@@ -525,7 +525,7 @@ public class Main : MonoBehaviour
                             }
 
                             // A master never lists its own slaves as neighbours.
-                            if (sota.Master.Neibs.Contains(p) == false && script.Slaves.Contains(p) == false)
+                            if (sota.Master.Neibs.Contains(p) == false && masterSpec.Slaves.Contains(p) == false)
                             {
 
                                 sota.Master.Neibs.Add(p);
@@ -539,7 +539,7 @@ public class Main : MonoBehaviour
                                 p.Neibs.Add(sota.Master);
                             }
 
-                            if (sota.Master.Neibs.Contains(p) == false && sota.Master != p && script.Slaves.Contains(p) == false)
+                            if (sota.Master.Neibs.Contains(p) == false && sota.Master != p && masterSpec.Slaves.Contains(p) == false)
                             {
                                 sota.Master.Neibs.Add(p);
                             }
@@ -654,18 +654,18 @@ public class Main : MonoBehaviour
     }
 
     /// <summary>
-    /// num picks the mode: 1 starts placement with a ghost prefab, 2 places from the ghost or
+    /// mode: 1 starts placement with a ghost prefab, 2 places from the ghost or
     /// spawns a cell, 3 replaces a finished construction site with its final prefab. Any other
-    /// value leaves k null and fails at k.SetActive.
+    /// value leaves spawned null and fails at spawned.SetActive.
     /// </summary>
-    public void Build(Constraction C, Transform point, int num)
+    public void Build(Constraction C, Transform point, int mode)
     {
 
         mat.color = Color.red;
 
-        GameObject k = null;
+        GameObject spawned = null;
 
-        if (num == 1)
+        if (mode == 1)
         {
             if (Building != null) {
 
@@ -675,20 +675,20 @@ public class Main : MonoBehaviour
             GameMenuController.Ins.ChangeSlots(2);
 
             BuildingMode = true;
-            k = Instantiate(C.CheckPref, new Vector3(0, 2.5f, 0), Rota.rotation, BuildingFolder.transform);
-            Building = k.GetComponent<BuildingCheckScr>();
+            spawned = Instantiate(C.CheckPref, new Vector3(0, 2.5f, 0), Rota.rotation, BuildingFolder.transform);
+            Building = spawned.GetComponent<BuildingCheckScr>();
 
         }
         else
         {
 
-            if (num == 3)
+            if (mode == 3)
             {
-                BuildingScr script = point.GetComponent<BuildingScr>();
-                BuildProcces.Remove(script.buildingObject);
-                k = Instantiate(C.FinalPref, point.position, point.rotation, BuildingFolder.transform);
+                BuildingScr site = point.GetComponent<BuildingScr>();
+                BuildProcces.Remove(site.buildingObject);
+                spawned = Instantiate(C.FinalPref, point.position, point.rotation, BuildingFolder.transform);
 
-                DestroySot(script, true,false);
+                DestroySot(site, true,false);
                 
                 if (C.name == "BeeFactory" && Tutorial.ins != null && Tutorial.ins.TutorialKindergarden == false)
                 {
@@ -737,7 +737,7 @@ public class Main : MonoBehaviour
 
             }
 
-            if (num == 2)
+            if (mode == 2)
             {                       
                 if (Tutorial.ins != null && C.name == "WaxFactory") {
 
@@ -750,11 +750,11 @@ public class Main : MonoBehaviour
                     if (MomentalBuilding == true)
                     {
                         
-                        k = Instantiate(C.FinalPref, point.transform.position, point.transform.rotation, BuildingFolder.transform);
+                        spawned = Instantiate(C.FinalPref, point.transform.position, point.transform.rotation, BuildingFolder.transform);
                     }
                     else
                     {
-                        k = Instantiate(C.BuildPref, point.transform.position, point.transform.rotation, BuildingFolder.transform);
+                        spawned = Instantiate(C.BuildPref, point.transform.position, point.transform.rotation, BuildingFolder.transform);
                     }              
 
                 }
@@ -773,11 +773,11 @@ public class Main : MonoBehaviour
                     if (MomentalBuilding == true)
                     {
                         
-                        k = Instantiate(C.FinalPref, Building.transform.position, Building.transform.rotation, BuildingFolder.transform);
+                        spawned = Instantiate(C.FinalPref, Building.transform.position, Building.transform.rotation, BuildingFolder.transform);
                     }
                     else
                     {
-                        k = Instantiate(C.BuildPref, Building.transform.position, Building.transform.rotation, BuildingFolder.transform);
+                        spawned = Instantiate(C.BuildPref, Building.transform.position, Building.transform.rotation, BuildingFolder.transform);
                     }
 
                     // A Single construction is closed in the menu once placed. DestroySot reopens
@@ -815,7 +815,7 @@ public class Main : MonoBehaviour
         }
 
         BuildingAllow = false;
-        k.SetActive(true);
+        spawned.SetActive(true);
     }
     
     public void MenuButton(Constraction C) {
@@ -842,7 +842,7 @@ public class Main : MonoBehaviour
 
         foreach (Sota s in Nei) {
             Checked = new List<Sota>();
-            if (R(s) == false) {
+            if (ReachesThrone(s) == false) {
                 foreach (Sota v in Checked) {
 
                     
@@ -860,9 +860,9 @@ public class Main : MonoBehaviour
     /// Depth-first search through Neibs for a cell tagged "Throne". It marks every visited cell in
     /// Checked and stops descending once one branch reports true.
     /// </summary>
-    bool R(Sota Cheking) {
+    bool ReachesThrone(Sota Cheking) {
 
-        bool OOO = false;
+        bool reached = false;
         // The Throne cell itself is never added to Checked.
         if (Cheking.gameObject.tag == "Throne") {
 
@@ -874,15 +874,15 @@ public class Main : MonoBehaviour
         
         foreach (Sota s in Cheking.Neibs) {
 
-            if (Checked.Contains(s) == false && OOO == false) {
+            if (Checked.Contains(s) == false && reached == false) {
 
-                OOO = R(s);
+                reached = ReachesThrone(s);
             }
             
         }
 
 
-        return OOO;
+        return reached;
     }
     
 
