@@ -1053,20 +1053,20 @@ public class Main : MonoBehaviour
 
     public SotaStorage FindGet(StoreType type, Bee bee)
     {
-        SotaStorage Store = null;
+        SotaStorage BuildStore = null;
 
-        SotaStorage Store2 = null;
+        SotaStorage LabStore = null;
 
-        float dis = 1000;
-        SotaStorage Store3 = null;
+        float leastAmount = 1000;
+        SotaStorage EmptiestStore = null;
 
-        float dis2 = 10000;
-        SotaStorage Store4 = null;
+        float nearestDis = 10000;
+        SotaStorage NearestStore = null;
 
         foreach(SotaStorage s in Storages)
         {
             float d = Vector3.Distance(bee.transform.position, s.transform.position);
-            float C = s.current;
+            float amount = s.current;
 
             
 
@@ -1074,59 +1074,59 @@ public class Main : MonoBehaviour
 
                 if (s.get == true)
                 {
-                    if (s.BuildingStore == true && Store == null)
+                    if (s.BuildingStore == true && BuildStore == null)
                     {
-                        Store = s;
+                        BuildStore = s;
                     }
 
-                    if (s.Lab == true && Store2 == null)
+                    if (s.Lab == true && LabStore == null)
                     {
-                        Store2 = s;
+                        LabStore = s;
                     }
 
-                    // Picks the lowest current amount, not a distance, despite the name dis. The
+                    // Picks the store holding the least amount. The
                     // start value 1000 means a store holding more than 1000 is never chosen here;
                     // ties go to the later store in the list because of <=.
-                    if (C <= dis)
+                    if (amount <= leastAmount)
                     {
-                        Store3 = s;
-                        dis = C;
+                        EmptiestStore = s;
+                        leastAmount = amount;
                     }
                 }
 
                 // Fallback pick is the nearest matching store with GetAllow, whether or not get is
                 // set.
-                if (d < dis2)
+                if (d < nearestDis)
                 {
-                    Store4 = s;
-                    dis2 = d;
+                    NearestStore = s;
+                    nearestDis = d;
                 }
             }
         }
         
 
         SotaStorage S = null;
-        if (Store4 != null)
+        if (NearestStore != null)
         {
-            S = Store4;
+            S = NearestStore;
         }
 
-        if (Store3 != null)
+        if (EmptiestStore != null)
         {
-            S = Store3;
+            S = EmptiestStore;
         }
 
-        if (Store != null)
+        if (BuildStore != null)
         {
-            S = Store;
+            S = BuildStore;
         }
 
         // Overrides run in ascending priority: nearest, then lowest fill, then first building
         // store, then first lab. A lab store with get set always wins, even over a closer or
         // emptier store.
-        if (Store2 != null)
+        if (LabStore != null)
         {
-            S = Store2;
+            S = LabStore;
         }
 
 
@@ -1135,20 +1135,20 @@ public class Main : MonoBehaviour
 
     public SotaStorage FindGet(StoreType type, Bee bee,StoreType type2)
     {
-        SotaStorage Store = null;
+        SotaStorage BuildStore = null;
 
-        SotaStorage Store2 = null;
+        SotaStorage LabStore = null;
 
-        float dis = 1000;
-        SotaStorage Store3 = null;
+        float leastAmount = 1000;
+        SotaStorage EmptiestStore = null;
 
-        float dis2 = 10000;
-        SotaStorage Store4 = null;
+        float nearestDis = 10000;
+        SotaStorage NearestStore = null;
 
         foreach (SotaStorage s in Storages)
         {
             float d = Vector3.Distance(bee.transform.position, s.transform.position);
-            float C = s.current;
+            float amount = s.current;
 
             if (s.type == type || s.type == type2)
             {
@@ -1157,25 +1157,25 @@ public class Main : MonoBehaviour
                     if (s.get == true) {
 
 
-                        if (s.BuildingStore == true && Store == null) {
+                        if (s.BuildingStore == true && BuildStore == null) {
 
-                            Store = s;
+                            BuildStore = s;
                         }
 
-                        if (s.Lab == true && Store2 == null) {
+                        if (s.Lab == true && LabStore == null) {
 
-                            Store2 = s;
+                            LabStore = s;
                         }
 
-                        if (C <= dis) {
-                            Store3 = s;
-                            dis = C;
+                        if (amount <= leastAmount) {
+                            EmptiestStore = s;
+                            leastAmount = amount;
                         }
                     }
 
-                    if (d < dis2) {
-                        Store4 = s;
-                        dis2 = d;
+                    if (d < nearestDis) {
+                        NearestStore = s;
+                        nearestDis = d;
                     }
 
                 }
@@ -1184,20 +1184,20 @@ public class Main : MonoBehaviour
 
 
         SotaStorage S = null;
-        if (Store4 != null) {
-            S = Store4;
+        if (NearestStore != null) {
+            S = NearestStore;
         }
 
-        if (Store3 != null) {
-            S = Store3;
+        if (EmptiestStore != null) {
+            S = EmptiestStore;
         }
 
-        if (Store != null) {
-            S = Store;
+        if (BuildStore != null) {
+            S = BuildStore;
         }
 
-        if (Store2 != null) {
-            S = Store2;
+        if (LabStore != null) {
+            S = LabStore;
         }
 
 
@@ -1208,19 +1208,19 @@ public class Main : MonoBehaviour
 
     public SotaStorage FindGive(StoreType type, Bee bee)
     {
-        float dis = 10000;
-        float C = -1;
-        SotaStorage Store = null;
+        float giveDis = 10000;
+        float giveAmount = -1;
+        SotaStorage GiveStore = null;
 
-        float dis2 = 10000;
+        float nearestDis = 10000;
 
 
-        SotaStorage Store2 = null;
+        SotaStorage NearestStore = null;
 
         foreach (SotaStorage s in Storages)
         {
             float d = Vector3.Distance(bee.transform.position, s.transform.position);
-            float c = s.current;
+            float amount = s.current;
 
              if (s.type == type && s.GiveAllow == true)
             {
@@ -1229,17 +1229,17 @@ public class Main : MonoBehaviour
                 // Among stores with give set, one replaces the current pick only if it is both
                 // closer and holds at least as much. So the result depends on list order. Example:
                 // A at distance 5 holding 10, then B at 3 holding 8, keeps A.
-                if (s.give == true && d < dis && c >= C) {
+                if (s.give == true && d < giveDis && amount >= giveAmount) {
 
-                    Store = s;
-                    C = (s.current);
-                    dis = d;
+                    GiveStore = s;
+                    giveAmount = (s.current);
+                    giveDis = d;
                 }
 
 
-                if (d < dis2) {
-                    Store2 = s;
-                    dis2 = d;
+                if (d < nearestDis) {
+                    NearestStore = s;
+                    nearestDis = d;
                 }
 
             }
@@ -1248,15 +1248,15 @@ public class Main : MonoBehaviour
         }
 
         SotaStorage S = null;
-        if (Store2 != null)
+        if (NearestStore != null)
         {
-            S = Store2;
+            S = NearestStore;
         }
 
         // A give-enabled pick always wins over the plain nearest fallback.
-        if (Store != null)
+        if (GiveStore != null)
         {
-            S = Store;
+            S = GiveStore;
         }
 
         return S;
@@ -1264,22 +1264,22 @@ public class Main : MonoBehaviour
 
     public SotaStorage FindStoreForTask(Bee bee)
     {
-        SotaStorage Store = null;
+        SotaStorage BuildStore = null;
 
-        SotaStorage Store2 = null;
+        SotaStorage LabStore = null;
 
-        float dis = 1000;
-        SotaStorage Store3 = null;
+        float leastAmount = 1000;
+        SotaStorage EmptiestStore = null;
 
 
-        float dis2 = 10000;
-        float C = -1;
-        SotaStorage Store4 = null;
+        float sourceDis = 10000;
+        float sourceAmount = -1;
+        SotaStorage SourceStore = null;
 
         foreach (SotaStorage s in Storages)
         {
             float d = Vector3.Distance(bee.transform.position, s.transform.position);
-            float a = s.current;
+            float amount = s.current;
 
             // Receiver side: only a store whose type has some GiveAllow source is considered, so a
             // task is never offered without a possible supplier.
@@ -1287,30 +1287,30 @@ public class Main : MonoBehaviour
             {
 
 
-                if (s.BuildingStore == true && Store == null)
+                if (s.BuildingStore == true && BuildStore == null)
                 {
-                    Store = s;
+                    BuildStore = s;
                 }
 
-                if (s.Lab == true && Store2 == null)
+                if (s.Lab == true && LabStore == null)
                 {
-                    Store2 = s;
+                    LabStore = s;
                 }
 
-                if (a <= dis)
+                if (amount <= leastAmount)
                 {
-                    Store3 = s;
-                    dis = a;
+                    EmptiestStore = s;
+                    leastAmount = amount;
                 }
             }
 
             // Source side of a task: only a store whose type has some GetAllow receiver is taken,
             // using the same closer-and-fuller rule as FindGive.
-            if (s.give == true && s.GiveAllow == true && ExistGetAllow(s.type) == true && d < dis2 && a >= C)
+            if (s.give == true && s.GiveAllow == true && ExistGetAllow(s.type) == true && d < sourceDis && amount >= sourceAmount)
             {
-                Store4 = s;
-                C = (s.current);
-                dis2 = d;
+                SourceStore = s;
+                sourceAmount = (s.current);
+                sourceDis = d;
 
             }
 
@@ -1319,24 +1319,24 @@ public class Main : MonoBehaviour
         // Receiver candidates override the source pick, so when a receiver exists the source
         // candidate is never returned. Returns null when no store qualifies.
         SotaStorage S = null;
-        if (Store4 != null)
+        if (SourceStore != null)
         {
-            S = Store4;
+            S = SourceStore;
         }
 
-        if (Store3 != null)
+        if (EmptiestStore != null)
         {
-            S = Store3;
+            S = EmptiestStore;
         }
 
-        if (Store != null)
+        if (BuildStore != null)
         {
-            S = Store;
+            S = BuildStore;
         }
 
-        if (Store2 != null)
+        if (LabStore != null)
         {
-            S = Store2;
+            S = LabStore;
         }
 
 
