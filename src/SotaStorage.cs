@@ -232,7 +232,7 @@ public class SotaStorage : Sota
     public override void Choosed()
     {
         base.Choosed();
-        GameObject obj;
+        GameObject stopButt;
         if (Master==null || Master==this)
         {
             GameObject butt = Instantiate(TabGroup.Ins.ButtonPref, TabGroup.Ins.BuildPan.transform);
@@ -245,12 +245,12 @@ public class SotaStorage : Sota
             but1.onClick.AddListener(delegate { Main.Ins.InfoAboutStorages(); });
             TabGroup.Ins.Buttons.Add(butt);
         }
-        obj = Instantiate(TabGroup.Ins.ButtonPref, TabGroup.Ins.BuildPan.transform);
-        obj.transform.GetChild(0).GetComponent<Image>().sprite = Main.Ins.StopIcon;
-        obj.transform.GetChild(1).gameObject.SetActive(false);
+        stopButt = Instantiate(TabGroup.Ins.ButtonPref, TabGroup.Ins.BuildPan.transform);
+        stopButt.transform.GetChild(0).GetComponent<Image>().sprite = Main.Ins.StopIcon;
+        stopButt.transform.GetChild(1).gameObject.SetActive(false);
         bool Status = !Stop;
-        Button but = obj.transform.GetComponent<Button>();
-        ToolTipTrigger tip = obj.GetComponent<ToolTipTrigger>();
+        Button but = stopButt.transform.GetComponent<Button>();
+        ToolTipTrigger tip = stopButt.GetComponent<ToolTipTrigger>();
         tip.Header = new LocalisedString("StopHeader");
         tip.Content = new LocalisedString("StopContent");
         if (Stop)
@@ -272,7 +272,7 @@ public class SotaStorage : Sota
         // Status is captured when the button is made, but change is true, so Stoping toggles Stop
         // and ignores it.
         but.onClick.AddListener(delegate { Stoping(Status, true, but); });
-        TabGroup.Ins.Buttons.Add(obj);
+        TabGroup.Ins.Buttons.Add(stopButt);
     }
     /// <summary>
     /// Sets Stop, toggling it when change is true or copying Sa otherwise. The button turns opaque
@@ -325,27 +325,27 @@ public class SotaStorage : Sota
     /// </summary>
     void ChechLists()
     {
-        List<Bee> Be = new List<Bee>();
+        List<Bee> Leaving = new List<Bee>();
         foreach (Bee b in WorkersGet)
         {
             if (b == null || b.Target != this && b.GetTask() != this)
             {
-                Be.Add(b);
+                Leaving.Add(b);
             }
         }
-        foreach (Bee b in Be)
+        foreach (Bee b in Leaving)
         {
             WorkersGet.Remove(b);
         }
-        Be = new List<Bee>();
+        Leaving = new List<Bee>();
         foreach (Bee b in WorkersGive)
         {
             if (b == null || b.Target != this && b.GetTask() != this)
             {
-                Be.Add(b);
+                Leaving.Add(b);
             }
         }
-        foreach (Bee b in Be)
+        foreach (Bee b in Leaving)
         {
             WorkersGive.Remove(b);
         }
@@ -360,8 +360,8 @@ public class SotaStorage : Sota
         float need = 0;
         float WorkerBuffer = 0;
         // Free space. For example, Arr 100 and current 69.6 give 100 - 70 = 30.
-        float currentBuf = Arr - Mathf.Round(current);
-        List<Bee> Be = new List<Bee>();
+        float freeSpace = Arr - Mathf.Round(current);
+        List<Bee> Leaving = new List<Bee>();
         foreach (Bee b in WorkersGet)
         {
             // A bee still carrying nothing is counted at its full capacity as expected delivery.
@@ -377,15 +377,15 @@ public class SotaStorage : Sota
             buffer += b.buffer;
             if (ba || end)
             {
-                Be.Add(b);
+                Leaving.Add(b);
             }
         }
         // When ba or end is set, every delivering bee is listed and released: the task or target
         // pointing here is cleared and the bee leaves WorkersGet.
-        if (Be.Count != 0)
+        if (Leaving.Count != 0)
         {
             GetAllow = false;
-            foreach (Bee b in Be)
+            foreach (Bee b in Leaving)
             {
                 if (b.GetTask() == this)
                 {
@@ -405,7 +405,7 @@ public class SotaStorage : Sota
             {
                 // With 30 free, two empty bees of capacity 10 expect 20 < 30, so more are allowed.
                 // A third brings it to 30 and GetAllow goes false. With no workers, it is allowed.
-                if (WorkerBuffer < currentBuf || need == 0)
+                if (WorkerBuffer < freeSpace || need == 0)
                 {
                     GetAllow = true;
                 }
@@ -420,7 +420,7 @@ public class SotaStorage : Sota
                 GetAllow = false;
             }
         }
-        Be = new List<Bee>();
+        Leaving = new List<Bee>();
         need = 0;
         foreach (Bee b in WorkersGive)
         {
@@ -429,14 +429,14 @@ public class SotaStorage : Sota
             // 30) is released. Stop releases all of them.
             if (need > current || Stop)
             {
-                Be.Add(b);
+                Leaving.Add(b);
             }
         }
 
-        if (Be.Count != 0)
+        if (Leaving.Count != 0)
         {
             GiveAllow = false;
-            foreach (Bee b in Be)
+            foreach (Bee b in Leaving)
             {
 
                 // A lone taker is kept to take whatever is left, unless ba is set.
