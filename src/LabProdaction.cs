@@ -61,9 +61,9 @@ public class LabProdaction : SotaSpecFactory
             Stor.current = Mathf.Round(Stor.current);
         }
     }
-    public override void Stoping(bool ba, bool change, Button B)
+    public override void Stoping(bool stop, bool change, Button B)
     {
-        base.Stoping(ba, change, B);
+        base.Stoping(stop, change, B);
     }
     public override void Choosed()
     {

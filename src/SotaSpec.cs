@@ -77,10 +77,10 @@ public class SotaSpec : Sota
         }
     }
     /// <summary>
-    /// With change set Stop toggles, otherwise it takes Sa; the state is pushed to every input
+    /// With change set Stop toggles, otherwise it takes stop; the state is pushed to every input
     /// storage.
     /// </summary>
-    public virtual void Stoping(bool Sa, bool change, Button B)
+    public virtual void Stoping(bool stop, bool change, Button B)
     {
         if (change)
         {
@@ -88,7 +88,7 @@ public class SotaSpec : Sota
         }
         else
         {
-            Stop = Sa;
+            Stop = stop;
         }
         foreach (var War in StorageIn)
         {

@@ -405,9 +405,9 @@ public class SotaSpecFactory : SotaSpec
         foreach (SotaStorage SI in StorageIn)
             SI.current = Mathf.Round(SI.current);
     }
-    public override void Stoping(bool sa, bool change, Button B)
+    public override void Stoping(bool stop, bool change, Button B)
     {
-        base.Stoping(sa, change, B);
+        base.Stoping(stop, change, B);
     }
     public override void Choosed()
     {

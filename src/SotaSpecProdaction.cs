@@ -149,9 +149,9 @@ public class SotaSpecProdaction : SotaSpecFactory
         }
         else return;
     }
-    public override void Stoping(bool ba, bool change,Button B)
+    public override void Stoping(bool stop, bool change,Button B)
     {
-        base.Stoping(ba, change, B);
+        base.Stoping(stop, change, B);
     }
     /// <summary>
     /// Builds one queue button per product and keeps its count label at the product's index.

@@ -275,10 +275,10 @@ public class SotaStorage : Sota
         TabGroup.Ins.Buttons.Add(stopButt);
     }
     /// <summary>
-    /// Sets Stop, toggling it when change is true or copying Sa otherwise. The button turns opaque
+    /// Sets Stop, toggling it when change is true or copying stop otherwise. The button turns opaque
     /// white while stopped and transparent while running; B may be null.
     /// </summary>
-    public virtual void Stoping(bool Sa, bool change, Button B)
+    public virtual void Stoping(bool stop, bool change, Button B)
     {
         if (change)
         {
@@ -286,7 +286,7 @@ public class SotaStorage : Sota
         }
         else
         {
-            Stop = Sa;
+            Stop = stop;
         }
         if (B != null)
         {
