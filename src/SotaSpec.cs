@@ -35,15 +35,15 @@ public class SotaSpec : Sota
 
         base.Choosed();
 
-        GameObject A = Instantiate(TabGroup.Ins.ButtonPref, TabGroup.Ins.BuildPan.transform);
+        GameObject StopButton = Instantiate(TabGroup.Ins.ButtonPref, TabGroup.Ins.BuildPan.transform);
 
-        A.transform.GetChild(0).GetComponent<Image>().sprite = Main.Ins.StopIcon;
-        A.transform.GetChild(1).gameObject.SetActive(false);
+        StopButton.transform.GetChild(0).GetComponent<Image>().sprite = Main.Ins.StopIcon;
+        StopButton.transform.GetChild(1).gameObject.SetActive(false);
         // Captured at selection time; with change true the click toggles, so this value is unused
         // there.
         bool Status = !Stop;
-        Button B = A.transform.GetComponent<Button>();
-        ToolTipTrigger TT = A.GetComponent<ToolTipTrigger>();
+        Button B = StopButton.transform.GetComponent<Button>();
+        ToolTipTrigger TT = StopButton.GetComponent<ToolTipTrigger>();
         TT.Header = "StopHeader";
         TT.Content = "StopContent";
         // Paused buttons show a white fill, running ones a transparent one.
@@ -61,8 +61,8 @@ public class SotaSpec : Sota
             CB.normalColor = Color;
             B.colors = CB;
         }
-        A.transform.GetComponent<Button>().onClick.AddListener(() => { Stoping(Status, true, B); });
-        TabGroup.Ins.Buttons.Add(A);
+        StopButton.transform.GetComponent<Button>().onClick.AddListener(() => { Stoping(Status, true, B); });
+        TabGroup.Ins.Buttons.Add(StopButton);
         if (TFC)
         {
             TFC.TakeControl();
@@ -90,9 +90,9 @@ public class SotaSpec : Sota
         {
             Stop = stop;
         }
-        foreach (var War in StorageIn)
+        foreach (var Stor in StorageIn)
         {
-            War.Stop = Stop;
+            Stor.Stop = Stop;
         }
         if (B != null)
         {
