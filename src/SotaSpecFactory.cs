@@ -81,18 +81,18 @@ public class SotaSpecFactory : SotaSpec
                 }
             }
             if(StorageOut != null&&StorageOut.filled==true)return;
-            bool no = true;
+            bool enough = true;
             if (StorageIn.Count > 0)
                 foreach (Res r in Cost)
                 {
-                    // A cost of 5 needs 5 stored units. With no input storages, no stays true and
+                    // A cost of 5 needs 5 stored units. With no input storages, enough stays true and
                     // the cycle starts for free.
-                    float Count = 0f;
+                    float stored = 0f;
                     foreach (SotaStorage SI in StorageIn)
-                        if (SI.type == r.type) Count += SI.current;
-                    if (Count < r.count) no = false;
+                        if (SI.type == r.type) stored += SI.current;
+                    if (stored < r.count) enough = false;
                 }            
-            if (no == true&&timer==0)
+            if (enough == true&&timer==0)
             {
                 Prepare();
                 Working();
