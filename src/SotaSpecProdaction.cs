@@ -67,14 +67,14 @@ public class SotaSpecProdaction : SotaSpecFactory
             PrepObject = -1;
             // Count is read before the new unit is added, so MaxBees - 1 and 299 are checked as
             // the population reaching MaxBees and 300.
-            int i = Main.Ins.Bees.Count;
-            if (i == Main.Ins.MaxBees - 1 && SteamManager.Initialized)
+            int bees = Main.Ins.Bees.Count;
+            if (bees == Main.Ins.MaxBees - 1 && SteamManager.Initialized)
             {
                 Steamworks.SteamUserStats.RequestCurrentStats();
                 Steamworks.SteamUserStats.SetAchievement("BeeEmpireAchHeader");
                 Steamworks.SteamUserStats.StoreStats();
             }
-            if (i == 299 && SteamManager.Initialized)
+            if (bees == 299 && SteamManager.Initialized)
             {
                 Steamworks.SteamUserStats.RequestCurrentStats();
                 Steamworks.SteamUserStats.SetAchievement("300AchHeader");
@@ -92,40 +92,40 @@ public class SotaSpecProdaction : SotaSpecFactory
     /// <summary>
     /// queue[i] must match Base.Products[i]; on an unknown name nothing changes.
     /// </summary>
-    public void AddInQueue(string n)
+    public void AddInQueue(string productName)
     {
         for(int i = 0; i < Base.Products.Count; i++)
         {
-            if(n==Base.Products[i].Name)
+            if(productName==Base.Products[i].Name)
             {
-                int co = 0;
-                int.TryParse(queue[i].text, out co);
-                co++;
-                queue[i].text = co.ToString();
+                int count = 0;
+                int.TryParse(queue[i].text, out count);
+                count++;
+                queue[i].text = count.ToString();
                 Queue.Add(i);
                 break;
             }
         }
     }
-    public void RemoveFromQueue(string n)
+    public void RemoveFromQueue(string productName)
     {
         if (Queue.Count > 0)
         {
             for (int i = 0; i < Base.Products.Count; i++)
             {
-                if (n == Base.Products[i].Name)
+                if (productName == Base.Products[i].Name)
                 {
-                    int num = -1;
+                    int last = -1;
                     // Finds the last queued entry of this product and removes that one.
                     for (int j = 0; j < Queue.Count; j++)
                     {
                         if (Queue[j] == i)
                         {
-                            num = j;
+                            last = j;
                         }
                     }
-                    if (num != -1)
-                        Queue.RemoveAt(num);
+                    if (last != -1)
+                        Queue.RemoveAt(last);
                     break;
                 }
             }
@@ -141,10 +141,10 @@ public class SotaSpecProdaction : SotaSpecFactory
         {
             for (int i = 0; i < Base.Products.Count; i++)
             {
-                int co = 0;
+                int count = 0;
                 for (int j = 0; j < Queue.Count; j++)
-                    if (Queue[j] == i) co++;
-                queue[i].text = co.ToString();
+                    if (Queue[j] == i) count++;
+                queue[i].text = count.ToString();
             }
         }
         else return;
