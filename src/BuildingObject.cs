@@ -29,11 +29,11 @@ public class BuildingObject : MonoBehaviour
     public virtual void Serials()
     {
         building = GetComponent<SotaSpec>();
-        foreach (var Object in BuildngObject)
+        foreach (var Part in BuildngObject)
         {
-            if(Object != null)
+            if(Part != null)
             {
-                foreach (var material in Object.GetComponent<MeshRenderer>().materials)
+                foreach (var material in Part.GetComponent<MeshRenderer>().materials)
                 {
                     BuildingMaterial.Add(material);
                 }

@@ -22,11 +22,11 @@ public class RepairScr : BuildingObject
         // Without a set build place, one is made six units up and one forward of the building.
         if (BuildPlace == null)
         {
-            GameObject A = new GameObject();
-            A.transform.parent = transform;
-            A.transform.position = transform.position + Vector3.up * 6 + transform.forward;
+            GameObject Place = new GameObject();
+            Place.transform.parent = transform;
+            Place.transform.position = transform.position + Vector3.up * 6 + transform.forward;
 
-            BuildPlace = A.transform;
+            BuildPlace = Place.transform;
         }
         if (filled && !Main.Ins.BuildProcces.Contains(this))
         {
