@@ -20,11 +20,11 @@ public class LabProdaction : SotaSpecFactory
     public override void Start()
     {
         labProdaction = this;
-        foreach (var Items in StorageIn)
+        foreach (var Stor in StorageIn)
         {
             // Inputs accept resources only while research needs them.
-            Items.Stop = !ResTaskanie;
-            Items.filled = false;
+            Stor.Stop = !ResTaskanie;
+            Stor.filled = false;
         }
         WarningVFX.SetActive(WaitForResearch);
         base.Start();
@@ -75,24 +75,24 @@ public class LabProdaction : SotaSpecFactory
     }
     /// <summary>
     /// Only Laboratory to Laboratory2 and Laboratory2 to Laboratory3 are mapped; any other lab
-    /// leaves Constraction null.
+    /// leaves Next null.
     /// </summary>
     public void NextLab()
     {
-        Constraction Constraction = null;
+        Constraction Next = null;
         foreach (var Construct in Main.Ins.Constractions)
         {
             if (Base.name == "Laboratory" && Construct.name == "Laboratory2")
             {
-                Constraction = Construct;
+                Next = Construct;
             }
             if (Base.name == "Laboratory2" && Construct.name == "Laboratory3")
             {
-                Constraction = Construct;
+                Next = Construct;
             }
         }
         // The new level is spawned at the same pose before the current lab is destroyed.
-        Instantiate(Constraction.FinalPref, transform.position, transform.rotation, Main.Ins.BuildingFolder.transform);
+        Instantiate(Next.FinalPref, transform.position, transform.rotation, Main.Ins.BuildingFolder.transform);
         Main.Ins.DestroySot(this, true, false);
     }
 }
