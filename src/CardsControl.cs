@@ -53,21 +53,21 @@ public class CardsControl : MonoBehaviour
     public LabProdaction labaratory;
 
     float startcheck;
-    bool dabstart;
+    bool settled;
     /// <summary>
     /// Nothing runs for roughly the first second so other singletons and saved stages can settle
     /// before the lab is polled.
     /// </summary>
     void Update()
     {
-        if (!dabstart)
+        if (!settled)
         {
             // This adds the fixed step, not the frame delta, so the wait is counted in Update
             // calls times the fixed timestep, not in real seconds.
             startcheck += Time.fixedDeltaTime;
             if(startcheck > 1)
             {
-                dabstart = true;
+                settled = true;
             }
             return;
         }
@@ -449,17 +449,17 @@ public class CardsControl : MonoBehaviour
                 CheckRes[i].color = ColorNotReady;
             }
         }
-        bool R = true;
+        bool allFilled = true;
         // Stopped slots are left out of the check, so slots this card does not use cannot block
         // it.
         foreach (var resourceChek in LabProdaction.Ins.StorageIn)
         {
             if (!resourceChek.filled && !resourceChek.Stop)
             {
-                R = false;
+                allFilled = false;
             }
         }
-        if (R)
+        if (allFilled)
         {
             Debug.Log("StartStart");
             Card.Stage = ResearchesCards.CardStage.Research;
