@@ -317,8 +317,8 @@ public class ResearchesMenuOpenClosed : MonoBehaviour
         SoundManager.SM.AudioMixer.SetFloat("EmbientVolume", -80);
         // Maps the saved effects level in dB to a linear volume for the video: -40 gives 0 and 15
         // gives 1, so -12.5 gives 0.5.
-        float Yarcost = ((PlayerPrefs.GetFloat("EffectsVolume") - (-40)) / 55);
-        videoPlayer.SetDirectAudioVolume(0, Yarcost); 
+        float VideoVolume = ((PlayerPrefs.GetFloat("EffectsVolume") - (-40)) / 55);
+        videoPlayer.SetDirectAudioVolume(0, VideoVolume); 
 
     }
     /// <summary>
