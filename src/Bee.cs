@@ -3,7 +3,7 @@ using UnityEngine;
 using static Main;
 
 /// <summary>
-/// Worker bee state machine. Base.Type selects the carrier, digger, builder or, for None, idle
+/// Worker bee state machine. Base.Type selects the carrier, digger, builder or, for Idle, idle
 /// role, which tries carrying first and then digging.
 /// </summary>
 public class Bee : MonoBehaviour
@@ -47,10 +47,10 @@ public class Bee : MonoBehaviour
         Main.Ins.Bees.Add(this);
     }
 
-    public void SetTask(SotaStorage T)
+    public void SetTask(SotaStorage newTask)
     {
-        task = T;
-        if (T == null)
+        task = newTask;
+        if (newTask == null)
         {
             beeFly.FlyStage = 0;
         }
@@ -226,16 +226,16 @@ public class Bee : MonoBehaviour
 
                 // Only sites with no building yet, or already filled, count. The closest site
                 // wins; a farther one may be picked instead, on a coin flip, to spread bees out.
-                foreach (BuildingObject obj in Main.Ins.BuildProcces)
+                foreach (BuildingObject site in Main.Ins.BuildProcces)
                 {
-                    if (obj.building == null || obj.filled == true)
+                    if (site.building == null || site.filled == true)
                     {
-                        float dist = Vector3.Distance(transform.position, obj.transform.position);
+                        float dist = Vector3.Distance(transform.position, site.transform.position);
 
                         if (dist < MinDist)
                         {
                             MinDist = dist;
-                            CloseObj = obj;
+                            CloseObj = site;
                             // The far candidate restarts at each new nearest site, so it only
                             // tracks sites farther than the current nearest one.
                             FarObj = CloseObj;
@@ -246,7 +246,7 @@ public class Bee : MonoBehaviour
                             if (dist > FarDist)
                             {
                                 FarDist = dist;
-                                FarObj = obj;
+                                FarObj = site;
                             }
                         }
                     }
@@ -355,10 +355,10 @@ public class Bee : MonoBehaviour
                                 {
                                     if (Target == null)
                                     {
-                                        var go = Main.Ins.FindGive(task.type, this);
-                                        if (go != null)
+                                        var source = Main.Ins.FindGive(task.type, this);
+                                        if (source != null)
                                         {
-                                            Target = go;
+                                            Target = source;
                                             Target.AddGiveWorker(this);
                                         }
                                         else
@@ -436,11 +436,11 @@ public class Bee : MonoBehaviour
                 // the task Temporary. If none exists, the load is discarded and the bee rests.
                 if (buffer != 0)
                 {
-                    var go = Main.Ins.FindGet(ResType, this);
-                    if (go != null)
+                    var store = Main.Ins.FindGet(ResType, this);
+                    if (store != null)
                     {
                         Temporary = true;
-                        SetTask(go);
+                        SetTask(store);
                         if (task.give == true)
                         {
                             task.AddGiveWorker(this);
@@ -462,10 +462,10 @@ public class Bee : MonoBehaviour
                 }
                 else
                 {
-                    var go = Main.Ins.FindStoreForTask(this);
-                    if (go != null)
+                    var store = Main.Ins.FindStoreForTask(this);
+                    if (store != null)
                     {
-                        SetTask(go);
+                        SetTask(store);
                         if (task.give == true)
                         {
                             task.AddGiveWorker(this);
@@ -494,11 +494,11 @@ public class Bee : MonoBehaviour
         {
             // A dig only starts if some store takes Pilca; the extra Nectar argument is passed as
             // given. A dig point is then picked at random, so an empty DigPoints list fails here.
-            var go2 = Main.Ins.FindGet(StoreType.Pilca, this, StoreType.Nectar);
-            if (go2 != null)
+            var store = Main.Ins.FindGet(StoreType.Pilca, this, StoreType.Nectar);
+            if (store != null)
             {
                 Temporary = true;
-                SetTask(go2);
+                SetTask(store);
                 task.AddGetWorker(this);
                 Diggering = true;
                 Dig = Main.Ins.DigPoints[Random.Range(0, Main.Ins.DigPoints.Count)];
