@@ -22,11 +22,11 @@ public class ChillFly : MonoBehaviour
     private float updateTimer;
     private bool dist;
     bool underwater;
-    bool tarposHF;
-    private bool megadist;
+    bool underHF;
+    private bool holdLevel;
     private Vector3 forceVector;
     private Quaternion myRot;
-    private float updateTimer2;
+    private float speedTimer;
     public float DopSpeed;
     public float DopRadius;
     public float DopHeight;
@@ -68,10 +68,10 @@ public class ChillFly : MonoBehaviour
         {
             return;
         }
-        updateTimer2+=Time.deltaTime;
-        if (updateTimer2 >= .4f)
+        speedTimer+=Time.deltaTime;
+        if (speedTimer >= .4f)
         {
-            updateTimer2 = 0;
+            speedTimer = 0;
             // Bees far from the waypoint fly at double base speed to catch up.
             if (Vector3.Distance(transform.position , TarPos) > 5)
             {
@@ -184,13 +184,13 @@ public class ChillFly : MonoBehaviour
                 }
                 // eulerAngles.x lies in 0..360, so a pitch within 1 degree of level is above 359 or
                 // below 1; near the waypoint it is then levelled.
-                megadist = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 || transform.eulerAngles.x < 1);
+                holdLevel = Vector3.Distance(transform.position, TarPos) < 5 && (transform.eulerAngles.x > 359 || transform.eulerAngles.x < 1);
                 // Force and rotation target are sampled every 0.5 s and reused on each physics
                 // step in between.
                 forceVector = (TarPos - transform.position).normalized * RealSpeed * Time.fixedDeltaTime;
                 // Compares with HeightFly alone, ignoring DopHeight and the chill position's own
                 // height.
-                tarposHF = transform.position.y < HeightFly;
+                underHF = transform.position.y < HeightFly;
                 var relativePos = TarPos - transform.position;
 
                 myRot = Quaternion.LookRotation(relativePos);
@@ -198,11 +198,11 @@ public class ChillFly : MonoBehaviour
             RB.AddForce(forceVector);
             transform.rotation = Quaternion.Slerp(transform.rotation, myRot, Time.fixedDeltaTime);
 
-            if (tarposHF)
+            if (underHF)
             {
                 RB.AddForce(0, 2f, 0);
             }
-            if (megadist)
+            if (holdLevel)
             {
                 var eulers = transform.eulerAngles;
                 eulers.x = (eulers.x > 180) ? eulers.x - 360 : eulers.x;
