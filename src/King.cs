@@ -24,7 +24,7 @@ public class King : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
     void Update()
     {
         timer += Time.deltaTime;
-        bool update = false;
+        bool rebuild = false;
         if (timer >= cooldownegg)
         {
             timer = 0;
@@ -34,7 +34,7 @@ public class King : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
                 // tagged Finish.
                 if (Eggholer == null)
                 {
-                    update = true;
+                    rebuild = true;
                     break;
                 }
                 if (Eggholer.current == 0)
@@ -44,7 +44,7 @@ public class King : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
                     break;
                 }
             }
-            if (update)
+            if (rebuild)
             {
                 EggHolders = new List<SotaStorage>();
                 foreach (var Stor in Main.Ins.Storages)

@@ -87,7 +87,7 @@ public class MedicSearch : MonoBehaviour
         if (Waves.Wav.AllWarBee.Count!=0 && QueenHeal==null)
         {
             float TempDistance=0;
-            float DistanceTo1 = 10000;
+            float MinDistance = 10000;
             foreach (HP hp in Waves.Wav.AllWarBee)
             {
                 if (hp.type.ToString()=="WarBee" && hp.hp<hp.MaxHp)
@@ -97,9 +97,9 @@ public class MedicSearch : MonoBehaviour
                     if (hp.MedicCapturedCount<1 ||PreTarPos==hp.transform)
                     {
                         TempDistance = Vector3.Distance(transform.position, hp.transform.position);
-                        if (TempDistance <= DistanceTo1)
+                        if (TempDistance <= MinDistance)
                         {
-                            DistanceTo1 = TempDistance;
+                            MinDistance = TempDistance;
                             NearBeeWarHeal = hp;
                         }
                         PreTarPos = NearBeeWarHeal.transform;
@@ -110,7 +110,7 @@ public class MedicSearch : MonoBehaviour
         if (Waves.Wav.AllBee.Count != 0 && NearBeeWarHeal == null && QueenHeal==null)
         {
             float TempDistance = 0;
-            float DistanceTo1 = 10000;
+            float MinDistance = 10000;
             foreach (HP hp in Waves.Wav.AllBee)
             {
                 if (hp.type.ToString() == "Bee" && hp.hp < hp.MaxHp)
@@ -120,9 +120,9 @@ public class MedicSearch : MonoBehaviour
                         if(hp!=hpBee)
                         {
                             TempDistance = Vector3.Distance(transform.position, hp.transform.position);
-                            if (TempDistance <= DistanceTo1)
+                            if (TempDistance <= MinDistance)
                             {
-                                DistanceTo1 = TempDistance;
+                                MinDistance = TempDistance;
                                 NearBeeHeal = hp;
                             }
                             PreTarPos = NearBeeHeal.transform;
