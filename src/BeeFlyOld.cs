@@ -20,13 +20,13 @@ public class BeeFlyOld : MonoBehaviour
     private float Speed;
     private int randomT;
     private int randomlook;
-    private float Times;
-    private float Times2;
+    private float SpeedFrames;
+    private float PointFrames;
 
     public float speed;
     //1 Метод движения по точкам
 
-    private Vector3 V3;
+    private Vector3 FlightDir;
     public float RangePos = 0.3f;
     public float PosUP = 2;
 
@@ -42,10 +42,10 @@ public class BeeFlyOld : MonoBehaviour
         PosEndUp = new Vector3(Target.position.x, PosUP, Target.position.z);
         PosEnd = new Vector3(Target.position.x, Target.position.y, Target.position.z);
 
-        V3 = (PosEndUp - PosTransUp).normalized;
+        FlightDir = (PosEndUp - PosTransUp).normalized;
         // Both high points are pulled 3 units toward each other along the flight line.
-        PosTransUp = PosTransUp + V3 * 3;
-        PosEndUp = PosEndUp + -V3 * 3;
+        PosTransUp = PosTransUp + FlightDir * 3;
+        PosEndUp = PosEndUp + -FlightDir * 3;
 
         StartUP = true;
         StartDOWN = false;
@@ -64,20 +64,20 @@ public class BeeFlyOld : MonoBehaviour
         }
         
         //2 Метод движения по точкам
-        Times += 1;
-        Times2 += 1;
+        SpeedFrames += 1;
+        PointFrames += 1;
         // Counters run per rendered frame, so a new speed roughly every 30 frames and new random
         // points every 90, depending on frame rate.
-        if (Times > 30)
+        if (SpeedFrames > 30)
         {
-            Times = 0;
+            SpeedFrames = 0;
             Speed = Random.Range(speed, speed + 2);
         }
-        if (Times2 > 90)
+        if (PointFrames > 90)
         {
             randomT = Random.Range(0, pointsT.Count);
             randomlook = Random.Range(0, pointsR.Count);
-            Times2 = 0;
+            PointFrames = 0;
         }
 
         // The drift eases at a fixed rate; the random speed is only used for Father's climb and

@@ -41,10 +41,10 @@ public class ResourcesBucket : MonoBehaviour
 
         // Assumes this object sits exactly three levels below the Bee; a different hierarchy
         // throws here or finds no Bee.
-        Bee BeeCheck = transform.parent.parent.parent.GetComponent<Bee>();
-        if (BeeCheck != null)
+        Bee parentBee = transform.parent.parent.parent.GetComponent<Bee>();
+        if (parentBee != null)
         {
-            bee = BeeCheck;
+            bee = parentBee;
         }
 
 

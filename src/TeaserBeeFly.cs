@@ -37,8 +37,8 @@ public class TeaserBeeFly : MonoBehaviour
                 }
                 for (int n = 0; n < 40; n++)
                 {
-                    GameObject bee1 = Instantiate(hornet, SpawnEn[step].position + new Vector3(Random.Range(-20, 20), Random.Range(-4, 20), Random.Range(-20, 20)), Quaternion.identity);
-                    Waves.Wav.AllEnemy.Add(bee1.GetComponent<HP>());
+                    GameObject hornet1 = Instantiate(hornet, SpawnEn[step].position + new Vector3(Random.Range(-20, 20), Random.Range(-4, 20), Random.Range(-20, 20)), Quaternion.identity);
+                    Waves.Wav.AllEnemy.Add(hornet1.GetComponent<HP>());
                 }
                 // Dragons spawn at the bee spawn point, not the enemy one, yet are still
                 // registered as enemies.
