@@ -24,9 +24,9 @@ void Update()
 if(Regrouping==false)
 {
 if(HP.hp>0)	
-{GameObject TestBomb=Instantiate(Bomb,StartBomb.position,StartBomb.rotation,Main.Ins.ShotFolder.transform);
-Bomb Test=TestBomb.GetComponent<Bomb>();
-Test.TargetAttack=AttPos.position;BombCount--;}
+{GameObject NewBomb=Instantiate(Bomb,StartBomb.position,StartBomb.rotation,Main.Ins.ShotFolder.transform);
+Bomb BombScr=NewBomb.GetComponent<Bomb>();
+BombScr.TargetAttack=AttPos.position;BombCount--;}
 if(BombCount>0)
 {if(Reg!=null){Destroy(Reg);}
 // Reg is a bare waypoint object. The old one is destroyed first, so each bomber keeps at most one.

@@ -27,8 +27,8 @@ Timer+=Time.deltaTime;
 if(Timer>1)
 {RB.velocity=(TargetTransform.position-transform.position).normalized*50;
 }else{RB.velocity=Vector3.Slerp(RB.velocity,(TargetTransform.position-transform.position).normalized*50,3*Time.deltaTime);}
-Quaternion TriggerR=Quaternion.LookRotation(TargetTransform.position-transform.position);
-transform.rotation=Quaternion.Lerp(transform.rotation,TriggerR,Time.fixedDeltaTime*5);
+Quaternion TargetRotation=Quaternion.LookRotation(TargetTransform.position-transform.position);
+transform.rotation=Quaternion.Lerp(transform.rotation,TargetRotation,Time.fixedDeltaTime*5);
 }
 }void TargetDamage(HP hp)
 {hp.Damage(Damage);

@@ -48,12 +48,12 @@ TimerNewTarPos=0;}
 if(ArrowCount>=0 && TarPos!=null)
 {
 Timer-=Time.deltaTime;
-Quaternion TriggerR=Quaternion.LookRotation(TarPos.transform.position-HingeTurret.position);
+Quaternion TargetRotation=Quaternion.LookRotation(TarPos.transform.position-HingeTurret.position);
 // The slerp rate is 1 per second while more than 5 degrees off and 5 when close, so the last bit
 // of aiming settles quickly.
-HingeTurret.localRotation=Quaternion.Slerp(HingeTurret.localRotation,TriggerR,((Quaternion.Angle(TriggerR,HingeTurret.localRotation))>5f ? 1 : 5) *Time.deltaTime);
-Quaternion TriggerRH=Quaternion.LookRotation(TarPos.transform.position-HingeDown.position);
-HingeDown.rotation=Quaternion.Slerp(HingeDown.rotation,TriggerRH,(Quaternion.Angle(TriggerRH,HingeDown.rotation) >5f ? 1 : 5) *Time.deltaTime);
+HingeTurret.localRotation=Quaternion.Slerp(HingeTurret.localRotation,TargetRotation,((Quaternion.Angle(TargetRotation,HingeTurret.localRotation))>5f ? 1 : 5) *Time.deltaTime);
+Quaternion TargetRotationDown=Quaternion.LookRotation(TarPos.transform.position-HingeDown.position);
+HingeDown.rotation=Quaternion.Slerp(HingeDown.rotation,TargetRotationDown,(Quaternion.Angle(TargetRotationDown,HingeDown.rotation) >5f ? 1 : 5) *Time.deltaTime);
 
 Vector3 angles=HingeTurret.localEulerAngles;
 // Euler angles come back in 0..360. Folding values above 180 to negative lets the clamp work: 350
@@ -67,18 +67,18 @@ angles.z=Mathf.Clamp(angles.z,0,0);
 HingeTurret.localRotation=Quaternion.Euler(angles);
 
 
-Vector3 angles2=HingeDown.eulerAngles;
-angles2.x=angles2.x > 180 ? angles2.x - 360 : angles2.x;
+Vector3 anglesDown=HingeDown.eulerAngles;
+anglesDown.x=anglesDown.x > 180 ? anglesDown.x - 360 : anglesDown.x;
 // The base hinge keeps only its world yaw; its pitch and roll are zeroed.
-angles2.x=Mathf.Clamp(angles2.x,0,0);
-angles2.z=angles2.z > 180 ? angles2.z - 360 : angles2.z;
-angles2.z=Mathf.Clamp(angles2.z,0,0);
-HingeDown.rotation=Quaternion.Euler(angles2);
+anglesDown.x=Mathf.Clamp(anglesDown.x,0,0);
+anglesDown.z=anglesDown.z > 180 ? anglesDown.z - 360 : anglesDown.z;
+anglesDown.z=Mathf.Clamp(anglesDown.z,0,0);
+HingeDown.rotation=Quaternion.Euler(anglesDown);
 
 Debug.DrawRay(HingeTurret.position,HingeTurret.forward*100,Color.red);
 
 // After a shot, the cooldown restarts from CooldownShot.
-if(Quaternion.Angle(TriggerR,HingeTurret.rotation)<20 && Timer<0)
+if(Quaternion.Angle(TargetRotation,HingeTurret.rotation)<20 && Timer<0)
 {
 Shoot();
 this.Timer=CooldownShot;
@@ -87,8 +87,8 @@ this.Timer=CooldownShot;
 {
 // Idle pose: the barrel turns toward a point 100 units below the world origin. Timer is held at
 // the cooldown, so the first shot after reacquiring a target waits a full CooldownShot.
-Quaternion TriggerR=Quaternion.LookRotation(new Vector3(0,-100,0)-HingeTurret.position);
-HingeTurret.rotation=Quaternion.Lerp(HingeTurret.rotation,TriggerR,Time.deltaTime);
+Quaternion BackPose=Quaternion.LookRotation(new Vector3(0,-100,0)-HingeTurret.position);
+HingeTurret.rotation=Quaternion.Lerp(HingeTurret.rotation,BackPose,Time.deltaTime);
 this.Timer=CooldownShot;
 Vector3 angles=HingeTurret.localEulerAngles;
 angles.x=angles.x > 180 ? angles.x - 360 : angles.x;
@@ -99,12 +99,12 @@ angles.z=angles.z > 180 ? angles.z - 360 : angles.z;
 angles.z=Mathf.Clamp(angles.z,0,0);
 HingeTurret.localRotation=Quaternion.Euler(angles);
 
-Vector3 angles2=HingeDown.eulerAngles;
-angles2.x=angles2.x > 180 ? angles2.x - 360 : angles2.x;
-angles2.x=Mathf.Clamp(angles2.x,0,0);
-angles2.z=angles2.z > 180 ? angles2.z - 360 : angles2.z;
-angles2.z=Mathf.Clamp(angles2.z,0,0);
-HingeDown.rotation=Quaternion.Euler(angles2);
+Vector3 anglesDown=HingeDown.eulerAngles;
+anglesDown.x=anglesDown.x > 180 ? anglesDown.x - 360 : anglesDown.x;
+anglesDown.x=Mathf.Clamp(anglesDown.x,0,0);
+anglesDown.z=anglesDown.z > 180 ? anglesDown.z - 360 : anglesDown.z;
+anglesDown.z=Mathf.Clamp(anglesDown.z,0,0);
+HingeDown.rotation=Quaternion.Euler(anglesDown);
 // Reload starts only here, after the turret runs dry or loses its target. The flag stops the
 // coroutine from being started again on each step.
 if(Reload)
@@ -112,8 +112,8 @@ if(Reload)
 Reload=false;}
 }}public void NewTarPos()
 {
-HP BomberTarget=null;
-if(BomberTarget==null)
+HP NewTarget=null;
+if(NewTarget==null)
 {
 float distance=0;
 float closestDistance=10000f;
@@ -126,16 +126,16 @@ if(hp.type.ToString()=="Bomber" && hp.C1Rockets.Count*RocketDamage<hp.hp)
 distance=Vector3.Distance(HingeTurret.position,hp.transform.position);
 if(distance<=closestDistance && distance>=ShootingDistanceMin && distance<=ShootingDistanceMax)
 {closestDistance=distance;
-BomberTarget=hp;
+NewTarget=hp;
 }
 }
 }
 // If no candidate is in range, TarPos keeps its previous value.
-if(BomberTarget!=null)
+if(NewTarget!=null)
 {
-TarPos=BomberTarget;
+TarPos=NewTarget;
 }
-}if(BomberTarget==null)
+}if(NewTarget==null)
 {
 float distance=0;
 float closestDistance=10000f;
@@ -148,13 +148,13 @@ if(hp.type.ToString()!="Bomber" && hp.C1Rockets.Count*RocketDamage<hp.hp)
 distance=Vector3.Distance(HingeTurret.position,hp.transform.position);
 if(distance<=closestDistance && distance>=ShootingDistanceMin && distance<=ShootingDistanceMax)
 {closestDistance=distance;
-BomberTarget=hp;
+NewTarget=hp;
 }
 }
 }
-if(BomberTarget!=null)
+if(NewTarget!=null)
 {
-TarPos=BomberTarget;
+TarPos=NewTarget;
 }
 }
 }void Shoot()
@@ -172,11 +172,11 @@ return;}
 }
 AudioShot.pitch=1;
 AudioShot.PlayOneShot(AudioShot.clip);
-GameObject ArrowTest=Instantiate(bullet,ArrowPull[ArrowCount].position,ArrowPull[ArrowCount].rotation,Main.Ins.ShotFolder.transform);
+GameObject NewRocket=Instantiate(bullet,ArrowPull[ArrowCount].position,ArrowPull[ArrowCount].rotation,Main.Ins.ShotFolder.transform);
 SmokePull[ArrowCount].Play();
-C1Rocket RocketDelet=ArrowTest.GetComponent<C1Rocket>();
-RocketDelet.TargetTransform=TarPos.transform;
-RocketDelet.myTarget=TarPos;
+C1Rocket RocketScr=NewRocket.GetComponent<C1Rocket>();
+RocketScr.TargetTransform=TarPos.transform;
+RocketScr.myTarget=TarPos;
 ArrowPull[ArrowCount].gameObject.SetActive(false);
 ArrowCount=ArrowCount-1;
 if(ArrowCount<ArrowCountConst)
@@ -187,7 +187,7 @@ StopCoroutine("ReloadArrow");
 }
 // Recording the rocket here is what NewTarPos and other turrets read. C1Rocket removes the entry
 // when it hits or explodes.
-TarPos.C1Rockets.Add(ArrowTest);
+TarPos.C1Rockets.Add(NewRocket);
 }IEnumerator ReloadArrow()
 {
 // Refills the slots from just above the last one fired up to the top, one per CooldownReload.
