@@ -59,8 +59,8 @@ public class DefenderSearch : MonoBehaviour
     /// </summary>
     public void NewTarPos()
     {
-        HP E = null;
-        HP K = null;
+        HP NearestHornet = null;
+        HP NearestOther = null;
         if (Waves.Wav.AllEnemy.Count != 0)
         {
             float distanceB = 0;
@@ -74,13 +74,13 @@ public class DefenderSearch : MonoBehaviour
                     if (distanceB <= TempDistance)
                     {
                         TempDistance = distanceB;
-                        E = Enemy;
+                        NearestHornet = Enemy;
                     }
-                    PreTarPos = E.transform;
+                    PreTarPos = NearestHornet.transform;
                 }
             }
         }
-        if (Waves.Wav.AllEnemy.Count != 0 && E == null)
+        if (Waves.Wav.AllEnemy.Count != 0 && NearestHornet == null)
         {
             float distanceA = 0;
             float TempDistance1 = 10000;
@@ -92,9 +92,9 @@ public class DefenderSearch : MonoBehaviour
                     if (distanceA <= TempDistance1)
                     {
                         TempDistance1 = distanceA;
-                        K = Enemy;
+                        NearestOther = Enemy;
                     }
-                    PreTarPos = K.transform;
+                    PreTarPos = NearestOther.transform;
                 }
             }
         }

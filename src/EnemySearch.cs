@@ -54,29 +54,29 @@ public class EnemySearch : MonoBehaviour
 
     public void NewTarPos()
     {
-        HP GO = null;
+        HP Nearest = null;
         if (Waves.Wav.AllWarBee.Count != 0)
         {   float Distance = 0;
             float NearbyDistance = 10000;
 
-            foreach (var i in Waves.Wav.AllWarBee)
+            foreach (var bee in Waves.Wav.AllWarBee)
             {
                 // EnemyCapturedCount below 2 caps each war bee at two melee attackers. Plain bees
                 // in AllBee have no cap.
-                if(i.GetComponent<HP>() != null && i.GetComponent<HP>().EnemyCapturedCount < 2)
+                if(bee.GetComponent<HP>() != null && bee.GetComponent<HP>().EnemyCapturedCount < 2)
                 {
-                    Distance = Vector3.Distance(transform.position, i.transform.position);
+                    Distance = Vector3.Distance(transform.position, bee.transform.position);
                     if (Distance <= NearbyDistance)
                     {
                         NearbyDistance = Distance;
-                        GO = i;
+                        Nearest = bee;
                     }
                 }
             }
 
-            if(GO != null)
+            if(Nearest != null)
             { 
-                TarPos = GO.transform;
+                TarPos = Nearest.transform;
                 return;
             }
         }
@@ -86,19 +86,19 @@ public class EnemySearch : MonoBehaviour
             float Distance = 0;
             float NearbyDistance = 10000;
 
-            foreach (var i in Waves.Wav.AllBee)
+            foreach (var bee in Waves.Wav.AllBee)
             {
-                Distance = Vector3.Distance(transform.position, i.transform.position);
+                Distance = Vector3.Distance(transform.position, bee.transform.position);
                 if (Distance <= NearbyDistance)
                 {
                     NearbyDistance = Distance;
-                    GO = i;
+                    Nearest = bee;
                 }
             }
 
-            if(GO != null)
+            if(Nearest != null)
             { 
-                TarPos = GO.transform;
+                TarPos = Nearest.transform;
                 return;
             }
         }

@@ -36,27 +36,27 @@ public class JetSearch : MonoBehaviour
     {
         if (type.ToString() == "EnemyJet")
         {
-            HP GO = null;
+            HP Nearest = null;
             if (Waves.Wav.AllEnemy.Count != 0)
             {
                 float Distance = 0;
                 float NearbyDistance = 10000;
 
-                foreach (var i in Waves.Wav.AllEnemy)
+                foreach (var enemy in Waves.Wav.AllEnemy)
                 {
-                    if(i.type.ToString() == "BeeJet")
+                    if(enemy.type.ToString() == "BeeJet")
                     {
-                        Distance = Vector3.Distance(transform.position, i.transform.position);
+                        Distance = Vector3.Distance(transform.position, enemy.transform.position);
                         if (Distance <= NearbyDistance)
                         {
                             NearbyDistance = Distance;
-                            GO = i;
+                            Nearest = enemy;
                         }
                     }
                 }
-                if(GO != null)
+                if(Nearest != null)
                 {
-                    TarPos = GO.transform;
+                    TarPos = Nearest.transform;
                     // Targets are passed on only when one is found, so JetFly and JetAttack keep
                     // their old values otherwise.
                     RefreshScriptsTarPos();
@@ -66,27 +66,27 @@ public class JetSearch : MonoBehaviour
 
         if (type.ToString() == "BeeJet")
         {
-            HP GO = null;
+            HP Nearest = null;
             if (Waves.Wav.AllEnemy.Count != 0)
             {
                 float Distance = 0;
                 float NearbyDistance = 10000;
 
-                foreach (var i in Waves.Wav.AllEnemy)
+                foreach (var enemy in Waves.Wav.AllEnemy)
                 {
-                    if(i.type.ToString() == "EnemyJet")
+                    if(enemy.type.ToString() == "EnemyJet")
                     {
-                        Distance = Vector3.Distance(transform.position, i.transform.position);
+                        Distance = Vector3.Distance(transform.position, enemy.transform.position);
                         if (Distance <= NearbyDistance)
                         {
                             NearbyDistance = Distance;
-                            GO = i;
+                            Nearest = enemy;
                         }
                     }
                 }
-                if(GO != null)
+                if(Nearest != null)
                 {
-                    TarPos = GO.transform;
+                    TarPos = Nearest.transform;
                     RefreshScriptsTarPos();
                 }
             }
