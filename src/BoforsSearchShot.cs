@@ -55,11 +55,11 @@ public class BoforsSearchShot : MonoBehaviour
                     TarPos = null;
                     return;
                 }
-                var RotationPlayer = Quaternion.LookRotation(TarPos.transform.position - HingeTurret.position);
+                var TargetRotation = Quaternion.LookRotation(TarPos.transform.position - HingeTurret.position);
                 // Slerp at 3 per second smooths the tracking instead of snapping.
-                HingeTurret.localRotation = Quaternion.Slerp(HingeTurret.localRotation, RotationPlayer, Time.fixedDeltaTime * 3);
-                var RotationPlayerDown = Quaternion.LookRotation(TarPos.transform.position - HingeDown.position);
-                HingeDown.rotation = Quaternion.Slerp(HingeDown.rotation, RotationPlayerDown, Time.fixedDeltaTime * 3);
+                HingeTurret.localRotation = Quaternion.Slerp(HingeTurret.localRotation, TargetRotation, Time.fixedDeltaTime * 3);
+                var TargetRotationDown = Quaternion.LookRotation(TarPos.transform.position - HingeDown.position);
+                HingeDown.rotation = Quaternion.Slerp(HingeDown.rotation, TargetRotationDown, Time.fixedDeltaTime * 3);
 
                 Vector3 EngineEulerA = HingeTurret.localEulerAngles;
                 EngineEulerA.x = (EngineEulerA.x > 180) ? EngineEulerA.x - 360 : EngineEulerA.x;
@@ -80,7 +80,7 @@ public class BoforsSearchShot : MonoBehaviour
                 HingeDown.rotation = Quaternion.Euler(EngineEulerAS);
                 // The 25 degree tolerance is looser than the K52, so the gun opens fire while
                 // still turning.
-                if (Quaternion.Angle(RotationPlayer, HingeTurret.rotation) < 25)
+                if (Quaternion.Angle(TargetRotation, HingeTurret.rotation) < 25)
                 {
 
                     Shoot();
@@ -117,8 +117,8 @@ public class BoforsSearchShot : MonoBehaviour
                     }
                 }
                 // At rest the barrel turns toward a fixed point 90 units along negative x.
-                var RotationPlayer = Quaternion.LookRotation(new Vector3(-90, 0, 0) - HingeTurret.position);
-                HingeTurret.rotation = Quaternion.Lerp(HingeTurret.rotation, RotationPlayer, Time.fixedDeltaTime * 2);
+                var BackPose = Quaternion.LookRotation(new Vector3(-90, 0, 0) - HingeTurret.position);
+                HingeTurret.rotation = Quaternion.Lerp(HingeTurret.rotation, BackPose, Time.fixedDeltaTime * 2);
 
                 Vector3 EngineEulerA = HingeTurret.localEulerAngles;
                 EngineEulerA.x = (EngineEulerA.x > 180) ? EngineEulerA.x - 360 : EngineEulerA.x;
@@ -157,8 +157,8 @@ public class BoforsSearchShot : MonoBehaviour
       
         float distance = 000;
         float TempDistance = 10000;
-        HP RandEnemy = null;
-        HP ObjectTarPos = null;
+        HP NearestEnemy = null;
+        HP NearestNonHornet = null;
         foreach (var Enemy in Waves.Wav.AllEnemy)
         {
             if (Enemy.transform.position.y > 1.5f)
@@ -169,11 +169,11 @@ public class BoforsSearchShot : MonoBehaviour
                     if (distance <= TempDistance)
                     {
                         TempDistance = distance;
-                        RandEnemy = Enemy;
+                        NearestEnemy = Enemy;
 
                         if(Enemy.type != HP.FriendType.Hornet)
                         {
-                            ObjectTarPos = Enemy;
+                            NearestNonHornet = Enemy;
 
                         }
                     }
@@ -183,14 +183,14 @@ public class BoforsSearchShot : MonoBehaviour
             }
         }
 
-        if (RandEnemy != null)
+        if (NearestEnemy != null)
         {
-            TarPos = RandEnemy;
+            TarPos = NearestEnemy;
 
         }
-        if (ObjectTarPos != null)
+        if (NearestNonHornet != null)
         {
-            TarPos = ObjectTarPos;
+            TarPos = NearestNonHornet;
 
 
         }

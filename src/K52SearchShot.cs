@@ -52,12 +52,12 @@ public class K52SearchShot : MonoBehaviour
                     TarPos = null;
                     return;
                 }
-                var RotationPlayer = Quaternion.LookRotation(TarPos.transform.position - HingeTurret.position);
+                var TargetRotation = Quaternion.LookRotation(TarPos.transform.position - HingeTurret.position);
                 // Both branches of the ternary give the same rate, so the turn speed is fixed at 5
                 // per second on the pitch hinge and 1 on the base.
-                HingeTurret.localRotation = Quaternion.Lerp(HingeTurret.localRotation, RotationPlayer, (Quaternion.Angle(RotationPlayer, HingeTurret.localRotation) > 10 ? 5 : 5) * Time.fixedDeltaTime);
-                var RotationPlayerDown = Quaternion.LookRotation(TarPos.transform.position - HingeDown.position);
-                HingeDown.rotation = Quaternion.Lerp(HingeDown.rotation, RotationPlayerDown, 1 * (Quaternion.Angle(RotationPlayerDown, HingeDown.rotation) > 10 ? 1 : 1) * Time.fixedDeltaTime);
+                HingeTurret.localRotation = Quaternion.Lerp(HingeTurret.localRotation, TargetRotation, (Quaternion.Angle(TargetRotation, HingeTurret.localRotation) > 10 ? 5 : 5) * Time.fixedDeltaTime);
+                var TargetRotationDown = Quaternion.LookRotation(TarPos.transform.position - HingeDown.position);
+                HingeDown.rotation = Quaternion.Lerp(HingeDown.rotation, TargetRotationDown, 1 * (Quaternion.Angle(TargetRotationDown, HingeDown.rotation) > 10 ? 1 : 1) * Time.fixedDeltaTime);
 
                 Vector3 EngineEulerA = HingeTurret.localEulerAngles;
                 // Euler angles come back in the 0 to 360 range. Wrapping to -180 to 180 before
@@ -83,7 +83,7 @@ public class K52SearchShot : MonoBehaviour
                 Debug.DrawRay(HingeTurret.position, HingeTurret.forward * 100, Color.red);
 
                 // Fires only once the barrel is within 9 degrees of the target direction.
-                if (Quaternion.Angle(RotationPlayer, HingeTurret.rotation) < 9)
+                if (Quaternion.Angle(TargetRotation, HingeTurret.rotation) < 9)
                 {
                     Shoot();
                 }
@@ -105,8 +105,8 @@ public class K52SearchShot : MonoBehaviour
                 }
                 // With no target in range, the barrel slowly returns toward a fixed point above
                 // the origin.
-                var RotationPlayer = Quaternion.LookRotation(new Vector3(0, 4, 0) - HingeTurret.position);
-                HingeTurret.rotation = Quaternion.Lerp(HingeTurret.rotation, RotationPlayer, 1 * Time.deltaTime);
+                var BackPose = Quaternion.LookRotation(new Vector3(0, 4, 0) - HingeTurret.position);
+                HingeTurret.rotation = Quaternion.Lerp(HingeTurret.rotation, BackPose, 1 * Time.deltaTime);
 
                 Vector3 EngineEulerA = HingeTurret.localEulerAngles;
                 EngineEulerA.x = (EngineEulerA.x > 180) ? EngineEulerA.x - 360 : EngineEulerA.x;
@@ -138,8 +138,8 @@ public class K52SearchShot : MonoBehaviour
 
         float distance = 000;
         float TempDistance = 10000;
-        HP RandEnemy = null;
-        HP ObjectTarPos = null;
+        HP NearestEnemy = null;
+        HP NearestNonHornet = null;
         foreach (var Enemy in Waves.Wav.AllEnemy)
         {
             if (Enemy.transform.position.y > 1.5f)
@@ -150,11 +150,11 @@ public class K52SearchShot : MonoBehaviour
                     if (distance <= TempDistance)
                     {
                         TempDistance = distance;
-                        RandEnemy = Enemy;
+                        NearestEnemy = Enemy;
 
                         if (Enemy.type != HP.FriendType.Hornet)
                         {
-                            ObjectTarPos = Enemy;
+                            NearestNonHornet = Enemy;
 
                         }
                     }
@@ -164,14 +164,14 @@ public class K52SearchShot : MonoBehaviour
             }
         }
 
-        if (RandEnemy != null)
+        if (NearestEnemy != null)
         {
-            TarPos = RandEnemy;
+            TarPos = NearestEnemy;
 
         }
-        if (ObjectTarPos != null)
+        if (NearestNonHornet != null)
         {
-            TarPos = ObjectTarPos;
+            TarPos = NearestNonHornet;
 
 
         }
@@ -187,7 +187,7 @@ public class K52SearchShot : MonoBehaviour
             AudioShot.pitch = 1f;
             AudioShot.PlayOneShot(AudioShot.clip);
             Timer = CooldownTime;
-            var a = Instantiate(bullet, FireFX[0].transform.position, FireFX[0].transform.rotation, Main.Ins.ShotFolder.transform);
+            var shell = Instantiate(bullet, FireFX[0].transform.position, FireFX[0].transform.rotation, Main.Ins.ShotFolder.transform);
             foreach (ParticleSystem fx in FireFX)
             {
                 fx.Play();
@@ -199,14 +199,14 @@ public class K52SearchShot : MonoBehaviour
             }
             if (TFC && TFC.Working)
             {
-                a.GetComponent<K52bullet>().noTarget = true;
+                shell.GetComponent<K52bullet>().noTarget = true;
                 TFC.Shooted();
             }
             else
             {
                 // Aims at a point 2 units ahead of the target, with up to 2 units of random
                 // sideways offset. The forward range is 2 to 2, so it is always exactly 2.
-                a.GetComponent<K52bullet>().TargetAttack = TarPos.transform.position + TarPos.transform.forward * Random.Range(2f, 2f) + TarPos.transform.right * Random.Range(-2f, 2f);
+                shell.GetComponent<K52bullet>().TargetAttack = TarPos.transform.position + TarPos.transform.forward * Random.Range(2f, 2f) + TarPos.transform.right * Random.Range(-2f, 2f);
             }
             
         }

@@ -173,10 +173,10 @@ public class PVOSearchShot : MonoBehaviour
     /// </summary>
     public void NewTarPos()
     {
-        HP NewTarP = null;
-        HP NewTarPHornet = null;
-        HP NewTarPGround = null;
-        HP NewTarPGroundHornet = null;
+        HP FreeNearest = null;
+        HP AnyNearest = null;
+        HP FreeNonHornet = null;
+        HP AnyNonHornet = null;
 
         float Dist = 0;
         float MinDist = 10000;
@@ -188,29 +188,29 @@ public class PVOSearchShot : MonoBehaviour
             if (Dist <= MinDist && Dist >= ShootingDistanceMin && Dist <= ShootingDistanceMax)
             {
                 MinDist = Dist;
-                NewTarPHornet = EnemyHP;
+                AnyNearest = EnemyHP;
                 if (EnemyHP.TurretLock == false || EnemyHP == TarPos)
                 {
-                    NewTarP = EnemyHP;
+                    FreeNearest = EnemyHP;
                 }
                 if (EnemyHP.type != HP.FriendType.Hornet)
                 {
-                    NewTarPGroundHornet = EnemyHP;
+                    AnyNonHornet = EnemyHP;
                     if (EnemyHP.TurretLock == false || EnemyHP == TarPos)
                     {
-                        NewTarPGround = EnemyHP;
+                        FreeNonHornet = EnemyHP;
                     }
                 }
             }
         }
-        var go = NewTarPGround ? NewTarPGround : NewTarP ? NewTarP : NewTarPGroundHornet ? NewTarPGroundHornet : NewTarPHornet;
+        var NewTarget = FreeNonHornet ? FreeNonHornet : FreeNearest ? FreeNearest : AnyNonHornet ? AnyNonHornet : AnyNearest;
 
-        if (go != null)
+        if (NewTarget != null)
         {
             // Frees the lock on the old target so other turrets can claim it.
-            if (TarPos != null && TarPos != go)
+            if (TarPos != null && TarPos != NewTarget)
                 TarPos.TurretLock = false;
-            TarPos = go;
+            TarPos = NewTarget;
             TarPos.TurretLock = true;
         }
         else
