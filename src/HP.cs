@@ -260,9 +260,9 @@ public class HP : MonoBehaviour
             SotaSpec Master= (sota.transform.parent.GetComponent<SotaSpec>());
             if (Master != null)
             {
-                HP md = Master.GetComponent<HP>();
-                if (md == null) { md=Master.gameObject.AddComponent<HP>(); }
-                sota.hp = md;
+                HP MasterHP = Master.GetComponent<HP>();
+                if (MasterHP == null) { MasterHP=Master.gameObject.AddComponent<HP>(); }
+                sota.hp = MasterHP;
                 sota.Master = Master;
                 // The Contains checks keep a cell from being registered twice with its master.
                 if (!sota.Master.Slaves.Contains(sota))
@@ -425,10 +425,10 @@ public class HP : MonoBehaviour
                     Destroy(MC);
                 }
                 foreach (GameObject go in gameObjects) { Destroy(go); }
-                MeshCollider[] meshCol1s = gameObject.GetComponentsInChildren<MeshCollider>();
+                MeshCollider[] meshColliders = gameObject.GetComponentsInChildren<MeshCollider>();
                 // Colliders are made convex before the Rigidbody is added, because Unity requires
                 // convex mesh colliders on non-kinematic bodies.
-                foreach (MeshCollider mc in meshCol1s) { mc.convex = true; }
+                foreach (MeshCollider mc in meshColliders) { mc.convex = true; }
                 Rigidbody rb = this.gameObject.AddComponent<Rigidbody>();
                 AudioSource[] AudSorce = this.gameObject.GetComponentsInChildren<AudioSource>();
                 foreach (AudioSource ads in AudSorce) { ads.volume = 0; }
@@ -479,12 +479,12 @@ public class HP : MonoBehaviour
             {
                 GameStats.Ins.DestroyBee();
                 Waves.Wav.AllBee.Remove(this);
-                Bee b1 = this.GetComponent<Bee>();
-                if (b1.Building && b1.Building.RepairVFX)
+                Bee bee = this.GetComponent<Bee>();
+                if (bee.Building && bee.Building.RepairVFX)
                 {
-                    b1.Building.RepairVFX.gameObject.SetActive(false);
+                    bee.Building.RepairVFX.gameObject.SetActive(false);
                 }
-                Main.Ins.Bees.Remove(b1);
+                Main.Ins.Bees.Remove(bee);
                 if (Anim != null) foreach (Animator an in Anim) { Destroy(an); }
                 if (Audios != null) foreach (AudioSource As in Audios) { Destroy(As); }
                 if (this.GetComponent<MedicSearch>() != null)
@@ -570,13 +570,13 @@ public class HP : MonoBehaviour
                 StartCoroutine("DestroyTimer");
             }
             // Stops the wing animation so the falling body does not keep flapping.
-            Transform RFT = this.transform.Find("Swings");
-            if (RFT)
+            Transform swings = this.transform.Find("Swings");
+            if (swings)
             {
-                Animator RAn = RFT.GetComponent<Animator>();
-                if (RAn)
+                Animator swingsAnim = swings.GetComponent<Animator>();
+                if (swingsAnim)
                 {
-                    Destroy(RAn);
+                    Destroy(swingsAnim);
                 }
             }
             Dead = true;
