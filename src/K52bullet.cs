@@ -67,7 +67,7 @@ public class K52bullet : MonoBehaviour
     void DetonationDamage()
     {
         Collider[] colliders = Physics.OverlapSphere(transform.position, 12);
-        List<HP> Frients = new List<HP>();
+        List<HP> Damaged = new List<HP>();
         if (DetonationTarget != null)
         {
             if (noTarget)
@@ -83,7 +83,7 @@ public class K52bullet : MonoBehaviour
         {
             HP hp = colliders[i].GetComponent<HP>();
             Rigidbody rb = colliders[i].attachedRigidbody;
-            if (rb != null && hp != null && !Frients.Contains(hp))
+            if (rb != null && hp != null && !Damaged.Contains(hp))
             {
                 // Push is applied to any HP with a rigidbody, including friendly and dead ones;
                 // only the damage is filtered by type.
@@ -92,7 +92,7 @@ public class K52bullet : MonoBehaviour
                 {
                     if (hp.type.ToString() == "Hornet" || hp.type.ToString() == "Bomber" || hp.type.ToString() == "DragonFlyRocket" || hp.type.ToString() == "DragonFlyCloud")
                     {
-                        Frients.Add(hp);
+                        Damaged.Add(hp);
                         hp.Damage(Damage/2);
                     }
                 }

@@ -52,14 +52,14 @@ public class MotelBomb : MonoBehaviour
         // The destroy flag stops a second damage hit.
         if (!destroy)
         {
-            var HP = Attack.gameObject.GetComponent<HP>();
+            var hp = Attack.gameObject.GetComponent<HP>();
             // Trigger colliders are ignored, so only solid bodies of buildings and bees take
             // damage.
-            if (HP != null && !Attack.isTrigger)
+            if (hp != null && !Attack.isTrigger)
             {
-                if (HP.type.ToString() == "Build" || HP.type.ToString() == "Bee")
+                if (hp.type.ToString() == "Build" || hp.type.ToString() == "Bee")
                 {
-                    HP.Damage(Damage);
+                    hp.Damage(Damage);
                     destroy = true;
                 }
             }

@@ -49,12 +49,12 @@ public class Rocket : MonoBehaviour
     {
         if(destroy == false)
         {
-            HP HP = Attack.gameObject.GetComponent<HP>();
-            if (HP != null && !Attack.isTrigger)
+            HP hp = Attack.gameObject.GetComponent<HP>();
+            if (hp != null && !Attack.isTrigger)
             {
-                if (HP.type.ToString() == "Build" || HP.type.ToString() == "Bee")
+                if (hp.type.ToString() == "Build" || hp.type.ToString() == "Bee")
                 {
-                    HP.Damage(Damage);
+                    hp.Damage(Damage);
                 }
             }
 

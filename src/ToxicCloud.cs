@@ -61,13 +61,13 @@ public class ToxicCloud : MonoBehaviour
 
     private void OnTriggerEnter(Collider Attack)
     {
-        HP HP = Attack.gameObject.GetComponent<HP>();
-        if (HP != null)
+        HP hp = Attack.gameObject.GetComponent<HP>();
+        if (hp != null)
         {
             // Trigger colliders on HP objects are ignored, and only Build and Bee take damage.
-            if (!Attack.isTrigger && (HP.type.ToString() == "Build" || HP.type.ToString() == "Bee"))
+            if (!Attack.isTrigger && (hp.type.ToString() == "Build" || hp.type.ToString() == "Bee"))
             {
-                HP.Damage(Damage);
+                hp.Damage(Damage);
                 Detonation();
             }
         }
