@@ -124,7 +124,7 @@ public class Waves : MonoBehaviour
         Queen = FindObjectOfType<King>().GetComponent<HP>();
         RenderSettings.skybox = SkyBoxMat;
     }
-    bool startedkhui;
+    bool BreakStarted;
     // Update is called once per frame
     void Update()
     {
@@ -143,7 +143,7 @@ public class Waves : MonoBehaviour
                         // No victory sound before the first wave, when WavesNumber is still 0.
                         VictorySound.Play();
                     }
-                    startedkhui = true;
+                    BreakStarted = true;
                     // WavesNumber has already been advanced when the wave spawned, so these checks
                     // fire after clearing that wave's predecessor count.
                     if (WavesNumber == 5)
@@ -296,41 +296,40 @@ public class Waves : MonoBehaviour
     /// </summary>
     public void SpawnWaves()
     {
-        foreach (var i in WavesList[WavesNumber].WavesListVarList)
+        foreach (var entry in WavesList[WavesNumber].WavesListVarList)
         {
-            var j = i;
-            int CountRand = Random.Range(j.CountMin, j.CountMax);
+            int CountRand = Random.Range(entry.CountMin, entry.CountMax);
             // Coroutines are started by name, so renaming a spawn method silently breaks both this
             // and StopSpawn.
-            if (j.type.ToString() == "Hornet")
+            if (entry.type.ToString() == "Hornet")
             {
                 StartCoroutine("SpawnHornet", CountRand);
             }
-            if (j.type.ToString() == "Hornet2")
+            if (entry.type.ToString() == "Hornet2")
             {
                 StartCoroutine("SpawnHornet2", CountRand);
             }
-            if (j.type.ToString() == "Hornet3")
+            if (entry.type.ToString() == "Hornet3")
             {
                 StartCoroutine("SpawnHornet3", CountRand);
             }
-            if (j.type.ToString() == "Bomber")
+            if (entry.type.ToString() == "Bomber")
             {
                 StartCoroutine("SpawnBomber", CountRand);
             }
-            if (j.type.ToString() == "DragonFlyCloud")
+            if (entry.type.ToString() == "DragonFlyCloud")
             {
                 StartCoroutine("SpawnDragonFlyCloud", CountRand);
             }
-            if (j.type.ToString() == "DragonRocket")
+            if (entry.type.ToString() == "DragonRocket")
             {
                 StartCoroutine("SpawnDragonFlyRocket", CountRand);
             }
-            if (j.type.ToString() == "DragonRocket2")
+            if (entry.type.ToString() == "DragonRocket2")
             {
                 StartCoroutine("SpawnDragonFlyRocket2", CountRand);
             }
-            if (j.type.ToString() == "Motel")
+            if (entry.type.ToString() == "Motel")
             {
                 StartCoroutine("SpawnMotel", CountRand);
             }
@@ -394,7 +393,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(Hornet, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(Hornet, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
         }
     }
@@ -402,7 +401,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(Hornet2, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(Hornet2, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
         }
     }
@@ -410,7 +409,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(Hornet3, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(Hornet3, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
         }
     }
@@ -420,7 +419,7 @@ public class Waves : MonoBehaviour
         {
             // Bombers appear 10..14 units offset on each axis and spaced 6 or 7 seconds apart
             // (integer range).
-            GameObject fly = Instantiate(Bomber, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(10, 15), Random.Range(10, 15), Random.Range(10, 15)), Quaternion.identity, EnemieFolder);
+            Instantiate(Bomber, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(10, 15), Random.Range(10, 15), Random.Range(10, 15)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(6, 8));
         }
     }
@@ -428,7 +427,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(DragonFlyCloud, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(DragonFlyCloud, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(1f, 2f));
         }
     }
@@ -436,7 +435,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(DragonFlyRocket, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(DragonFlyRocket, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(1f, 2f));
         }
     }
@@ -444,7 +443,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(DragonFlyRocket2, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
+            Instantiate(DragonFlyRocket2, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(-4, 5), Random.Range(-4, 5), Random.Range(-4, 5)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(1f, 2f));
         }
     }
@@ -452,7 +451,7 @@ public class Waves : MonoBehaviour
     {
         for (int i = 1; i <= CountRand; i++)
         {
-            GameObject fly = Instantiate(Motel, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(10, 15), Random.Range(10, 15), Random.Range(10, 15)), Quaternion.identity, EnemieFolder);
+            Instantiate(Motel, SpawnLocation[Random.Range(0, SpawnLocation.Length)].position + new Vector3(Random.Range(10, 15), Random.Range(10, 15), Random.Range(10, 15)), Quaternion.identity, EnemieFolder);
             yield return new WaitForSeconds(Random.Range(1f, 2f));
         }
 
