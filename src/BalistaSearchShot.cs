@@ -153,22 +153,22 @@ public class BalistaSearchShot : MonoBehaviour
             float distance = 0;
             float distanceMin = 10000;
 
-            foreach (HP cs in Waves.Wav.AllEnemy)
+            foreach (HP enemy in Waves.Wav.AllEnemy)
             {
-                if (cs.type.ToString() == "Bomber" || cs.type.ToString() == "DragonFlyRocket" || cs.type.ToString() == "DragonFlyCloud")
+                if (enemy.type.ToString() == "Bomber" || enemy.type.ToString() == "DragonFlyRocket" || enemy.type.ToString() == "DragonFlyCloud")
                 {
-                    distance = Vector3.Distance(HingeTurret.position, cs.transform.position);
+                    distance = Vector3.Distance(HingeTurret.position, enemy.transform.position);
 
                     if (distance <= distanceMin)
                     {
                         // Enemies locked by another turret are skipped, but this turret's own
                         // target stays eligible so it is not dropped.
-                        if ((cs.TurretLock == false) || (cs == EnemyHP))
+                        if ((enemy.TurretLock == false) || (enemy == EnemyHP))
                         {
                             if (distance >= ShootingDistanceMin && distance <= ShootingDistanceMax)
                             {
                                 distanceMin = distance;
-                                targetEnemyHP = cs;
+                                targetEnemyHP = enemy;
                             }
                         }
                     }
@@ -178,18 +178,18 @@ public class BalistaSearchShot : MonoBehaviour
             // If every air enemy in range is locked, a second pass ignores locks and shares one.
             if(targetEnemyHP == null)
             {
-                foreach (HP cs in Waves.Wav.AllEnemy)
+                foreach (HP enemy in Waves.Wav.AllEnemy)
                 {
-                    if (cs.type.ToString() == "Bomber" || cs.type.ToString() == "DragonFlyRocket" || cs.type.ToString() == "DragonFlyCloud")
+                    if (enemy.type.ToString() == "Bomber" || enemy.type.ToString() == "DragonFlyRocket" || enemy.type.ToString() == "DragonFlyCloud")
                     {
-                        distance = Vector3.Distance(HingeTurret.position, cs.transform.position);
+                        distance = Vector3.Distance(HingeTurret.position, enemy.transform.position);
 
                         if (distance <= distanceMin)
                         {
                             if (distance >= ShootingDistanceMin && distance <= ShootingDistanceMax)
                             {
                                 distanceMin = distance;
-                                targetEnemyHP = cs;
+                                targetEnemyHP = enemy;
                             }
                         }
                     }
@@ -228,20 +228,20 @@ public class BalistaSearchShot : MonoBehaviour
             float distance = 0;
             float distanceMin = 10000;
 
-            foreach (HP cs in Waves.Wav.AllEnemy)
+            foreach (HP enemy in Waves.Wav.AllEnemy)
             {
-                if (cs.type.ToString() != "Bomber" || cs.type.ToString() != "DragonFlyRocket" || cs.type.ToString() != "DragonFlyCloud")
+                if (enemy.type.ToString() != "Bomber" || enemy.type.ToString() != "DragonFlyRocket" || enemy.type.ToString() != "DragonFlyCloud")
                 {
-                    distance = Vector3.Distance(HingeTurret.position, cs.transform.position);
+                    distance = Vector3.Distance(HingeTurret.position, enemy.transform.position);
 
                     if (distance <= distanceMin)
                     {
-                        if ((cs.TurretLock == false) || (cs == EnemyHP))
+                        if ((enemy.TurretLock == false) || (enemy == EnemyHP))
                         {
                             if (distance >= ShootingDistanceMin && distance <= ShootingDistanceMax)
                             {
                                 distanceMin = distance;
-                                targetEnemyHP = cs;
+                                targetEnemyHP = enemy;
                             }
                         }
                     }
@@ -250,18 +250,18 @@ public class BalistaSearchShot : MonoBehaviour
 
             if (targetEnemyHP == null)
             {
-                foreach (HP cs in Waves.Wav.AllEnemy)
+                foreach (HP enemy in Waves.Wav.AllEnemy)
                 {
-                    if (cs.type.ToString() != "Bomber" || cs.type.ToString() != "DragonFlyRocket" || cs.type.ToString() != "DragonFlyCloud")
+                    if (enemy.type.ToString() != "Bomber" || enemy.type.ToString() != "DragonFlyRocket" || enemy.type.ToString() != "DragonFlyCloud")
                     {
-                        distance = Vector3.Distance(HingeTurret.position, cs.transform.position);
+                        distance = Vector3.Distance(HingeTurret.position, enemy.transform.position);
 
                         if (distance <= distanceMin)
                         {
                             if (distance >= ShootingDistanceMin && distance <= ShootingDistanceMax)
                             {
                                 distanceMin = distance;
-                                targetEnemyHP = cs;
+                                targetEnemyHP = enemy;
                             }
                         }
                     }

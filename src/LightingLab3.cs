@@ -81,9 +81,9 @@ public class LightingLab3 : MonoBehaviour
         else
         {
             // Timer is not reset here, so turning LabWork back on resumes mid-cycle.
-            foreach(GameObject a in LightPack)
+            foreach(GameObject light in LightPack)
             {
-                a.SetActive(false);
+                light.SetActive(false);
             }
         }
     }

@@ -7,32 +7,32 @@ public class Radar : MonoBehaviour
 
     void Start()
     {
-        foreach (Constraction VARIABLE in Constractions)
+        foreach (Constraction card in Constractions)
         {
             // ShootingDistanceMaxAdd here acts as a multiplier: 1.2 on a range of 50 adds 10 to
             // each tower's range bonus.
-            VARIABLE.ShootingDistanceMaxAdd += VARIABLE.ShootingDistanceMax * ShootingDistanceMaxAdd - VARIABLE.ShootingDistanceMax;
+            card.ShootingDistanceMaxAdd += card.ShootingDistanceMax * ShootingDistanceMaxAdd - card.ShootingDistanceMax;
         }
 
         // Stats cards are refreshed so the changed range shows at once.
-        foreach (HP VARIABLE in Waves.Wav.AllBuild)
+        foreach (HP building in Waves.Wav.AllBuild)
         {
-            VARIABLE.RefreshStatsCard();
+            building.RefreshStatsCard();
         }
     }
 
 
     public void DeadRadar()
     {
-        foreach (Constraction VARIABLE in Constractions)
+        foreach (Constraction card in Constractions)
         {
             // Takes off the same amount Start added. This holds only if neither the multiplier nor
             // ShootingDistanceMax has changed since Start.
-            VARIABLE.ShootingDistanceMaxAdd -= VARIABLE.ShootingDistanceMax * ShootingDistanceMaxAdd - VARIABLE.ShootingDistanceMax;
+            card.ShootingDistanceMaxAdd -= card.ShootingDistanceMax * ShootingDistanceMaxAdd - card.ShootingDistanceMax;
         }
-        foreach (HP VARIABLE in Waves.Wav.AllBuild)
+        foreach (HP building in Waves.Wav.AllBuild)
         {
-            VARIABLE.RefreshStatsCard();
+            building.RefreshStatsCard();
         }
     }
 

@@ -60,20 +60,20 @@ public class RetreatEnemy : MonoBehaviour
     public void RetreatEnemyGo()
     {
         // Cap is half the enemy count, truncated: 7 enemies allow at most 3 retreats.
-        int i = (int)(Waves.Wav.AllEnemy.Count * 0.5);
+        int RetreatCap = (int)(Waves.Wav.AllEnemy.Count * 0.5);
 
-        int w = 0;
+        int Retreated = 0;
 
         foreach (HP hp in Waves.Wav.AllEnemy)
         {
-            if(w < i)
+            if(Retreated < RetreatCap)
             { 
-                // Integer Random.Range(0,1) is always 0, so the first i enemies in list order
+                // Integer Random.Range(0,1) is always 0, so the first RetreatCap enemies in list order
                 // retreat.
                 if(Random.Range(0,1) == 0)
                 {
                     Debug.Log("dfd");
-                    w++;
+                    Retreated++;
                     hp.RetreatEnemy();
 
                 }

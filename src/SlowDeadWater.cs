@@ -32,11 +32,11 @@ public class SlowDeadWater : MonoBehaviour
                 {    
                     if(TransparentKrilo != null)
                     {
-                        foreach(var i in TransparentKrilo)
+                        foreach(var wing in TransparentKrilo)
                         {
                             // Renderer.materials returns a copy, so it is edited and then assigned
                             // back for the change to apply.
-                            Material[] materials = i.materials;
+                            Material[] materials = wing.materials;
                             materials[0] = OraqueKrilo;
 
                             // Only the first two material slots are replaced. Any further slots
@@ -46,7 +46,7 @@ public class SlowDeadWater : MonoBehaviour
                                 materials[1] = OraqueKrilo;
                             }
                             
-                            i.materials = materials;
+                            wing.materials = materials;
                         }
                     }    
                         
@@ -54,8 +54,8 @@ public class SlowDeadWater : MonoBehaviour
                         CrushVfx4.SetActive(true);
 
                     if(CrushVfx != null)
-                        foreach(var i in CrushVfx)
-                            i.Stop();
+                        foreach(var vfx in CrushVfx)
+                            vfx.Stop();
 
                     Instantiate(WaterExplFX, transform.position, Quaternion.identity, Main.Ins.ShotFolder.transform);
                     
@@ -79,9 +79,9 @@ public class SlowDeadWater : MonoBehaviour
                 {    
                     if(TransparentKrilo != null)
                     {
-                        foreach(var i in TransparentKrilo)
+                        foreach(var wing in TransparentKrilo)
                         {
-                            Material[] materials = i.materials;
+                            Material[] materials = wing.materials;
                             materials[0] = OraqueKrilo;
 
                             if(materials.Length > 1)
@@ -89,7 +89,7 @@ public class SlowDeadWater : MonoBehaviour
                                 materials[1] = OraqueKrilo;
                             }
                             
-                            i.materials = materials;
+                            wing.materials = materials;
                         }
                     }
 
@@ -97,8 +97,8 @@ public class SlowDeadWater : MonoBehaviour
                         CrushVfx4.SetActive(true);
 
                     if(CrushVfx != null)
-                        foreach(var i in CrushVfx)
-                            i.Stop();
+                        foreach(var vfx in CrushVfx)
+                            vfx.Stop();
 
                     Instantiate(WaterExplFX, transform.position, Quaternion.identity, Main.Ins.ShotFolder.transform);
 
