@@ -102,11 +102,11 @@ public class SerializationManager : MonoBehaviour
                     SotInfo.StorageInFill = new List<float>();
                     SotInfo.types = new List<Main.StoreType>();
                     SotInfo.StorageInFilled = new List<bool>();
-                    foreach (var item2 in  item.Master.StorageIn)
+                    foreach (var storage in  item.Master.StorageIn)
                     {
-                        SotInfo.StorageInFill.Add(item2.current);
-                        SotInfo.types.Add(item2.type);
-                        SotInfo.StorageInFilled.Add(item2.Filled);
+                        SotInfo.StorageInFill.Add(storage.current);
+                        SotInfo.types.Add(storage.type);
+                        SotInfo.StorageInFilled.Add(storage.Filled);
                     }
                     Masters.Add(item.Master);
                 }
@@ -414,22 +414,22 @@ public class SerializationManager : MonoBehaviour
 
         foreach (var item in SaveData.Ins.Sots)
         {
-            foreach (var item2 in Main.Ins.Constractions)
+            foreach (var card in Main.Ins.Constractions)
             {
-                if (item2.name == item.BuildName)
+                if (card.name == item.BuildName)
                 {
                       
                     Sota Master = null;
                     if (item.Building)
                     {
-                        Master = Instantiate(item2.BuildPref, item.position, item.rotation, Main.Ins.BuildingFolder.transform).GetComponent<Sota>();
+                        Master = Instantiate(card.BuildPref, item.position, item.rotation, Main.Ins.BuildingFolder.transform).GetComponent<Sota>();
                         Master.Building = Master.GetComponent<BuildingScr>();
                         Master.Building.BuildTimer = item.timer;
                         Master.Building.filled = item.filled;
                     }
                     else
                     {
-                        Master = Instantiate(item2.FinalPref, item.position, item.rotation, Main.Ins.BuildingFolder.transform).GetComponent<Sota>();
+                        Master = Instantiate(card.FinalPref, item.position, item.rotation, Main.Ins.BuildingFolder.transform).GetComponent<Sota>();
                         Master.Factory = Master.GetComponent <SotaSpecFactory>();
 
 
@@ -475,10 +475,10 @@ public class SerializationManager : MonoBehaviour
                         }
                     }
 
-                    var Blue = Master.GetComponent<HP>();
-                    if (Blue)
+                    var SotaHp = Master.GetComponent<HP>();
+                    if (SotaHp)
                     {
-                        Master.hp = Blue;
+                        Master.hp = SotaHp;
                         Master.hp.hp = item.hp;
                         Master.hp.BuildTimer = item.repairTimer;
                         Master.hp.filled = item.repairFilled;
@@ -494,20 +494,20 @@ public class SerializationManager : MonoBehaviour
 
         foreach (var item in SaveData.Ins.Bees)
         {
-            foreach (var item2 in Main.Ins.Bes)
+            foreach (var card in Main.Ins.Bes)
             {
-                if (item2.Name == item.BeeName)
+                if (card.Name == item.BeeName)
                 {
-                    Bee A = Instantiate(item2.Prefab, item.position, item.rotation, Main.Ins.BeeFolder.transform).GetComponent<Bee>();
-                    if (A.hp == null)
-                        A.hp = A.GetComponent<HP>();
-                    A.hp.hp = item.hp;
+                    Bee NewBee = Instantiate(card.Prefab, item.position, item.rotation, Main.Ins.BeeFolder.transform).GetComponent<Bee>();
+                    if (NewBee.hp == null)
+                        NewBee.hp = NewBee.GetComponent<HP>();
+                    NewBee.hp.hp = item.hp;
                  
-                    A.buffer = item.current;
-                    A.ResType = (Main.StoreType) item.ResType;
-                    A.Diggering = item.Diggering;
-                    if (A.Diggering == true)
-                        A.Dig = Main.Ins.DigPoints[item.DigPoint];
+                    NewBee.buffer = item.current;
+                    NewBee.ResType = (Main.StoreType) item.ResType;
+                    NewBee.Diggering = item.Diggering;
+                    if (NewBee.Diggering == true)
+                        NewBee.Dig = Main.Ins.DigPoints[item.DigPoint];
                 }
             }
         }
@@ -515,51 +515,51 @@ public class SerializationManager : MonoBehaviour
         {
             if (item.type == HP.FriendType.Hornet)
             {
-                HP A = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
-                A.hp = item.hp;
+                HP Enemy = Instantiate(Waves.Wav.Hornet, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                Enemy.hp = item.hp;
             }
             if (item.type == HP.FriendType.DragonFlyRocket)
             {
-                HP A = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
-                A.hp = item.hp;
+                HP Enemy = Instantiate(Waves.Wav.DragonFlyRocket, item.position, item.rotation, Waves.Wav.EnemieFolder.transform).GetComponent<HP>();
+                Enemy.hp = item.hp;
             }
         }
         foreach (var item in SaveData.Ins.ConstructionCards)
         {
-            foreach (var item2 in Main.Ins.Constractions)
+            foreach (var card in Main.Ins.Constractions)
             {
-                if (item2.name == item.CName)
+                if (card.name == item.CName)
                 {
-                    item2.Opened = item.opened;
-                    item2.maxBufferAdd = item.maxBuffer;
-                    item2.MaxHPAdd = item.MaxHP;
-                    item2.RepairTimeAdd = item.RepairTime;
-                    item2.ResourcesBuildAdd = item.ResourcesBuild;
-                    item2.ResourcesProdAdd = item.ResourcesProd;
-                    item2.TimeBuildAdd = item.TimeBuild;
-                    item2.TimeProdAdd = item.TimeProd;
-                    item2.DamageAdd = item.Damage;
-                    item2.ShootingDistanceMaxAdd = item.ShootingDistanceMax;
-                    item2.CooldownTimeAdd = item.CooldownTime;
+                    card.Opened = item.opened;
+                    card.maxBufferAdd = item.maxBuffer;
+                    card.MaxHPAdd = item.MaxHP;
+                    card.RepairTimeAdd = item.RepairTime;
+                    card.ResourcesBuildAdd = item.ResourcesBuild;
+                    card.ResourcesProdAdd = item.ResourcesProd;
+                    card.TimeBuildAdd = item.TimeBuild;
+                    card.TimeProdAdd = item.TimeProd;
+                    card.DamageAdd = item.Damage;
+                    card.ShootingDistanceMaxAdd = item.ShootingDistanceMax;
+                    card.CooldownTimeAdd = item.CooldownTime;
                 }
 
             }
         }
         foreach (var item in SaveData.Ins.BeeCards)
         {
-            foreach (var item2 in Main.Ins.Bes)
+            foreach (var card in Main.Ins.Bes)
             {
-                if (item2.name == item.CName)
+                if (card.name == item.CName)
                 {
-                    item2.Opened = item.opened;
-                    item2.CostAdd = item.Cost;
-                    item2.DamageAdd = item.Damage;
-                    item2.HealthAdd = item.Health;
-                    item2.maxBufferAdd = item.maxBuffer;
-                    item2.SpeedAdd = item.Speed;
-                    item2.TimeToDoAdd = item.TimeToDo;
-                    item2.HealToSecAdd = item.HealToSec;
-                    item2.BuildSpeedAdd = item.BuildSpeed;
+                    card.Opened = item.opened;
+                    card.CostAdd = item.Cost;
+                    card.DamageAdd = item.Damage;
+                    card.HealthAdd = item.Health;
+                    card.maxBufferAdd = item.maxBuffer;
+                    card.SpeedAdd = item.Speed;
+                    card.TimeToDoAdd = item.TimeToDo;
+                    card.HealToSecAdd = item.HealToSec;
+                    card.BuildSpeedAdd = item.BuildSpeed;
                  }
 
             }
@@ -567,12 +567,12 @@ public class SerializationManager : MonoBehaviour
 
         foreach (var item in SaveData.Ins.ResCards)
         {
-            foreach (var item2 in Main.Ins.Researches)
+            foreach (var card in Main.Ins.Researches)
             {
-                if (item2.name == item.CName)
+                if (card.name == item.CName)
                 {
-                    item2.Stage = (ResearchesCards.CardStage)item.status;
-                    item2.RemainingTime = item.remTime;
+                    card.Stage = (ResearchesCards.CardStage)item.status;
+                    card.RemainingTime = item.remTime;
                     
                 }
 
