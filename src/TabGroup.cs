@@ -140,33 +140,33 @@ public class TabGroup : MonoBehaviour
                     // Buildings not yet opened get no button.
                     if (C.Opened == true)
                     {
-                        GameObject Button = Instantiate(ButtonPref, CustomPan.transform);
-                        Button.transform.GetChild(0).GetComponent<Image>().sprite = C.Icon;
-                        Button.transform.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Main.Ins.MenuButton(C));
-                        var TT = Button.GetComponent<ToolTipTrigger>();
+                        GameObject NewButton = Instantiate(ButtonPref, CustomPan.transform);
+                        NewButton.transform.GetChild(0).GetComponent<Image>().sprite = C.Icon;
+                        NewButton.transform.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Main.Ins.MenuButton(C));
+                        var TT = NewButton.GetComponent<ToolTipTrigger>();
                         TT.Header = C.Header;
                         TT.Content = C.Content;
                         {
                             // Free buildings pass a null cost, so the tooltip receives no cost
                             // list for them.
-                            List<Res> R = null;
+                            List<Res> Cost = null;
                             if (C.ForFree == false)
-                                R = C.ResourcesBuildAdd;
-                            TT.Cost = R;
+                                Cost = C.ResourcesBuildAdd;
+                            TT.Cost = Cost;
                         }
-                        Buttons.Add(Button);
+                        Buttons.Add(NewButton);
                     }
 
                 }
                 // Every page of the chosen tab is shown and its parent highlighted; only the first
                 // page starts highlighted.
-                foreach (GroupButton BTon in button.Pages)
+                foreach (GroupButton Page in button.Pages)
                 {
-                    BTon.gameObject.SetActive(true);
-                    BTon.parent.Background.color = SelectedColor;
-                    if (button.Pages.IndexOf(BTon) == 0)
+                    Page.gameObject.SetActive(true);
+                    Page.parent.Background.color = SelectedColor;
+                    if (button.Pages.IndexOf(Page) == 0)
                     {
-                        BTon.Background.color = SelectedColor;
+                        Page.Background.color = SelectedColor;
                     }
                 }
             }
@@ -203,10 +203,10 @@ public class TabGroup : MonoBehaviour
                 button.Background.color = NormalColor;
 
 
-                foreach (GroupButton BTon in button.Pages)
+                foreach (GroupButton Page in button.Pages)
                 {
-                    BTon.Background.color = NormalColor;
-                    BTon.gameObject.SetActive(false);
+                    Page.Background.color = NormalColor;
+                    Page.gameObject.SetActive(false);
                 }
 
             }
