@@ -55,13 +55,13 @@ public class CameraController : MonoBehaviour {
 		
 		if (Input.GetMouseButton(2)) {
 			Vector3 MouseAxis = new Vector3(-Input.GetAxis("Mouse Y"), Input.GetAxis("Mouse X"), 0);
-			Vector3 rot1      = Point.eulerAngles;
-			rot1 = Vector3.Lerp(rot1, rot1 + MouseAxis * RotateSpeed * currentVariableValue * 10, Time.fixedDeltaTime);
+			Vector3 rot       = Point.eulerAngles;
+			rot = Vector3.Lerp(rot, rot + MouseAxis * RotateSpeed * currentVariableValue * 10, Time.fixedDeltaTime);
 			// Maps pitch from 0..360 into -180..180 so the clamp works on angles above the
 			// horizon.
-			rot1.x = rot1.x > 180 ? rot1.x - 360 : rot1.x;
-			rot1.x        = Mathf.Clamp(rot1.x, MaxMinRot.x, MaxMinRot.y);
-			Point.eulerAngles = rot1;
+			rot.x = rot.x > 180 ? rot.x - 360 : rot.x;
+			rot.x        = Mathf.Clamp(rot.x, MaxMinRot.x, MaxMinRot.y);
+			Point.eulerAngles = rot;
 		}
 
 		if (Input.GetKey(KeyCode.Q)) {

@@ -16,17 +16,17 @@ public class MainMenuScript : MonoBehaviour
     public Button SaveA;
     public Button LoadA;
 
-    float davs;
+    float refreshTimer;
     private void Update()
     {
         // Uses unscaledDeltaTime, not deltaTime, so the 0.1 s poll keeps running while the menu
         // sets Time.timeScale to 0.
-        davs += Time.unscaledDeltaTime;
+        refreshTimer += Time.unscaledDeltaTime;
         // Buttons are refreshed about ten times a second rather than every frame, which limits the
         // file-existence check on disk.
-        if (davs >= 0.1f)
+        if (refreshTimer >= 0.1f)
         {
-            davs = 0;
+            refreshTimer = 0;
             UpdateButtons();
         }
     }

@@ -40,9 +40,9 @@ public class NightManager : MonoBehaviour
                 NightLight.SetActive(true);
                 foreach (HP hp in Waves.Wav.AllBuild)
                 {
-                    foreach (GameObject game in hp.NightLight)
+                    foreach (GameObject nightLight in hp.NightLight)
                     {
-                        game.SetActive(true);
+                        nightLight.SetActive(true);
                     }
                 }
             }
@@ -69,9 +69,9 @@ public class NightManager : MonoBehaviour
                 NightLight.SetActive(false);
                 foreach (HP hp in Waves.Wav.AllBuild)
                 {
-                    foreach (GameObject game in hp.NightLight)
+                    foreach (GameObject nightLight in hp.NightLight)
                     {
-                        game.SetActive(false);
+                        nightLight.SetActive(false);
                     }
                 }
             }

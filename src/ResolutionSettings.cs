@@ -24,13 +24,13 @@ public class ResolutionSettings : MonoBehaviour
 
         foreach (Resolution resolution in resolutions)
         {
-            string newT = resolution.width.ToString() + " x " + resolution.height.ToString();
+            string label = resolution.width.ToString() + " x " + resolution.height.ToString();
             // Screen.resolutions can list one size several times at different refresh rates, so a
             // size such as 1920 x 1080 becomes a single option however often it appears, and
             // resolutions keeps its first entry at the option's index.
-            if (!options.Contains(newT))
+            if (!options.Contains(label))
             {
-                options.Add(newT);
+                options.Add(label);
                 sizes.Add(resolution);
             }
            

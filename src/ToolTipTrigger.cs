@@ -14,14 +14,14 @@ public class ToolTipTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     public List<Res> Cost;
     public void OnPointerEnter(PointerEventData eventData)
     {
-        string a = Header.value;
+        string header = Header.value;
         // DelBr strips <br> and collapses double spaces, in the header only.
         if (DelBr)
         {
-            a = a.Replace("<br>", "");
-            a = a.Replace("  ", " ");
+            header = header.Replace("<br>", "");
+            header = header.Replace("  ", " ");
         }
-        ToolTip.T.Show(Content.value, a, Cost);
+        ToolTip.T.Show(Content.value, header, Cost);
         ToolTip.T.trigger = this;
     }
 
