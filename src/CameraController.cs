@@ -91,8 +91,6 @@ public class CameraController : MonoBehaviour {
 
 			Vector3 newPos = Point.position + Fw * Input.GetAxis("Vertical") + Rg * Input.GetAxis("Horizontal");
 
-			float distance = (newPos - Vector3.zero).magnitude;
-
 			// The pivot stays inside a 300 by 300 square centred on the origin; a move that would
 			// leave it is dropped whole.
 			if (Mathf.Abs(newPos.x) < 150 && Mathf.Abs(newPos.z) < 150) {

@@ -109,7 +109,6 @@ public class TabGroup : MonoBehaviour
 
         if (button != null)
         {
-            Color ccc = button.Background.color;
             button.Background.color = SelectedColor;
         }
         if (button != null)

@@ -52,8 +52,7 @@ public class ToolTip : MonoBehaviour
         {
             layout.enabled = false;
         }
-        Vector2 position = RectTransformUtility.PixelAdjustPoint(Input.mousePosition, this.rect, MainMenuController.Ins.canvas);
-        rect.position = position;
+        rect.position = RectTransformUtility.PixelAdjustPoint(Input.mousePosition, this.rect, MainMenuController.Ins.canvas);
     }
 
 

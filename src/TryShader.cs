@@ -9,8 +9,7 @@ public class TryShader : MonoBehaviour
     public Material mat;
     void Start()
     {
-        Material[] mm = GetComponent<MeshRenderer>().materials;
-        mat = mm[0];
+        mat = GetComponent<MeshRenderer>().materials[0];
     }
     void Update()
     {
