@@ -84,102 +84,102 @@ public class Localisation : MonoBehaviour
         UpdateDictionaries();
         // isInit is set before the language is read, so later lookups do not load again.
         isInit = true;
-        string langNamePrejefes = PlayerPrefs.GetString("Language");
-        if (!string.IsNullOrEmpty(langNamePrejefes))
+        string langNamePrefs = PlayerPrefs.GetString("Language");
+        if (!string.IsNullOrEmpty(langNamePrefs))
         {
-            if (langNamePrejefes == "en")
+            if (langNamePrefs == "en")
             {
                 language = Language.en;
             }
-            if (langNamePrejefes == "ru")
+            if (langNamePrefs == "ru")
             {
                 language = Language.ru;
             }
-            if (langNamePrejefes == "hu")
+            if (langNamePrefs == "hu")
             {
                 language = Language.hu;
             }
-            if (langNamePrejefes == "vi")
+            if (langNamePrefs == "vi")
             {
                 language = Language.vi;
             }
-            if (langNamePrejefes == "da")
+            if (langNamePrefs == "da")
             {
                 language = Language.da;
             }
-            if (langNamePrejefes == "es")
+            if (langNamePrefs == "es")
             {
                 language = Language.es;
             }
-            if (langNamePrejefes == "it")
+            if (langNamePrefs == "it")
             {
                 language = Language.it;
             }
-            if (langNamePrejefes == "zhtw")
+            if (langNamePrefs == "zhtw")
             {
                 language = Language.zhtw;
             }
-            if (langNamePrejefes == "zhcn")
+            if (langNamePrefs == "zhcn")
             {
                 language = Language.zhcn;
             }
-            if (langNamePrejefes == "ko")
+            if (langNamePrefs == "ko")
             {
                 language = Language.ko;
             }
-            if (langNamePrejefes == "de")
+            if (langNamePrefs == "de")
             {
                 language = Language.de;
             }
-            if (langNamePrejefes == "nl")
+            if (langNamePrefs == "nl")
             {
                 language = Language.nl;
             }
-            if (langNamePrejefes == "no")
+            if (langNamePrefs == "no")
             {
                 language = Language.no;
             }
-            if (langNamePrejefes == "pl")
+            if (langNamePrefs == "pl")
             {
                 language = Language.pl;
             }
-            if (langNamePrejefes == "pt")
+            if (langNamePrefs == "pt")
             {
                 language = Language.pt;
             }
-            if (langNamePrejefes == "ro")
+            if (langNamePrefs == "ro")
             {
                 language = Language.ro;
             }
-            if (langNamePrejefes == "th")
+            if (langNamePrefs == "th")
             {
                 language = Language.th;
             }
-            if (langNamePrejefes == "tr")
+            if (langNamePrefs == "tr")
             {
                 language = Language.tr;
             }
-            if (langNamePrejefes == "uk")
+            if (langNamePrefs == "uk")
             {
                 language = Language.uk;
             }
-            if (langNamePrejefes == "fi")
+            if (langNamePrefs == "fi")
             {
                 language = Language.fi;
             }
-            if (langNamePrejefes == "fr")
+            if (langNamePrefs == "fr")
             {
                 language = Language.fr;
             }
-            if (langNamePrejefes == "cs")
+            if (langNamePrefs == "cs")
             {
                 language = Language.cs;
             }
-            if (langNamePrejefes == "sw")
+            if (langNamePrefs == "sw")
             {
                 language = Language.sw;
             }
-            if (langNamePrejefes == "jp")
+            if (langNamePrefs == "jp")
             {
                 language = Language.jp;
             }

@@ -98,7 +98,7 @@ public class MainMenuController : MonoBehaviour
         Localisation.language = (Localisation.Language)NumLang;
 
         // These four language indices open the translation panel before the text refreshes.
-        if (NumLang == 7 || NumLang == 8 || NumLang == 9 || NumLang== 23)
+        if (NumLang == (int)Localisation.Language.zhtw || NumLang == (int)Localisation.Language.zhcn || NumLang == (int)Localisation.Language.ko || NumLang== (int)Localisation.Language.jp)
         {
             TranslationPanel.SetActive(true);
         }
